@@ -1,0 +1,22 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine's state is global, so no two tests run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts each test on an empty world with its own save folder.
+/// </summary>
+public static class Fresh
+{
+	public static string World()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", folder);
+		Player.Reset();
+		return folder;
+	}
+}

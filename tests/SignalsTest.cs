@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using RENROREX.Signals;
+using UnityEngine;
+using Xunit;
+
+public class SignalsTest
+{
+	static readonly List<string> s_heard = new List<string>();
+
+	class Ping
+	{
+	}
+
+	class Listener : MonoBehaviour, IChainListener
+	{
+		public void Listen<T>(T message)
+		{
+			if (message is Ping)
+			{
+				s_heard.Add(name);
+			}
+		}
+	}
+
+	class Receiver : IChainListener
+	{
+		public void Listen<T>(T message)
+		{
+			if (message is Ping)
+			{
+				s_heard.Add("singleton");
+			}
+		}
+	}
+
+	static GameObject Node(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.AddComponent<Listener>();
+		return go;
+	}
+
+	[Fact]
+	public void ADispatchReachesEveryRootAndTheSingletonsLast()
+	{
+		Fresh.World();
+		s_heard.Clear();
+		GameObject first = Node("first", null);
+		Node("firstChild", first.transform);
+		GameObject second = Node("second", null);
+		Node("hidden", second.transform).SetActive(false);
+		SignalRoot.Instance.AddSingleton(new Receiver());
+		new BubbleSignal(second.transform);
+		BubbleSignal signal = new BubbleSignal(first.transform.GetChild(0));
+
+		signal.Dispatch(new Ping());
+		Assert.Equal(new[] { "second", "first", "firstChild", "singleton" }, s_heard);
+
+		s_heard.Clear();
+		signal.Dispatch(new Ping(), true);
+		Assert.Contains("hidden", s_heard);
+		Assert.Equal("singleton", s_heard[s_heard.Count - 1]);
+	}
+
+	[Fact]
+	public void ADestroyedRootIsDropped()
+	{
+		Fresh.World();
+		s_heard.Clear();
+		GameObject gone = Node("gone", null);
+		BubbleSignal signal = new BubbleSignal(gone.transform);
+		Object.DestroyImmediate(gone);
+
+		signal.Dispatch(new Ping());
+
+		Assert.DoesNotContain("gone", s_heard);
+		Assert.DoesNotContain(gone.transform, SignalRoot.Instance.Roots);
+	}
+}
