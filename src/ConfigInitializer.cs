@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using UnityEngine;
 using RENROREX;
 using RENROREX.Signals;
-using Nurse;
 using Pathfinding.Serialization.JsonFx;
 using Random = UnityEngine.Random;
 

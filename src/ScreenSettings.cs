@@ -1,5 +1,4 @@
 using UnityEngine;
-using iFacebook;
 using RENROREX.Signals;
 
 /// <summary>

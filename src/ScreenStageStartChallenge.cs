@@ -1,5 +1,4 @@
 using UnityEngine;
-using StageEvent = RENROREX.Signals.SignalEventContainer;
 using StageSignal = RENROREX.Signals.BubbleSignal;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using StageEvent = RENROREX.Signals.SignalEventContainer;
 using StageSignal = RENROREX.Signals.BubbleSignal;
 
 /// <summary>

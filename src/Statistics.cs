@@ -1,6 +1,4 @@
 using RENROREX.Signals;
-using P2D;
-using SocialPlatforms;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RENROREX.SaveLoad;
 
 /// <summary>
 /// World map menu: a scrolling column of hangar stages that the map plane flies between; it picks

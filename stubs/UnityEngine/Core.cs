@@ -500,6 +500,10 @@ namespace UnityEngine
 		public string error { get { return "Could not resolve host: no network"; } }
 		public string text { get { return ""; } }
 		public Texture2D texture { get { return null; } }
+
+		public void LoadImageIntoTexture(Texture2D texture)
+		{
+		}
 	}
 
 	public class WWWForm
@@ -509,6 +513,11 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value)
 		{
 			m_fields[fieldName] = value;
+		}
+
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName)
+		{
+			m_fields[fieldName] = fileName;
 		}
 	}
 

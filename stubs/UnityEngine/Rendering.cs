@@ -12,8 +12,43 @@ namespace UnityEngine
 		public virtual int height { get { return 1; } }
 	}
 
+	public enum TextureFormat
+	{
+		RGB24,
+		DXT1
+	}
+
+	// A blank texture: reading the screen into it leaves it blank, and it encodes as an empty image.
 	public class Texture2D : Texture
 	{
+		int m_width = 1;
+		int m_height = 1;
+
+		public Texture2D()
+		{
+		}
+
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		{
+			m_width = width;
+			m_height = height;
+		}
+
+		public override int width { get { return m_width; } }
+		public override int height { get { return m_height; } }
+
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+		}
+
+		public void Apply()
+		{
+		}
+
+		public byte[] EncodeToPNG()
+		{
+			return new byte[0];
+		}
 	}
 
 	public class Sprite : Object
@@ -292,6 +327,13 @@ namespace UnityEngine
 		public bool enableEmission = true;
 		public float emissionRate = 10f;
 		public int maxParticles = 1000;
+
+		public bool isPlaying { get; private set; }
+
+		public void Play()
+		{
+			isPlaying = true;
+		}
 	}
 
 	public class Animator : Behaviour
