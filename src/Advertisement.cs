@@ -127,7 +127,7 @@ public class Advertisement : RENROREX.Singleton<Advertisement>, IChainListener
 		// Must run before any SDK callback, since the handlers below dispatch through _signal.
 		_signal = new BubbleSignal(parent);
 
-		SignalRoot.Instance.AddSingleton(this);
+		RENROREX.Signals.SignalRoot.Instance.AddSingleton(this);
 
 		_nativeAd = new NativeAdvertisement();
 

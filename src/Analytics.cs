@@ -56,7 +56,7 @@ public class Analytics : MonoBehaviour, IChainListener
     void SessionStarted()
     {
         Dictionary<string, string> dic_session = new Dictionary<string, string>();
-        dic_session.Add("Session_ID", Statistics.Instance().Sessions().ToString());
+        dic_session.Add("Session_ID", Statistics.Instance().Sessions(true).ToString());
         dic_session.Add("CytavikAnalytics", "true");
         dic_session.Add("stageName", GetStageName());
         SkynestAnalytics.Log("SessionStarted", dic_session);

@@ -388,7 +388,7 @@ public class Leaderboards : MonoBehaviour
 				name = score.Score.AccountId;
 			}
 
-			float displayScore = isChallenge? Statistics.ScoreFromMilenorChallenge(score.Score.Points):Statistics.ScoreFromMilenor(score.Score.Points);
+			float displayScore = isChallenge? Statistics.ScoreFromSkynestChallenge(score.Score.Points):Statistics.ScoreFromSkynest(score.Score.Points);
 
 			// Server ranks are kept as they are, unlike the Game Center path which renumbers them.
 			LeaderboardScore boardScore = new LeaderboardScore(displayScore, name != null?name:Localizer.Instance.Resolve("STR_SRC51", null, null).translation, (int)score.Rank, isPlayer);

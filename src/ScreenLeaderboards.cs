@@ -234,7 +234,7 @@ public class ScreenLeaderboards : MenuBase, IChainListener
 		{
 			StageInfo info = StageManager.Instance.GetStageInfo(CurrentStage);
 			leaderboardId = info.LevelType == StageType.Challenge 
-							? Leaderboards.Instance.GetChallengeLeaderBoardSkynest(info.SceneName)
+							? Leaderboards.Instance.GetChallengeLeaderBoardMilenor(info.SceneName)
 							: info.SceneName;
 				
 		}

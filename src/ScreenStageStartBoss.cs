@@ -45,7 +45,9 @@ public class ScreenStageStartBoss : MenuBase {
 		// The signal and the text parameter caches are created before base.Awake so they already
 		// exist when the base setup runs.
 		_signal = new StageSignal(this.transform);
-        ourState = UIController.MenuState.StageStartBoss;
+        // A normal stage's start screen is this class too; it sets its own state first.
+        if (ourState == UIController.MenuState.Init)
+            ourState = UIController.MenuState.StageStartBoss;
         textStar1Params = new TextMeshParameters(textStar1);
         textStar2Params = new TextMeshParameters(textStar2);
         textStar3Params = new TextMeshParameters(textStar3);

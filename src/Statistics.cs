@@ -757,7 +757,7 @@ public class Statistics : MonoBehaviour, IChainListener
 					Utils.DebugLog("ChallengeMode boardName = " + boardName);
 					Social.ReportScore(ScoreToGC(TotalDistance), boardName, GCScoreCallback);
 
-					SkynestLeaderboard.SubmitScore(new SkynestGameScore(Leaderboards.Instance.GetChallengeLeaderBoardSkynest(_currentStage.SceneName))
+					SkynestLeaderboard.SubmitScore(new SkynestGameScore(Leaderboards.Instance.GetChallengeLeaderBoardMilenor(_currentStage.SceneName))
 					                               {
 						Points = ScoreToSkynestChallenge(TotalDistance)
 					}, OnScorePosted, OnScoreError);

@@ -69,6 +69,7 @@ public class UIController : MonoBehaviour, IChainListener
 		{MenuState.Stats,		"ScreenStats"},
 		{MenuState.Ingame,		"ScreenIngame"},		
 		{MenuState.Reset,		"ScreenReset"},
+		{MenuState.Mainmenu,	"ScreenMainmenu"},
 		{MenuState.PopUp,		"ScreenPopUp"},
 		{MenuState.StageStart,		"ScreenStageStart"},
 		{MenuState.StageStartBoss,	"ScreenStageStartBoss"},

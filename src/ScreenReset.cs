@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ScreenReset : MenuBase
+{
+	public override void Awake()
+	{
+		ourState = UIController.MenuState.Reset;
+		
+		base.Awake();
+	}
+}
