@@ -107,7 +107,7 @@ public class Hangar : MonoBehaviour {
         infoBoxWaitingPosition = new Vector3( InfoBox.transform.localPosition.x - 2, InfoBox.transform.localPosition.y + 1, -4 );
 
         // Instantiate Treasure Box if needed.
-        if ( StageInfo.Treasure != Fabric.TreasureType.None )
+        if ( StageInfo.Treasure != StageInfo.TreasureType.None )
         {
             GameObject treasureObj = Instantiate( Resources.Load( "SagaMapTreasure" ) ) as GameObject;
             treasureObj.transform.parent = transform;

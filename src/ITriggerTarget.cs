@@ -1,0 +1,8 @@
+/// <summary>
+/// An element that StartTrigger and EndTrigger switch on and off.
+/// </summary>
+public interface ITriggerTarget
+{
+	void TriggerActivate();
+	void TriggerDeactivate();
+}

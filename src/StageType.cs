@@ -1,0 +1,10 @@
+/// <summary>
+/// The kind of a stage, as StageInfo.LevelType.
+/// </summary>
+public enum StageType
+{
+	Normal,
+	Boss,
+	Challenge,
+	Treasure
+}
