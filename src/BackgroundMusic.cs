@@ -1,0 +1,125 @@
+using UnityEngine;
+using RENROREX.Signals;
+
+/// <summary>
+/// The music behind the game, on the ROOT object. Each music is a clip Resources/Music/{Music}. It
+/// plays only while music is on in the settings and follows their changes; menus pause it, and ads
+/// mute it until they end.
+/// </summary>
+public class BackgroundMusic : MonoBehaviour, IChainListener
+{
+	public enum Music
+	{
+		Tutorial,
+		Theme,
+		Winter,
+		Future,
+		Egypt,
+		Boss,
+		Challenge,
+		Credits
+	}
+
+	public static BackgroundMusic Instance { get; private set; }
+
+	/// <summary>
+	/// Slow motion lowers its pitch. Added to ROOT when the scene gives none.
+	/// </summary>
+	public AudioSource bgMusicSource;
+
+	/// <summary>
+	/// True from Play until Stop or MenuPause: the music then plays whenever music is on.
+	/// </summary>
+	private bool m_playing;
+
+	public AudioClip BgMusicClip
+	{
+		get { return bgMusicSource.clip; }
+	}
+
+	void Awake()
+	{
+		Instance = this;
+		if (bgMusicSource == null)
+		{
+			bgMusicSource = gameObject.AddComponent<AudioSource>();
+		}
+		bgMusicSource.loop = true;
+	}
+
+	public void SetMusic(Music music)
+	{
+		SetMusic(Resources.Load<AudioClip>("Music/" + music));
+	}
+
+	/// <summary>
+	/// A new clip starts from its beginning if the music was playing; the clip already set goes on
+	/// undisturbed.
+	/// </summary>
+	public void SetMusic(AudioClip clip)
+	{
+		if (bgMusicSource.clip == clip)
+		{
+			return;
+		}
+		bgMusicSource.Stop();
+		bgMusicSource.clip = clip;
+		if (m_playing)
+		{
+			Play();
+		}
+	}
+
+	public void Play()
+	{
+		m_playing = true;
+		if (Settings.Instance().MusicEnabled && !bgMusicSource.isPlaying)
+		{
+			bgMusicSource.Play();
+		}
+	}
+
+	public void Stop()
+	{
+		m_playing = false;
+		bgMusicSource.Stop();
+	}
+
+	public void MenuPause()
+	{
+		m_playing = false;
+		bgMusicSource.Pause();
+	}
+
+	public void RewardMute()
+	{
+		bgMusicSource.volume = 0f;
+	}
+
+	public void RewardUnmute()
+	{
+		bgMusicSource.volume = 1f;
+	}
+
+	/// <summary>
+	/// Advertisement unmutes only an ad that failed; one that ran unmutes here when it ends.
+	/// </summary>
+	public void Listen<T>(T message)
+	{
+		if (message is SettingsChanged)
+		{
+			if (!Settings.Instance().MusicEnabled)
+			{
+				bgMusicSource.Stop();
+			}
+			else if (m_playing)
+			{
+				Play();
+			}
+		}
+		else if (message is RewardVideoEnded || message is RewardVideoCancelled || message is SkynestInterstitialHidden)
+		{
+			RewardUnmute();
+		}
+	}
+}
