@@ -4,7 +4,7 @@ using RENROREX.Signals;
 /// <summary>
 /// The music behind the game, on the ROOT object. Each music is a clip Resources/Music/{Music}. It
 /// plays only while music is on in the settings and follows their changes; menus pause it, and ads
-/// mute it until they end.
+/// mute it.
 /// </summary>
 public class BackgroundMusic : MonoBehaviour, IChainListener
 {
@@ -101,9 +101,6 @@ public class BackgroundMusic : MonoBehaviour, IChainListener
 		bgMusicSource.volume = 1f;
 	}
 
-	/// <summary>
-	/// Advertisement unmutes only an ad that failed; one that ran unmutes here when it ends.
-	/// </summary>
 	public void Listen<T>(T message)
 	{
 		if (message is SettingsChanged)
@@ -116,10 +113,6 @@ public class BackgroundMusic : MonoBehaviour, IChainListener
 			{
 				Play();
 			}
-		}
-		else if (message is RewardVideoEnded || message is RewardVideoCancelled || message is SkynestInterstitialHidden)
-		{
-			RewardUnmute();
 		}
 	}
 }

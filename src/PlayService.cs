@@ -2,8 +2,8 @@ using UnityEngine;
 using RENROREX.Signals;
 
 /// <summary>
-/// Sign-in to the platform's game service (Play Games, Game Center) through Social, tried once at
-/// start and again from the settings. A sign-in tells the game the player's id with
+/// Sign-in to the platform's game service (Play Games, Game Center) through Social, from the
+/// settings. A sign-in tells the game the player's id with
 /// GameCenterLoggedIn.
 /// </summary>
 public class PlayService : MonoBehaviour
@@ -18,11 +18,6 @@ public class PlayService : MonoBehaviour
 	{
 		Instance = this;
 		m_signal = new BubbleSignal(transform);
-	}
-
-	void Start()
-	{
-		Authenticate();
 	}
 
 	public void Authenticate()
