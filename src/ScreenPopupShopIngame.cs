@@ -126,7 +126,7 @@ public class ScreenPopupShopIngame : MenuBase, IChainListener
             case "buttonBuyDisabled":
                 // The popup only appears when the payment service reports enabled; otherwise the
                 // tap is consumed silently.
-                if (MilenorPayment.IsEnabled())
+                if (SkynestPayment.IsEnabled())
                 {
                     Controller.ShowPopUp("STR_SRC4", new object[0]);
                 }

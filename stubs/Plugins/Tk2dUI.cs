@@ -1,0 +1,150 @@
+// Stand-in for 2D Toolkit's UI (tk2dUIItem, tk2dUISoundItem, tk2dUIManager, tk2dUIAudioManager,
+// tk2dUITime, tk2dUILayoutItem, tk2dUIScrollableArea), written for this project. Nothing is drawn:
+// a touch is SimulateClick, which the host and the tests call; the scroll area keeps its lengths and
+// moves its content container.
+using System;
+using UnityEngine;
+
+// A touchable item: a touch sends its Down, Up, Click and Release messages, in that order and with
+// the item as argument, to sendMessageTarget. Its touch area is a 3D Collider on its object, added
+// by whoever builds the scene.
+public class tk2dUIItem : MonoBehaviour
+{
+	public GameObject sendMessageTarget;
+	public string SendMessageOnDownMethodName = "";
+	public string SendMessageOnUpMethodName = "";
+	public string SendMessageOnClickMethodName = "";
+	public string SendMessageOnReleaseMethodName = "";
+
+	public void SimulateClick()
+	{
+		Send(SendMessageOnDownMethodName);
+		Send(SendMessageOnUpMethodName);
+		Send(SendMessageOnClickMethodName);
+		Send(SendMessageOnReleaseMethodName);
+	}
+
+	void Send(string methodName)
+	{
+		if (sendMessageTarget != null && !string.IsNullOrEmpty(methodName))
+		{
+			sendMessageTarget.SendMessage(methodName, this, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+}
+
+// The sound an item makes when touched.
+public class tk2dUISoundItem : MonoBehaviour
+{
+	public AudioClip clickButtonSound;
+}
+
+public class tk2dUIManager : MonoBehaviour
+{
+}
+
+// Plays the UI's sounds through an audio source on its object.
+public class tk2dUIAudioManager : MonoBehaviour
+{
+	// The object gets an audio source on first use when it has none.
+	public new AudioSource audio
+	{
+		get
+		{
+			AudioSource source = base.audio;
+			return source != null ? source : gameObject.AddComponent<AudioSource>();
+		}
+	}
+
+	public void Play(AudioClip clip)
+	{
+		audio.PlayOneShot(clip);
+	}
+}
+
+// Unscaled frame time, for UI that keeps moving while Time.timeScale is 0: the engine's
+// realtimeSinceStartup gained since the previous frame.
+public static class tk2dUITime
+{
+	static int s_frame;
+	static float s_realtime;
+	static float s_deltaTime;
+
+	public static float deltaTime
+	{
+		get
+		{
+			if (Time.frameCount < s_frame)
+			{
+				// The engine started a new run.
+				s_frame = 0;
+				s_realtime = 0f;
+				s_deltaTime = 0f;
+			}
+			if (Time.frameCount != s_frame)
+			{
+				// Frames are of equal length, so the time since the last frame asked for is shared out.
+				s_deltaTime = (Time.realtimeSinceStartup - s_realtime) / (Time.frameCount - s_frame);
+				s_frame = Time.frameCount;
+				s_realtime = Time.realtimeSinceStartup;
+			}
+			return s_deltaTime;
+		}
+	}
+}
+
+// Where an item sits in a layout; the layouts are laid out in the scene, so it holds nothing here.
+[Serializable]
+public class tk2dUILayoutItem
+{
+}
+
+// A vertical scroll area. The scene gives it its content container, which moves up by the scrolled
+// part of the content that does not fit in the visible area.
+public class tk2dUIScrollableArea : MonoBehaviour
+{
+	public GameObject contentContainer;
+	public bool allowSwipeScrolling = true;
+	[SerializeField]
+	float m_contentLength = 1f;
+	[SerializeField]
+	float m_visibleAreaLength = 1f;
+
+	public float ContentLength
+	{
+		get { return m_contentLength; }
+		set { m_contentLength = value; }
+	}
+
+	public float VisibleAreaLength
+	{
+		get { return m_visibleAreaLength; }
+		set { m_visibleAreaLength = value; }
+	}
+
+	// The height of the renderers under the content container, from the lowest edge to the highest.
+	public float MeasureContentLength()
+	{
+		Renderer[] renderers = contentContainer.GetComponentsInChildren<Renderer>(true);
+		if (renderers.Length == 0)
+		{
+			return 0f;
+		}
+		float min = float.MaxValue;
+		float max = float.MinValue;
+		foreach (Renderer r in renderers)
+		{
+			min = Mathf.Min(min, r.bounds.min.y);
+			max = Mathf.Max(max, r.bounds.max.y);
+		}
+		return max - min;
+	}
+
+	// Scrolls to a fraction (0 top, 1 bottom) of the scrollable length, without telling listeners.
+	public void SetScrollPercentWithoutEvent(float percent)
+	{
+		Vector3 p = contentContainer.transform.localPosition;
+		p.y = Mathf.Clamp01(percent) * (m_contentLength - m_visibleAreaLength);
+		contentContainer.transform.localPosition = p;
+	}
+}
