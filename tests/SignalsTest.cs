@@ -50,7 +50,7 @@ public class SignalsTest
 		Node("firstChild", first.transform);
 		GameObject second = Node("second", null);
 		Node("hidden", second.transform).SetActive(false);
-		SignalRoot.Instance.AddSingleton(new Receiver());
+		RENROREX.Signals.SignalRoot.Instance.AddSingleton(new Receiver());
 		new BubbleSignal(second.transform);
 		BubbleSignal signal = new BubbleSignal(first.transform.GetChild(0));
 
@@ -75,6 +75,6 @@ public class SignalsTest
 		signal.Dispatch(new Ping());
 
 		Assert.DoesNotContain("gone", s_heard);
-		Assert.DoesNotContain(gone.transform, SignalRoot.Instance.Roots);
+		Assert.DoesNotContain(gone.transform, RENROREX.Signals.SignalRoot.Instance.Roots);
 	}
 }

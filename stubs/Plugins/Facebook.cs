@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK (FB, FBResult, Facebook.HttpMethod), written for this project.
-// Nobody is signed in: Init completes, IsLoggedIn is false, a feed post is not made, and a Graph API
-// call answers "not signed in" through its callback on a later frame.
+// Nobody is signed in: Init completes, a login fails, IsLoggedIn is false, a feed post is not made,
+// and a Graph API call answers "not signed in" through its callback on a later frame.
 using UnityEngine;
 using Facebook;
 
@@ -30,6 +30,8 @@ public class FBResult
 
 public class FB
 {
+	public static bool IsInitialized { get; private set; }
+
 	public static bool IsLoggedIn
 	{
 		get { return false; }
@@ -38,7 +40,18 @@ public class FB
 	// The SDK is ready at once; no dialog ever hides the game, so onHideUnity is not called.
 	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
 	{
+		IsInitialized = true;
 		onInitComplete();
+	}
+
+	// Nobody can sign in here: the login ends on a later frame with an error.
+	public static void Login(string scope, FacebookDelegate callback)
+	{
+		LaterFrame.Run(() => callback(new FBResult(null, "Login failed")));
+	}
+
+	public static void Logout()
+	{
 	}
 
 	// Posting to the feed needs a signed-in user, so nothing is posted.
