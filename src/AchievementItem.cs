@@ -30,6 +30,10 @@ public class AchievementItem : MonoBehaviour
 	void Awake()
 	{
 		m_descriptionParameters = new TextMeshParameters(description);
+		// The row's touch area reports to the row itself.
+		tk2dUIItem item = GetComponent<tk2dUIItem>();
+		item.sendMessageTarget = gameObject;
+		item.SendMessageOnClickMethodName = "OnItemClicked";
 	}
 
 	public string AchievementID()

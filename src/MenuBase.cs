@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Base of every screen. Each screen sets ourState before base.Awake, which registers it with the
-/// UIController; the controller then shows and hides it by activating its object.
+/// UIController; the controller then shows it (its object and camera active) and hides it.
 /// </summary>
 public class MenuBase : MonoBehaviour
 {
@@ -37,11 +37,13 @@ public class MenuBase : MonoBehaviour
 	public virtual void ShowMenu()
 	{
 		gameObject.SetActive(true);
+		Camera.SetActive(true);
 	}
 
 	public virtual void HideMenu()
 	{
 		Disable();
+		gameObject.SetActive(false);
 	}
 
 	/// <summary>
@@ -51,9 +53,13 @@ public class MenuBase : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// Turns the screen's camera off. The screen stays active, as a screen that is only registered
+	/// (its Awake and Start still look up its children) and the world map while hidden do.
+	/// </summary>
 	public void Disable()
 	{
-		gameObject.SetActive(false);
+		Camera.SetActive(false);
 	}
 
 	public virtual bool OnItemClicked(tk2dUIItem menuItem)

@@ -9,6 +9,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dSprite : MonoBehaviour
 {
 	[SerializeField]
@@ -39,11 +40,13 @@ public class tk2dSprite : MonoBehaviour
 	}
 }
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dSlicedSprite : MonoBehaviour
 {
 }
 
 // A sprite drawn only inside ClipRect, in fractions of the sprite (0..1 on each side).
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dClippedSprite : MonoBehaviour
 {
 	[SerializeField]
@@ -128,7 +131,9 @@ public class tk2dSpriteAnimation
 	}
 }
 
-// Plays clips of its library on game time (Time.deltaTime), advancing each LateUpdate.
+// Plays clips of its library on game time (Time.deltaTime), advancing each LateUpdate. Its frames
+// are drawn by the renderer on its object.
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dSpriteAnimator : MonoBehaviour
 {
 	[SerializeField]

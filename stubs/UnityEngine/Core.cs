@@ -336,8 +336,9 @@ namespace UnityEngine
 	}
 
 	// Loads from the Resources folder beside the program: text assets from .json or .txt files,
-	// prefabs from .prefab files that name their components one type a line, and a blank asset of
-	// the asked kind for each placeholder file of art or sound.
+	// prefabs from .prefab files that name their components one type a line ("child/Type" for one on
+	// a child object; linked fields are filled as a scene's are), and a blank asset of the asked kind
+	// for each placeholder file of art or sound.
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> s_loaded = new Dictionary<string, Object>();
@@ -428,10 +429,17 @@ namespace UnityEngine
 					GameObject prefab = new GameObject(Path.GetFileNameWithoutExtension(file));
 					foreach (string line in File.ReadAllLines(file))
 					{
-						if (line.Trim().Length > 0)
+						string entry = line.Trim();
+						if (entry.Length > 0)
 						{
-							prefab.AddComponent(FindType(line.Trim()));
+							int slash = entry.LastIndexOf('/');
+							Child(prefab, slash < 0 ? "" : entry.Substring(0, slash)).AddComponent(FindType(entry.Substring(slash + 1)));
 						}
+					}
+					// As in a scene, the links a prefab was saved with are objects of their own.
+					foreach (Component c in prefab.GetComponentsInChildren<Component>(true))
+					{
+						World.FillSerializedFields(c);
 					}
 					return prefab;
 				}
@@ -445,6 +453,23 @@ namespace UnityEngine
 				return new Sprite();
 			}
 			return (Object)Activator.CreateInstance(kind);
+		}
+
+		// The object at a path of names under the prefab, made when missing.
+		static GameObject Child(GameObject prefab, string path)
+		{
+			Transform t = prefab.transform;
+			foreach (string name in path.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				Transform next = t.Find(name);
+				if (next == null)
+				{
+					next = new GameObject(name).transform;
+					next.SetParent(t, false);
+				}
+				t = next;
+			}
+			return t.gameObject;
 		}
 
 		static Type FindType(string name)
@@ -545,5 +570,17 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class)]
 	public class ExecuteInEditMode : Attribute
 	{
+	}
+
+	// A component that needs another on its object gets it added first, as in Unity.
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+	public class RequireComponent : Attribute
+	{
+		internal Type m_type;
+
+		public RequireComponent(Type type)
+		{
+			m_type = type;
+		}
 	}
 }

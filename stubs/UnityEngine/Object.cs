@@ -241,6 +241,13 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
+			foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				if (GetComponent(required.m_type) == null)
+				{
+					AddComponent(required.m_type);
+				}
+			}
 			Component c = (Component)Activator.CreateInstance(type);
 			c.m_gameObject = this;
 			m_components.Add(c);

@@ -430,7 +430,7 @@ namespace UnityEngine
 			return assembly == "UnityEngine" || assembly == "Plugins";
 		}
 
-		static void FillSerializedFields(Component c)
+		internal static void FillSerializedFields(Component c)
 		{
 			if (IsStubType(c.GetType()))
 			{
