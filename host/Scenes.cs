@@ -775,6 +775,56 @@ public static class Scenes
 		Obj("EndPoint", root.transform, new Vector3(120f, 1.6f, 0f));
 		Checkpoint(root.transform, 1, 60f, safezone.CheckpointType.Normal, 1);
 		Checkpoint(root.transform, 2, 120f, safezone.CheckpointType.Last, 0);
+		GameObject instructor = Obj("FlightInstructor", root.transform);
+		instructor.AddComponent<MeshRenderer>();
+		instructor.AddComponent<CurvySpline>();
+		instructor.AddComponent<SplinePathMeshBuilder>();
+		instructor.AddComponent<FlightInstructor>();
+		if (index == 1)
+		{
+			BuildStageElements(root.transform);
+		}
+	}
+
+	/// <summary>
+	/// The second stage's elements: a tutorial pop-up and arrow at the start, rain, blocks that move
+	/// between a start and an end trigger, a lift, a fan, a wind zone and a locked tile.
+	/// </summary>
+	static void BuildStageElements(Transform root)
+	{
+		TutorialPopUpTrigger tutorial = Trigger("TutorialPopUp", root, new Vector3(8f, 10f, 0f)).AddComponent<TutorialPopUpTrigger>();
+		tutorial.msgString = "TUTORIAL_LANDING";
+		TutorialArrowFade arrow = Trigger("TutorialArrow", root, new Vector3(12f, 10f, 0f)).AddComponent<TutorialArrowFade>();
+		arrow.arrowObj = Obj("arrow", arrow.transform);
+		arrow.arrowObj.AddComponent<MeshRenderer>();
+		GameObject rain = Trigger("Rain", root, new Vector3(45f, 10f, 0f));
+		rain.AddComponent<AudioSource>();
+		rain.AddComponent<RainSoundTrigget>();
+
+		MovingElementParent blocks = Obj("MovingBlocks", root, new Vector3(80f, 14f, 0f)).AddComponent<MovingElementParent>();
+		blocks.amplitude = new Vector3(0f, 4f, 0f);
+		blocks.Duration = 2f;
+		Box("block", blocks.transform, Vector3.zero, Vector2.one).AddComponent<MovableElement>();
+		Trigger("StartTrigger", root, new Vector3(70f, 10f, 0f)).AddComponent<StartTrigger>().targetObject = blocks.gameObject;
+		Trigger("EndTrigger", root, new Vector3(100f, 10f, 0f)).AddComponent<EndTrigger>().targetObject = blocks.gameObject;
+
+		MovingElement lift = Box("Lift", root, new Vector3(50f, 16f, 0f), Vector2.one).AddComponent<MovingElement>();
+		lift.endPoint = Obj("LiftEnd", root, new Vector3(50f, 20f, 0f));
+		lift.animationtime = 2f;
+		lift.looping = true;
+		RotatingElement fan = Box("Fan", root, new Vector3(85f, 18f, 0f), new Vector2(3f, 0.5f)).AddComponent<RotatingElement>();
+		fan.animationtime = 4f;
+		Wind wind = Trigger("Wind", root, new Vector3(90f, 10f, 0f)).AddComponent<Wind>();
+		wind.windDirection = 90f;
+		wind.windForce = 30f;
+		Box("LockedTile", root, new Vector3(105f, 0.5f, 0f), Vector2.one).AddComponent<LockTile>().tag = "LockTile";
+	}
+
+	static GameObject Trigger(string name, Transform parent, Vector3 position)
+	{
+		GameObject go = Box(name, parent, position, new Vector2(2f, 20f));
+		go.GetComponent<BoxCollider2D>().isTrigger = true;
+		return go;
 	}
 
 	static GameObject Box(string name, Transform parent, Vector3 position, Vector2 size)

@@ -19,4 +19,14 @@ public static class Fresh
 		Player.Reset();
 		return folder;
 	}
+
+	/// <summary>
+	/// A new player's game, started through the host's scenes up to the first screen of play.
+	/// </summary>
+	public static string Game()
+	{
+		string folder = World();
+		Scenes.Start();
+		return folder;
+	}
 }
