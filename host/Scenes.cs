@@ -574,6 +574,11 @@ public static class Scenes
 		{
 			Buttons(s, "buttonClose");
 			s.plane = Sprite<tk2dSprite>("plane", s.transform).gameObject;
+			s.scrollSpeed = 0.05f;
+			s.textScrollSpeed = 0.02f;
+			s.planeSpeed = 0.25f;
+			s.planeLeft = new Vector3(-12f, 0f, 0f);
+			s.planeRight = new Vector3(12f, 0f, 0f);
 			Obj("FadeQuad", null).AddComponent<MeshRenderer>();
 		});
 		AddScreen<ScreenNoMoreRetries>("ScreenNoMoreRetries", UIController.MenuState.NoMoreRetries, s =>

@@ -143,9 +143,10 @@ public class ScreenSettings : MenuBase, IChainListener
                 SetAudioButtonStates(true);
 			return true;
 			case "buttonReset":
-				// Clears every stored pref before resetting stats and unlocks; no confirmation is
-				// asked.
+				// Clears every stored pref but the settings version before resetting stats and
+				// unlocks; no confirmation is asked.
 				HPlayerPrefs.DeleteAll();
+				PlayerPrefs.SetInt("SETTINGS_VERSION", Settings.SETTINGS_VERSION);
 				Statistics.Instance().ResetAllStats();
 				StageManager.Instance.ResetUnlocks();
 			return true;

@@ -7,7 +7,7 @@ using StageSignal = RENROREX.Signals.BubbleSignal;
 /// </summary>
 public class Settings : MonoBehaviour {
     private const int SOFTLAUNCH_VERSION = 3;
-    private const int SETTINGS_VERSION = 8;
+    public const int SETTINGS_VERSION = 8;
     
     private bool _sfxEnabled;
     private bool _musicEnabled;

@@ -346,8 +346,14 @@ public class Statistics : MonoBehaviour, IChainListener
 		alltimeLongestFlight = 0.0f;
 		alltimeDistanceWithoutCrashing = 0.0f;
 		coinsCollected = 0;
+		checkpointsOpened = 0;
 		
-		stageRecords.Clear();
+		// Each stage keeps its record, emptied to what LoadStats reads for a stage never played, so
+		// the next stage start finds it.
+		foreach (string stage in new List<string>(stageRecords.Keys))
+		{
+			stageRecords[stage] = new StageRecord() { crashes = uint.MaxValue };
+		}
 	}
 	
 	private void ResetStats()
