@@ -146,12 +146,14 @@ public class SettingsTest
 		HPlayerPrefs.SetInt("PlayerDataCoinCount", 40);
 		HPlayerPrefs.SetInt("PlayerDataPowerUpCoun", 5);
 		HPlayerPrefs.SetInt("StageUnlock_Stage3", (int)Hangar.State.Unlocked);
+		HPlayerPrefs.SetInt("Stage_Stage2CheckpointsOpened", 2);
 		HPlayerPrefs.Save();
 		Scenes.Start();
 		OpenSettings();
 
 		Assert.True(Scenes.Click("buttonReset"));
 		Assert.Equal(Hangar.State.Locked, StageManager.Instance.GetStageHangar("Stage3").LevelState);
+		Assert.Equal(0, Statistics.Instance().CheckpointsOpened);
 		Assert.True(Scenes.Click("buttonMenuClose"));
 		Assert.True(Scenes.Click("buttonRestart"));
 		Assert.True(Scenes.Click("buttonResetYes"));
