@@ -101,12 +101,13 @@ public class Statistics : MonoBehaviour, IChainListener
 	
 	/// <summary>
 	/// Every counted session is written to prefs at once, before the rest of the stats are saved.
+	/// A session may be counted before LoadStats, so the count goes on from the saved one.
 	/// </summary>
 	public uint Sessions(bool add)
 	{
 		if( add )
 		{
-			sessionCount++;
+			sessionCount = (uint)HPlayerPrefs.GetInt("AlltimeSessions", (int)sessionCount) + 1;
 			HPlayerPrefs.SetInt("AlltimeSessions", (int)sessionCount);
 		}
 		

@@ -13,13 +13,14 @@ namespace RENROREX.Algorithm2D
     {
         public static bool Intersect(Vector2 origin, Vector2 dir, PolygonEdge2D edge, out Vector2 intersectPoint)
         {
-            // The far end is sent to infinity so the first segment acts as a ray from origin.
-            return Intersect(origin, origin + dir * float.PositiveInfinity, edge.A, edge.B, out intersectPoint);
+            // The segment form reads its first segment as a ray from origin, so one step along dir
+            // gives the direction.
+            return Intersect(origin, origin + dir, edge.A, edge.B, out intersectPoint);
         }
 
         public static bool Intersect(Vector2 origin, Vector2 dir, Line2D line, out Vector2 intersectPoint)
         {
-            return Intersect(origin, origin + dir * float.PositiveInfinity, line.A, line.B, out intersectPoint);
+            return Intersect(origin, origin + dir, line.A, line.B, out intersectPoint);
         }
 
         /// <summary>
@@ -52,8 +53,9 @@ namespace RENROREX.Algorithm2D
             // r is the position along p3-p4; for p3=(0,-1), p4=(0,1) and a ray from (-1,0) along
             // +X, r = 0.5.
             float r = (dx1*(y2 - y1) + dy1*(x1 - x2)) / (dx2*dy1 - dy2*dx1);
-            // s is the position along the first line measured in multiples of its direction.
-            float s = (x2 + dx2*r - x1) / dx1;
+            // s is the position along the first line measured in multiples of its direction, taken
+            // on its longer axis so that a vertical line does not divide by zero.
+            float s = Mathf.Abs(dx1) > Mathf.Abs(dy1) ? (x2 + dx2*r - x1) / dx1 : (y2 + dy2*r - y1) / dy1;
 
             if (s < 0 || r < 0 || r > 1)
             {
