@@ -55,7 +55,11 @@ public class SignalsTest
 		BubbleSignal signal = new BubbleSignal(first.transform.GetChild(0));
 
 		signal.Dispatch(new Ping());
-		Assert.Equal(new[] { "second", "first", "firstChild", "singleton" }, s_heard);
+		// The roots come in no promised order; each one's own listeners come down from it.
+		Assert.Equal(4, s_heard.Count);
+		Assert.Contains("second", s_heard);
+		Assert.True(s_heard.IndexOf("first") < s_heard.IndexOf("firstChild"));
+		Assert.Equal("singleton", s_heard[3]);
 
 		s_heard.Clear();
 		signal.Dispatch(new Ping(), true);

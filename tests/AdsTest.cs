@@ -1,0 +1,185 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class AdsTest
+{
+	/// <summary>
+	/// What the game prints (the stand-ins' events, the engine's movie and link) while it plays.
+	/// </summary>
+	static string Printed(Action play)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try
+		{
+			play();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return printed.ToString();
+	}
+
+	static int Count(string printed, string line)
+	{
+		return Regex.Matches(printed, "^" + Regex.Escape(line), RegexOptions.Multiline).Count;
+	}
+
+	/// <summary>
+	/// A player's first game, quit with saves that hold what the test needs; Scenes.Start then
+	/// launches it again.
+	/// </summary>
+	static void QuitWith(Action saves)
+	{
+		Fresh.Game();
+		Player.Quit();
+		saves();
+		PlayerPrefs.Save();
+	}
+
+	static void Place(float x, float y, float seconds)
+	{
+		GameObject plane = GameObject.Find("Cplane");
+		plane.transform.position = new Vector3(x, y, -5f);
+		plane.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+		Player.Run(seconds);
+	}
+
+	static void AdWatchesLeft(int day, int count)
+	{
+		HPlayerPrefs.SetInt("ios8rewards", day);
+		HPlayerPrefs.SetInt("ios8rewards_count", count);
+	}
+
+	[Fact]
+	public void AWatchedVideoGivesThePaidCheckpointForFree()
+	{
+		// None left from another day: the day's five come back.
+		QuitWith(() => AdWatchesLeft(DateTime.Now.DayOfYear % 365 + 1, 0));
+		Scenes.Start();
+		string printed = Printed(() =>
+		{
+			Place(60f, 1.5f, 3f);
+			Assert.True(Scenes.Click("buttonWatchAd"));
+			Assert.Equal(UIController.MenuState.IOS8Reward, UIController.Instance.CurrentState);
+			// The movie sends the app to the background until it ends.
+			Player.ApplicationPause(true);
+			Player.Frame();
+			Player.ApplicationPause(false);
+			Player.Frame();
+		});
+
+		Assert.Equal(4, HPlayerPrefs.GetInt("ios8rewards_count", 0));
+		Assert.Contains("PlayFullScreenMovie: reward_video.mp4", printed);
+		Assert.Equal(UIController.MenuState.Ingame, UIController.Instance.CurrentState);
+		Assert.True(GameObject.Find("Checkpoint2").GetComponent<safezone>().isBought);
+		Assert.Equal(1, PlayerData.Instance.CoinCount);
+		Assert.Contains("[boughtWithVideoAdds, true]", printed);
+		Assert.DoesNotContain("Error:", printed);
+	}
+
+	[Fact]
+	public void PastFiveWatchesADayTheOfferShowsTheNoVideoPopUp()
+	{
+		QuitWith(() => AdWatchesLeft(DateTime.Now.DayOfYear, 0));
+		Scenes.Start();
+		Place(60f, 1.5f, 3f);
+
+		Assert.True(Scenes.Click("buttonWatchAd"));
+
+		Assert.Equal(UIController.MenuState.PopUp, UIController.Instance.CurrentState);
+		Assert.Contains("No videos available", Scenes.Show());
+		Assert.False(GameObject.Find("Checkpoint2").GetComponent<safezone>().isBought);
+		Assert.Equal(0, HPlayerPrefs.GetInt("ios8rewards_count", 5));
+	}
+
+	[Fact]
+	public void AdCallsBeforeTheirStartThrowNothingAndThePauseScreenStartsThem()
+	{
+		Fresh.World();
+		Advertisement early = new Advertisement();
+		early.Show();
+		early.Hide();
+		early.ShowInterstitial();
+		early.ShowIngameNative();
+		early.HideIngameNative();
+		Assert.False(early.RewardAvailable || early.InterstitialReady || early.IsNativeAdReady || early.BrandingReadyAtLevelStart);
+
+		Fresh.Game();
+		ScreenPause pause = UnityEngine.Object.FindObjectOfType<ScreenPause>();
+		Assert.False(pause.adPositioning.enabled);
+		Assert.True(Scenes.Click("buttonPausing"));
+		Assert.Equal(UIController.MenuState.Pause, UIController.Instance.CurrentState);
+		Assert.False(Advertisement.Instance.IsNativeAdReady);
+	}
+
+	[Fact]
+	public void EachEventOfAPlayIsLoggedOnceToBothServices()
+	{
+		// The rating is due: two days since the first use and one significant event to go.
+		QuitWith(() =>
+		{
+			PlayerPrefs.SetString("AppiraterFirstUseDate", DateTime.Now.AddDays(-3).Ticks.ToString());
+			PlayerPrefs.SetInt("AppiraterSignificantEventCount", 23);
+		});
+		string printed = Printed(() =>
+		{
+			Scenes.Start();
+			// The shop and a link, from the pause screen, then back to the game.
+			foreach (string button in new string[] { "buttonPausing", "buttonStore", "buttonSettings", "textEula", "buttonMenuClose", "tapAgain", "tapAgain" })
+			{
+				Assert.True(Scenes.Click(button));
+			}
+			Place(20f, 5f, 0.2f);
+			Place(50f, 0.5f, 2f);
+			Scenes.Click("tapAgain");
+			Scenes.Click("tapAgain");
+			Player.Run(1f);
+			Place(30f, 5f, 0.2f);
+			Place(120f, 1.5f, 4f);
+		});
+
+		Assert.Contains("SkynestAnalytics: SessionStarted [Session_ID, 2]", printed);
+		Assert.Contains("Flurry: CoinsLost [Session_ID, 2], [coinCount, 1]", printed);
+		Assert.Contains("SkynestAnalytics: LinkClicked [Session_ID, 2], [Button, textEula]", printed);
+		Assert.Contains("Rate this app", printed);
+		foreach (string name in new string[] { "StageStarted", "ShopEntered", "LinkClicked", "CoinsLost", "CoinsEarned", "StageFinished", "AppratingRemindLater" })
+		{
+			Assert.Equal(1, Count(printed, "SkynestAnalytics: " + name + " "));
+			Assert.Equal(1, Count(printed, "Flurry: " + name + " "));
+		}
+		Assert.Equal(2, Count(printed, "Flurry: CoinCollected "));
+		Assert.Equal(3, Count(printed, "SkynestAnalytics: CheckpointReached "));
+		Assert.Equal(1, Count(printed, "SkynestAnalytics: PlaneCrashed "));
+		Assert.Equal(1, Count(printed, "Flurry: PlaneCrashes "));
+	}
+
+	[Fact]
+	public void ASessionIsCountedAtEachLaunchAndAfterOverTenSecondsAway()
+	{
+		string printed = Printed(() =>
+		{
+			Fresh.Game();
+			Player.ApplicationPause(true);
+			Player.Run(1f);
+			Player.ApplicationPause(false);
+			Player.ApplicationPause(true);
+			Player.Run(11f);
+			Player.ApplicationPause(false);
+			Player.Quit();
+		});
+		Assert.Equal(2, Count(printed, "SkynestAnalytics: SessionStarted "));
+		Assert.Contains("SessionStarted [Session_ID, 2]", printed);
+		Assert.Equal(1, Count(printed, "SkynestAnalytics: InventoryBalance "));
+
+		// The next launch goes on counting; the balance went out today already.
+		printed = Printed(() => Scenes.Start());
+		Assert.Contains("SessionStarted [Session_ID, 3]", printed);
+		Assert.DoesNotContain("InventoryBalance", printed);
+	}
+}
