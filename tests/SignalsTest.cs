@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using RENROREX.Signals;
 using UnityEngine;
 using Xunit;
@@ -56,9 +55,11 @@ public class SignalsTest
 		BubbleSignal signal = new BubbleSignal(first.transform.GetChild(0));
 
 		signal.Dispatch(new Ping());
-		Assert.Equal(new[] { "first", "firstChild", "second" }, s_heard.GetRange(0, 3).OrderBy(n => n));
-		Assert.Equal("singleton", s_heard[3]);
+		// The roots come in no promised order; each one's own listeners come down from it.
 		Assert.Equal(4, s_heard.Count);
+		Assert.Contains("second", s_heard);
+		Assert.True(s_heard.IndexOf("first") < s_heard.IndexOf("firstChild"));
+		Assert.Equal("singleton", s_heard[3]);
 
 		s_heard.Clear();
 		signal.Dispatch(new Ping(), true);
