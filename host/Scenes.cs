@@ -346,6 +346,10 @@ public static class Scenes
 		menuButtons.buttonLoad = Button("buttonLoad", buttons.transform);
 		menuButtons.buttonSettings = Button("buttonSettings", buttons.transform);
 		menuButtons.buttonStats = Button("buttonStats", buttons.transform);
+		// The badge of achievements whose reward waits on the stats screen.
+		GameObject badge = Obj("notify", menuButtons.buttonStats.transform);
+		badge.AddComponent<SpriteRenderer>();
+		badge.AddComponent<Notify>().type = Notify.NotifyType.MenuAchievementReady;
 		menuButtons.buttonShop = Button("buttonStore", buttons.transform);
 		foreach (tk2dUIItem item in buttons.GetComponentsInChildren<tk2dUIItem>(true))
 		{
@@ -383,7 +387,7 @@ public static class Scenes
 		coins.textTotalCoins = Number("textTotalCoins", coins.transform, 4);
 		coins.textTotalBolts = Number("textTotalBolts", coins.transform, 4);
 		coins.upcomingCoins = Sprite<tk2dSpriteAnimator>("upcomingCoins", coins.transform).gameObject;
-		coins.textChangedCoins = Number("textChangedCoins", coins.transform, 4).gameObject;
+		coins.textChangedCoins = Text("textChangedCoins", coins.transform).gameObject;
 
 		GameObject plane = Obj("Cplane", root.transform, new Vector3(0f, 50f, -5f));
 		ui.PlaneObj = plane;

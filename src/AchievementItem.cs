@@ -17,8 +17,9 @@ public class AchievementItem : MonoBehaviour
 	public TextMesh reward;
 
 	/// <summary>
-	/// Set only on the first row of a group, by AchievementManager.
+	/// Set only on the first row of a group, by AchievementManager; the prefab has none.
 	/// </summary>
+	[System.NonSerialized]
 	public TextMesh groupStatus;
 
 	public TextMeshLocale groupStatusLocale;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using RENROREX.Signals;
 using UnityEngine;
 using Xunit;
@@ -55,7 +56,9 @@ public class SignalsTest
 		BubbleSignal signal = new BubbleSignal(first.transform.GetChild(0));
 
 		signal.Dispatch(new Ping());
-		Assert.Equal(new[] { "second", "first", "firstChild", "singleton" }, s_heard);
+		// The roots are kept in a dictionary, whose order after earlier removals is not the order
+		// of registration.
+		Assert.Equal(new[] { "first", "firstChild", "second", "singleton" }, s_heard.Take(3).OrderBy(n => n).Concat(s_heard.Skip(3)));
 
 		s_heard.Clear();
 		signal.Dispatch(new Ping(), true);

@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using RENROREX.Achievements;
+using UnityEngine;
+using Xunit;
+
+public class StatsTest
+{
+	[Fact]
+	public void TheStatsScreenShowsTheTotalsStarsAndEveryAchievementAndClosesToTheMainMenu()
+	{
+		Returning(new Dictionary<string, float> { { "AlltimeDistance", 1234f }, { "AlltimeCrashes", 7f }, { "Stage_Stage1Distance", 150f }, { "Stage_Stage1Crashes", 0f } });
+		Scenes.Click("buttonPausing");
+
+		Assert.True(Scenes.Click("buttonStats"));
+		Assert.Equal(UIController.MenuState.Stats, UIController.Instance.CurrentState);
+		List<string> texts = Scenes.CurrentScreen().GetComponentsInChildren<TextMesh>().Select(t => t.text).Where(t => t.Length > 0).ToList();
+		Assert.Single(texts, "Distance flown: 1234 m");
+		Assert.Single(texts, "Crashes: 7");
+		Assert.Single(texts, "Stars collected: 3");
+		Assert.Single(texts, "Social");
+		AchievementItem[] items = Scenes.CurrentScreen().GetComponentsInChildren<AchievementItem>();
+		Assert.Equal(22, items.Length);
+		Assert.Equal("1234/10000", Row("Fly2000meters").progress.text);
+		Assert.Equal("3/35", Row("Collect20Stars").progress.text);
+		Assert.Equal("1", Row("Crash1000times").reward.text);
+		Assert.Equal("5", Row("LogIntoFacebook").reward.text);
+
+		Assert.True(Scenes.Click("buttonClose"));
+		Assert.Equal(UIController.MenuState.Mainmenu, UIController.Instance.CurrentState);
+	}
+
+	[Fact]
+	public void AnAchievementCompletesOnceWithTrophyAndBadgeAndItsRewardIsCollectedFromTheStatsScreen()
+	{
+		Returning(new Dictionary<string, float> { { "AlltimeFlightTime", 3599f } });
+		Achievement hour = AchievementManager.Instance.Achievements["Play1Hour"];
+		Scenes.Touch(true);
+		for (int i = 0; i < 120 && !hour.Achieved; i++)
+		{
+			Player.Frame();
+		}
+
+		Assert.True(hour.Achieved);
+		Assert.True(GameObject.Find("trophy").GetComponent<tk2dUISpriteAnimator>().Playing);
+		Assert.True(GameObject.Find("AchievementNotification").audio.isPlaying);
+		Assert.Equal(1, HPlayerPrefs.GetInt("ArchieventsPlay1HourAchieved", 0));
+		Player.Run(1);
+		Scenes.Touch(false);
+		Scenes.Click("buttonPausing");
+		Assert.True(Badge().enabled);
+		Scenes.Click("buttonStats");
+		int coins = PlayerData.Instance.CoinCount;
+
+		Touch(Row("Play1Hour"));
+		Assert.Equal(coins + 1, PlayerData.Instance.CoinCount);
+		Assert.False(Badge().enabled);
+		Assert.Equal(1, HPlayerPrefs.GetInt("ArchieventsPlay1HourRewardCollected", 0));
+		Touch(Row("Play1Hour"));
+		Assert.Equal(coins + 1, PlayerData.Instance.CoinCount);
+	}
+
+	[Fact]
+	public void LeaderboardsOpenFromTheStageEndAndTheMapAndTheServerRanksTheFinishedStage()
+	{
+		Fresh.Game();
+		GameObject plane = GameObject.Find("Cplane");
+		Scenes.Touch(true);
+		Player.Run(1);
+		Scenes.Touch(false);
+		plane.transform.position = new Vector3(118f, 3f, plane.transform.position.z);
+		plane.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+		Player.Run(6);
+		Assert.Equal(UIController.MenuState.StageEnd, UIController.Instance.CurrentState);
+
+		Assert.True(Scenes.Click("buttonLeaderboards"));
+		ScreenLeaderboards boards = (ScreenLeaderboards)Scenes.CurrentScreen();
+		Assert.Equal("Stage1", boards.CurrentStage);
+		Assert.True(boards.noFacebookProfile.activeSelf);
+		Assert.True(Scenes.Click("box_alphabg"));
+		Assert.Equal(UIController.MenuState.StageEnd, UIController.Instance.CurrentState);
+		bool fetching;
+		Assert.Null(Leaderboards.Instance.GetScores("Stage1", Leaderboards.BoardType.Friends, out fetching));
+		Player.Frame();
+		Player.Frame();
+		Leaderboards.LeaderboardScore own = Leaderboards.Instance.GetScores("Stage1", Leaderboards.BoardType.Friends, out fetching).Single();
+		Assert.Equal(new Leaderboards.LeaderboardScore(own.Score, "You", 1, true), own);
+		Assert.InRange(own.Score, 1f, Statistics.Instance().GetStageRecord("Stage1").distance + 0.01f);
+
+		Scenes.Click("buttonNextLevel");
+		Player.Run(1);
+		Player.Reachability = NetworkReachability.NotReachable;
+		Assert.True(Scenes.Click("buttonAvatar"));
+		Assert.Equal("WorldMap", boards.CurrentStage);
+		Assert.True(boards.noNetworkConnection.activeSelf);
+		Assert.True(Scenes.Click("box_alphabg"));
+		Assert.Equal(UIController.MenuState.WorldMap, UIController.Instance.CurrentState);
+		Player.Run(3);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<SocialAvatar>());
+	}
+
+	[Fact]
+	public void NobodySignsInSoTheScreensStayDisconnectedAndInvitesAndPostsFail()
+	{
+		string output = Logged(() =>
+		{
+			Fresh.Game();
+			Scenes.Click("buttonPausing");
+			Scenes.Click("buttonSettings");
+			Assert.True(Scenes.Click("buttonConnectFacebook"));
+			Assert.True(Scenes.Click("buttonConnectGoogle"));
+			Player.Run(1);
+			Assert.Equal(new[] { "buttonConnectFacebook", "buttonConnectGoogle" }, Shown("buttonConnectFacebook", "buttonDisconnectFacebook", "buttonConnectGoogle", "buttonDisconnectGoogle"));
+
+			Scenes.Click("buttonLoad");
+			Assert.True(Scenes.Click("buttonInviteFB"));
+			Player.Frame();
+			Assert.Equal(UIController.MenuState.PopUp, UIController.Instance.CurrentState);
+			Assert.Equal("Sending the invitation failed. Please try again later.", ((ScreenPopUp)Scenes.CurrentScreen()).description.text.Replace("\n", " "));
+			Scenes.Click("buttonClose");
+			Scenes.Click("buttonAvatar");
+			Assert.True(Scenes.Click("buttonConnectFB"));
+			Player.Run(1);
+			Assert.True(((ScreenLeaderboards)Scenes.CurrentScreen()).noFacebookProfile.activeSelf);
+
+			Scenes.Click("box_alphabg");
+			Scenes.Click("buttonStats");
+			Assert.True(Scenes.Click("buttonGCPlay"));
+			Assert.True(Scenes.Click("buttonHighscoresGCPlay"));
+			Assert.Equal(UIController.MenuState.Stats, UIController.Instance.CurrentState);
+			Assert.False(Social.localUser.authenticated);
+
+			Assert.True(SocialFriends.Instance.IsAvailable);
+			SocialSharing.Instance.ShareFacebook("Flying");
+			SocialSharing.Instance.TakeScreenshot("Flying");
+			Player.Run(1);
+		});
+		Assert.DoesNotContain("Error:", output);
+	}
+
+	// A player who has played before: saved settings of this version and the given totals.
+	static void Returning(Dictionary<string, float> saved)
+	{
+		Fresh.World();
+		PlayerPrefs.SetInt("SETTINGS_VERSION", 8);
+		foreach (KeyValuePair<string, float> value in saved)
+		{
+			if (value.Key.EndsWith("Crashes"))
+			{
+				HPlayerPrefs.SetInt(value.Key, (int)value.Value);
+			}
+			else
+			{
+				HPlayerPrefs.SetFloat(value.Key, value.Value);
+			}
+		}
+		HPlayerPrefs.Save();
+		Scenes.Start();
+	}
+
+	static AchievementItem Row(string name)
+	{
+		return Scenes.CurrentScreen().GetComponentsInChildren<AchievementItem>().Single(i => i.AchievementID() == name);
+	}
+
+	static void Touch(AchievementItem row)
+	{
+		row.GetComponent<tk2dUIItem>().SimulateClick();
+		Player.Frame();
+	}
+
+	static SpriteRenderer Badge()
+	{
+		return GameObject.Find("notify").GetComponent<SpriteRenderer>();
+	}
+
+	static string[] Shown(params string[] names)
+	{
+		return names.Where(n => GameObject.Find(n) != null && GameObject.Find(n).activeInHierarchy).ToArray();
+	}
+
+	static string Logged(Action play)
+	{
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			play();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+}
