@@ -23,6 +23,7 @@ public class StatsTest
 		Assert.Single(texts, "Social");
 		AchievementItem[] items = Scenes.CurrentScreen().GetComponentsInChildren<AchievementItem>();
 		Assert.Equal(22, items.Length);
+		Assert.Equal(8, items.Count(i => i.groupStatus != null));
 		Assert.Equal("1234/10000", Row("Fly2000meters").progress.text);
 		Assert.Equal("3/35", Row("Collect20Stars").progress.text);
 		Assert.Equal("1", Row("Crash1000times").reward.text);
@@ -140,21 +141,53 @@ public class StatsTest
 		Assert.DoesNotContain("Error:", output);
 	}
 
-	// A player who has played before: saved settings of this version and the given totals.
+	[Fact]
+	public void SavedAchievementsLoadWithoutNotifyingAgainAndTheTrophyIsSilentWithSoundOff()
+	{
+		Returning(new Dictionary<string, float> { { "ArchieventsFly2000metersAchieved", 1f }, { "ArchieventsFly2000metersRewardCollected", 1f }, { "AlltimeDistance", 10001f }, { "AlltimeFlightTime", 3599f }, { "SettingSfxEnabled", 0f } });
+		Achievement distance = AchievementManager.Instance.Achievements["Fly2000meters"];
+		Assert.True(distance.Achieved && distance.RewardCollected);
+		Assert.False(NotifyManager.Instance().ShowNotification(Notify.NotifyType.MenuAchievementReady));
+
+		Scenes.Touch(true);
+		Player.Run(2);
+		Assert.True(AchievementManager.Instance.Achievements["Play1Hour"].Achieved);
+		Assert.NotNull(GameObject.Find("trophy").GetComponent<tk2dUISpriteAnimator>().CurrentClip);
+		Assert.False(GameObject.Find("AchievementNotification").audio.isPlaying);
+	}
+
+	[Fact]
+	public void AFetchedBoardIsKeptForAMinuteAndAFailedFetchKeepsNothing()
+	{
+		Fresh.World();
+		Leaderboards boards = new GameObject("ROOT").AddComponent<Leaderboards>();
+		SkynestLeaderboard.SubmitScore(new SkynestGameScore(SocialLeaderboard.MAP_LEADERBOARD_NAME) { Points = 3 }, () => { }, e => { });
+		Player.Reachability = NetworkReachability.NotReachable;
+		bool fetching;
+		Assert.Null(boards.GetScores("WorldMap", Leaderboards.BoardType.Friends, out fetching));
+		Player.Run(0.1f);
+		Assert.False(boards.CurrentlyFetching || boards.IsScoresAvailable("WorldMap", Leaderboards.BoardType.Friends));
+
+		Player.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		Assert.Null(boards.GetScores("WorldMap", Leaderboards.BoardType.Friends, out fetching));
+		Assert.True(fetching);
+		Player.Run(0.1f);
+		Assert.Equal(new Leaderboards.LeaderboardScore(3f, "You", 1, true), boards.GetScores("WorldMap", Leaderboards.BoardType.Friends, out fetching).Single());
+		Player.Run(59f);
+		Assert.NotNull(boards.GetScores("WorldMap", Leaderboards.BoardType.Friends, out fetching));
+		Player.Run(1f);
+		Assert.Null(boards.GetScores("WorldMap", Leaderboards.BoardType.Friends, out fetching));
+	}
+
+	// A player who has played before: saved settings of this version and the given values (saved
+	// numbers are texts, so whole ones read as ints too).
 	static void Returning(Dictionary<string, float> saved)
 	{
 		Fresh.World();
 		PlayerPrefs.SetInt("SETTINGS_VERSION", 8);
 		foreach (KeyValuePair<string, float> value in saved)
 		{
-			if (value.Key.EndsWith("Crashes"))
-			{
-				HPlayerPrefs.SetInt(value.Key, (int)value.Value);
-			}
-			else
-			{
-				HPlayerPrefs.SetFloat(value.Key, value.Value);
-			}
+			HPlayerPrefs.SetFloat(value.Key, value.Value);
 		}
 		HPlayerPrefs.Save();
 		Scenes.Start();
