@@ -319,6 +319,7 @@ public static class Scenes
 		root.AddComponent<StageManager>();
 		Statistics statistics = root.AddComponent<Statistics>();
 		root.AddComponent<PlayerData>();
+		root.AddComponent<Coins>();
 		PowerUpManager powerUps = root.AddComponent<PowerUpManager>();
 		powerUps.PowerUpDatas = new List<PowerUpData>();
 		foreach (PowerUpType type in Enum.GetValues(typeof(PowerUpType)))
@@ -380,10 +381,11 @@ public static class Scenes
 		notification.AddComponent<AchievementNotification>().trophy = Sprite<tk2dUISpriteAnimator>("trophy", notification.transform);
 
 		CoinsUI coins = Obj("CoinsUI", root.transform).AddComponent<CoinsUI>();
+		coins.gameObject.AddComponent<AudioSource>();
 		coins.textTotalCoins = Number("textTotalCoins", coins.transform, 4);
 		coins.textTotalBolts = Number("textTotalBolts", coins.transform, 4);
 		coins.upcomingCoins = Sprite<tk2dSpriteAnimator>("upcomingCoins", coins.transform).gameObject;
-		coins.textChangedCoins = Number("textChangedCoins", coins.transform, 4).gameObject;
+		coins.textChangedCoins = Text("textChangedCoins", coins.transform).gameObject;
 
 		GameObject plane = Obj("Cplane", root.transform, new Vector3(0f, 50f, -5f));
 		ui.PlaneObj = plane;
@@ -421,7 +423,8 @@ public static class Scenes
 		yes.gameObject.AddComponent<tk2dUISoundItem>();
 		tk2dUIItem ad = Button("buttonWatchAd", go.transform);
 		shop._addButton = Icon(ad);
-		foreach (tk2dUIItem item in new tk2dUIItem[] { yes, ad, Button("buttonNo", go.transform), Button("IngameShopBrandedBtn", go.transform) })
+		shop._shopBranding = Obj("shopBranding", go.transform);
+		foreach (tk2dUIItem item in new tk2dUIItem[] { yes, ad, Button("buttonNo", go.transform), Button("IngameShopBrandedBtn", shop._shopBranding.transform) })
 		{
 			Route(item, go);
 		}

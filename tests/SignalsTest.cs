@@ -55,7 +55,11 @@ public class SignalsTest
 		BubbleSignal signal = new BubbleSignal(first.transform.GetChild(0));
 
 		signal.Dispatch(new Ping());
-		Assert.Equal(new[] { "second", "first", "firstChild", "singleton" }, s_heard);
+		// The roots are a dictionary's keys, whose order is not kept once roots have come and gone.
+		Assert.Equal(4, s_heard.Count);
+		Assert.Contains("second", s_heard);
+		Assert.Equal("firstChild", s_heard[s_heard.IndexOf("first") + 1]);
+		Assert.Equal("singleton", s_heard[3]);
 
 		s_heard.Clear();
 		signal.Dispatch(new Ping(), true);

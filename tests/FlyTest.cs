@@ -1,0 +1,228 @@
+using UnityEngine;
+using Xunit;
+
+public class FlyTest
+{
+	static GameObject Plane()
+	{
+		return GameObject.Find("Cplane");
+	}
+
+	static safezone Checkpoint(int number)
+	{
+		return GameObject.Find("Checkpoint" + number).GetComponent<safezone>();
+	}
+
+	static Vector3 StartPos(int number)
+	{
+		return Checkpoint(number).transform.FindChild("StartPos").position;
+	}
+
+	/// <summary>
+	/// Puts the plane at rest at (x, y) and lets it fly (or fall) for the given time.
+	/// </summary>
+	static void Drop(float x, float y, float seconds)
+	{
+		Plane().transform.position = new Vector3(x, y, -5f);
+		Plane().rigidbody2D.velocity = Vector2.zero;
+		Player.Run(seconds);
+	}
+
+	static void AssertAt(Vector3 expected)
+	{
+		Assert.Equal(expected.x, Plane().transform.position.x, 1);
+		Assert.Equal(expected.y, Plane().transform.position.y, 1);
+	}
+
+	static string Text(string name)
+	{
+		return GameObject.Find(name).GetComponent<TextMesh>().text;
+	}
+
+	[Fact]
+	public void HoldingRunsTheMotorAndReleasingGlidesLeavingATrail()
+	{
+		Fresh.Game();
+
+		Scenes.Touch(true);
+		Player.Run(1f);
+		Assert.True(Plane().rigidbody2D.velocity.x > 10f && Plane().rigidbody2D.velocity.y > 0f);
+		Assert.Equal(Utils.DistanceFormat(Statistics.Instance().TotalDistance), Text("currentFlightDistanceText"));
+		Assert.True(Statistics.Instance().TotalDistance > 10f);
+		Assert.Contains(Object.FindObjectsOfType<PixelFader>(), p => p.renderer.enabled && p.transform.position.x > 5f);
+
+		Scenes.Touch(false);
+		Player.Run(0.5f);
+		Assert.True(Plane().rigidbody2D.velocity.y < 0f);
+		Assert.Equal(UIController.MenuState.Ingame, UIController.Instance.CurrentState);
+	}
+
+	[Fact]
+	public void ACrashShowsTheCrashScreenAndTwoTapsOrRetryRestartFromTheCheckpoint()
+	{
+		Fresh.Game();
+		Drop(30f, 3f, 1f);
+
+		Assert.Equal(UIController.MenuState.Crash, UIController.Instance.CurrentState);
+		Assert.True(Plane().rigidbody2D.isKinematic);
+		Assert.Equal("Ground", GameObject.Find("AirplaneCrashed(Clone)").transform.parent.name);
+		Assert.Equal(Utils.DistanceFormat(Statistics.Instance().TotalDistance), Text("distanceText"));
+		Assert.Equal("1", Text("crashesText"));
+
+		Scenes.Click("tapAgain");
+		Assert.Equal(UIController.MenuState.Crash, UIController.Instance.CurrentState);
+		Scenes.Click("tapAgain");
+		Assert.Equal(UIController.MenuState.Ingame, UIController.Instance.CurrentState);
+		AssertAt(StartPos(1));
+
+		Drop(30f, 3f, 1f);
+		Assert.True(Scenes.Click("buttonRetry"));
+		Assert.Equal(UIController.MenuState.Ingame, UIController.Instance.CurrentState);
+		AssertAt(StartPos(1));
+	}
+
+	[Fact]
+	public void ACrashGivesTheUpcomingCoinsBackToTheStage()
+	{
+		Fresh.Game();
+		Drop(20f, 5f, 0.1f);
+		GameObject coin = GameObject.Find("CollectableCoin0");
+		Assert.False(coin.renderer.enabled);
+		Assert.Equal(1, PlayerData.Instance.UpcomingCoinCount);
+
+		Player.Run(2f);
+
+		Assert.Equal(UIController.MenuState.Crash, UIController.Instance.CurrentState);
+		Assert.Equal(0, PlayerData.Instance.UpcomingCoinCount);
+		Assert.Equal(1, PlayerData.Instance.CoinCount);
+		Assert.True(coin.renderer.enabled);
+		Assert.False(coin.GetComponent<Collectables>().IsCollected);
+		Assert.True(coin.collider2D.enabled);
+	}
+
+	[Fact]
+	public void LandingBanksTheCoinsAndABoughtCheckpointIsWhereTheNextRunResumes()
+	{
+		Fresh.Game();
+		Player.Run(1f);
+		Drop(20f, 5f, 0.1f);
+		Drop(60f, 3f, 2f);
+
+		Assert.Equal(2, PlayerData.Instance.CoinCount);
+		Assert.Equal(2, HPlayerPrefs.GetInt("PlayerDataCoinCount", 0));
+		Assert.Equal("+1", Text("textChangedCoins"));
+		Assert.True(Checkpoint(2).isBuyMenuOpened);
+		Assert.DoesNotContain("IngameShopBrandedBtn", Scenes.Buttons());
+		Assert.True(Scenes.Click("buttonYes"));
+		Assert.True(Checkpoint(2).isBought);
+		Assert.Equal(1, PlayerData.Instance.CoinCount);
+		Assert.Equal(1, HPlayerPrefs.GetInt("SaveCheckpoint", 0));
+
+		Drop(30f, 3f, 1f);
+		Scenes.Click("buttonRetry");
+		AssertAt(StartPos(2));
+		Assert.Equal(1u, Statistics.Instance().Crashes);
+
+		Scenes.Start();
+		Assert.Equal(UIController.MenuState.Ingame, UIController.Instance.CurrentState);
+		AssertAt(StartPos(2));
+		Assert.True(GameObject.Find("CollectableCoin0").GetComponent<Collectables>().IsCollected);
+		Assert.Equal(1, Statistics.Instance().GetStageRecord("Stage1").coinsCollected);
+	}
+
+	[Fact]
+	public void ShortOfCoinsThePaidCheckpointOpensTheShopPopUp()
+	{
+		Fresh.Game();
+		HPlayerPrefs.SetInt("PlayerDataCoinCount", 0);
+		StageManager.Instance.LoadStage("Stage1");
+		Player.Run(4f);
+		Drop(60f, 3f, 2f);
+
+		Assert.Equal(0, PlayerData.Instance.CoinCount);
+		Assert.True(Scenes.Click("buttonYes"));
+
+		Assert.Equal(UIController.MenuState.PopupShopIngame, UIController.Instance.CurrentState);
+		Assert.False(Checkpoint(2).isBought);
+		Assert.Equal(0, HPlayerPrefs.GetInt("SaveCheckpoint", 0));
+	}
+
+	[Fact]
+	public void ALandingGivesTheCheckpointStartOnlyWhenFreeOrBought()
+	{
+		Fresh.Game();
+		FlyController fly = Plane().GetComponent<FlyController>();
+		Assert.Equal(StartPos(1), Checkpoint(1).CheckpointReached());
+		Assert.Equal(StartPos(3), Checkpoint(3).CheckpointReached());
+
+		Player.Run(1f);
+		Drop(60f, 3f, 2f);
+		Assert.Equal(Checkpoint(2), fly.GetLastLandedCheckpoint());
+		Assert.Equal(Vector3.zero, Checkpoint(2).CheckpointReached());
+		Assert.Equal(StartPos(1).x, fly.checkpointStartPos.x);
+
+		Checkpoint(2).BuyCheckpoint(false);
+		Assert.Equal(Vector3.zero, Checkpoint(2).CheckpointReached());
+		Checkpoint(2).BuyCheckpoint(true);
+		Assert.Equal(StartPos(2), Checkpoint(2).CheckpointReached());
+	}
+
+	[Fact]
+	public void TheLastCheckpointFinishesTheStageWithItsRecordsAndUnlocksTheNext()
+	{
+		Fresh.Game();
+		Player.Run(1f);
+		Drop(120f, 3f, 2f);
+
+		Assert.Equal(UIController.MenuState.StageEnd, UIController.Instance.CurrentState);
+		float distance = Statistics.Instance().TotalDistance;
+		Assert.Equal(distance, Statistics.Instance().GetStageRecord("Stage1").distance);
+		Assert.Equal(0u, Statistics.Instance().GetStageRecord("Stage1").crashes);
+		Assert.Equal(3, Statistics.Instance().GetStarCount("Stage1"));
+		Assert.Equal(Hangar.State.Unlocked, StageManager.Instance.GetStageHangar("Stage2").LevelState);
+		Assert.False(HPlayerPrefs.HasKey("SaveCheckpoint"));
+		Assert.Equal("1. Take-off", Text("textStageName"));
+		Assert.Equal("0/3", Text("textCoins"));
+		Assert.True(GameObject.Find("recordBoxDistance").renderer.enabled);
+		Player.Run(5f);
+		Assert.Equal(14, GameObject.Find("animStar3").GetComponent<tk2dSpriteAnimator>().CurrentFrame);
+
+		Assert.True(Scenes.Click("buttonRestart"));
+		Assert.Equal(UIController.MenuState.Ingame, UIController.Instance.CurrentState);
+		AssertAt(StartPos(1));
+		// A longer second run: the record keeps the shorter distance.
+		Player.Run(1f);
+		Drop(200f, 30f, 0.1f);
+		Drop(120f, 3f, 2f);
+		Assert.Equal(UIController.MenuState.StageEnd, UIController.Instance.CurrentState);
+		Assert.Equal(distance, Statistics.Instance().GetStageRecord("Stage1").distance);
+		Assert.False(GameObject.Find("recordBoxDistance").renderer.enabled);
+
+		Assert.True(Scenes.Click("buttonNextLevel"));
+		Assert.Equal(UIController.MenuState.WorldMap, UIController.Instance.CurrentState);
+
+		// A finished stage is not resumed: the next run starts on the world map.
+		Scenes.Start();
+		Assert.Equal(UIController.MenuState.WorldMap, UIController.Instance.CurrentState);
+	}
+
+	[Fact]
+	public void ATreasureStageShowsTheWheelAndTwoTouchesCollectIt()
+	{
+		Fresh.Game();
+		StageManager.Instance.UnlockStage("Stage2");
+		StageManager.Instance.LoadStage("Stage2");
+		Player.Run(4f);
+		Drop(120f, 3f, 2f);
+
+		Assert.Equal(UIController.MenuState.WheelOfFortune, UIController.Instance.CurrentState);
+		Assert.True(Scenes.Click("buttonOpen"));
+		Assert.False(Scenes.Click("buttonOkay"));
+		Player.Run(1.1f);
+		Assert.True(Scenes.Click("buttonOkay"));
+
+		Assert.Equal(UIController.MenuState.StageEnd, UIController.Instance.CurrentState);
+		Assert.Equal(1 + 5, PlayerData.Instance.CoinCount);
+		Assert.Equal(2, PlayerData.Instance.PowerUpCount);
+	}
+}
