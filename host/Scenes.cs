@@ -383,7 +383,7 @@ public static class Scenes
 		coins.textTotalCoins = Number("textTotalCoins", coins.transform, 4);
 		coins.textTotalBolts = Number("textTotalBolts", coins.transform, 4);
 		coins.upcomingCoins = Sprite<tk2dSpriteAnimator>("upcomingCoins", coins.transform).gameObject;
-		coins.textChangedCoins = Number("textChangedCoins", coins.transform, 4).gameObject;
+		coins.textChangedCoins = Text("textChangedCoins", coins.transform).gameObject;
 
 		GameObject plane = Obj("Cplane", root.transform, new Vector3(0f, 50f, -5f));
 		ui.PlaneObj = plane;
@@ -494,6 +494,7 @@ public static class Scenes
 			s.skipStage = b[0].gameObject;
 			s.starButton = b[1].gameObject;
 			s.playButton = b[2];
+			s.levelProgressEnd = Obj("levelProgressEnd", s.transform, new Vector3(10f, 0f, 0f));
 		});
 		AddScreen<ScreenStats>("ScreenStats", UIController.MenuState.Stats, s =>
 		{
@@ -636,7 +637,11 @@ public static class Scenes
 		UIPowerUpLevel level = go.AddComponent<UIPowerUpLevel>();
 		level.type = type;
 		level.button = Icon(item);
-		level.lvlSprites = new Sprite[0];
+		level.lvlSprites = new Sprite[PowerUpManager.MAX_LEVEL + 1];
+		for (int i = 0; i < level.lvlSprites.Length; i++)
+		{
+			level.lvlSprites[i] = new Sprite();
+		}
 	}
 
 	static tk2dUIScrollableArea ScrollArea(string name, Transform parent)

@@ -485,6 +485,7 @@ public class FlyController : MonoBehaviour, IChainListener {
             new Vector3(checkpointStartPos.x, checkpointStartPos.y, -5.0f);
 
         transform.rotation = new Quaternion(0, 0, 0, 0);
+        rigidbody2D.velocity = Vector2.zero;
         rigidbody2D.isKinematic = true;
 
         mainCamera.transform.position = 

@@ -150,7 +150,7 @@ public class PowerUpManager : MonoBehaviour, IChainListener {
 				_signal.Dispatch( new ConsumePowerUp( msg.Type ) );
 			}
         }
-		else if (message is CheckpointOpened || message is StageReset || message is NewStageLoaded || message is StageFinished) {
+		else if (message is CheckpointBought || message is StageReset || message is NewStageLoaded || message is StageFinished) {
 
             // Any stage boundary or checkpoint clears all boosts, and CheckPowerUps then drops
             // their levels to 0.

@@ -76,16 +76,15 @@ public class ScreenPowerUps : MenuBase
                 OpenHelp();
 	            return true;
             case "buttonPause":
+                Controller.PopState();
                 // pausing from crash mode,
                 // continue retry from checkpoint
-                if (Controller.GetPreviousState() == UIController.MenuState.Crash)
+                if (Controller.GetCurrentState() == UIController.MenuState.Crash)
                 {
-                    Controller.PopState();
                     Controller.RetryFromCheckpoint();
                 }
                 else
                 {
-                    Controller.PopState();
                     Controller.UnpauseGame();
                 }
                 return true;

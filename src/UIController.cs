@@ -275,7 +275,7 @@ public class UIController : MonoBehaviour, IChainListener
 										 (currentState == MenuState.StageStartChallenge)
 											)
 				{
-					PopState();
+					ClosePopUp();
 				}
 				else if(currentState == MenuState.Ingame)
 				{

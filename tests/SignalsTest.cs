@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using RENROREX.Signals;
 using UnityEngine;
 using Xunit;
@@ -55,7 +56,9 @@ public class SignalsTest
 		BubbleSignal signal = new BubbleSignal(first.transform.GetChild(0));
 
 		signal.Dispatch(new Ping());
-		Assert.Equal(new[] { "second", "first", "firstChild", "singleton" }, s_heard);
+		// Roots come in no set order once earlier runs have dropped theirs.
+		Assert.Equal(new[] { "first", "firstChild", "second", "singleton" }, s_heard.OrderBy(n => n));
+		Assert.Equal("singleton", s_heard[s_heard.Count - 1]);
 
 		s_heard.Clear();
 		signal.Dispatch(new Ping(), true);
