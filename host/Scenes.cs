@@ -501,6 +501,7 @@ public static class Scenes
 			s.skipStage = b[0].gameObject;
 			s.starButton = b[1].gameObject;
 			s.playButton = b[2];
+			s.levelProgressEnd = Obj("levelProgressEnd", s.transform, new Vector3(10f, 0f, 0f));
 		});
 		AddScreen<ScreenStats>("ScreenStats", UIController.MenuState.Stats, s =>
 		{
@@ -648,7 +649,11 @@ public static class Scenes
 		UIPowerUpLevel level = go.AddComponent<UIPowerUpLevel>();
 		level.type = type;
 		level.button = Icon(item);
-		level.lvlSprites = new Sprite[0];
+		level.lvlSprites = new Sprite[PowerUpManager.MAX_LEVEL + 1];
+		for (int i = 0; i < level.lvlSprites.Length; i++)
+		{
+			level.lvlSprites[i] = new Sprite();
+		}
 	}
 
 	static tk2dUIScrollableArea ScrollArea(string name, Transform parent)
