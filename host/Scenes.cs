@@ -285,6 +285,16 @@ public static class Scenes
 		return number;
 	}
 
+	/// <summary>
+	/// The badge that shows when free coins are ready.
+	/// </summary>
+	static void Badge(Transform parent, Notify.NotifyType type)
+	{
+		GameObject go = Obj("badge", parent);
+		go.AddComponent<SpriteRenderer>();
+		go.AddComponent<Notify>().type = type;
+	}
+
 	// --- The intro and Master ---
 
 	static void BuildIntro()
@@ -319,6 +329,7 @@ public static class Scenes
 		root.AddComponent<StageManager>();
 		Statistics statistics = root.AddComponent<Statistics>();
 		root.AddComponent<PlayerData>();
+		root.AddComponent<Coins>();
 		PowerUpManager powerUps = root.AddComponent<PowerUpManager>();
 		powerUps.PowerUpDatas = new List<PowerUpData>();
 		foreach (PowerUpType type in Enum.GetValues(typeof(PowerUpType)))
@@ -347,6 +358,7 @@ public static class Scenes
 		menuButtons.buttonSettings = Button("buttonSettings", buttons.transform);
 		menuButtons.buttonStats = Button("buttonStats", buttons.transform);
 		menuButtons.buttonShop = Button("buttonStore", buttons.transform);
+		Badge(menuButtons.buttonShop.transform, Notify.NotifyType.MenuRegenReady);
 		foreach (tk2dUIItem item in buttons.GetComponentsInChildren<tk2dUIItem>(true))
 		{
 			Route(item, root);
@@ -379,11 +391,13 @@ public static class Scenes
 		notification.AddComponent<AudioSource>();
 		notification.AddComponent<AchievementNotification>().trophy = Sprite<tk2dUISpriteAnimator>("trophy", notification.transform);
 
-		CoinsUI coins = Obj("CoinsUI", root.transform).AddComponent<CoinsUI>();
+		GameObject coinsPanel = Obj("CoinsUI", root.transform);
+		coinsPanel.AddComponent<AudioSource>();
+		CoinsUI coins = coinsPanel.AddComponent<CoinsUI>();
 		coins.textTotalCoins = Number("textTotalCoins", coins.transform, 4);
 		coins.textTotalBolts = Number("textTotalBolts", coins.transform, 4);
 		coins.upcomingCoins = Sprite<tk2dSpriteAnimator>("upcomingCoins", coins.transform).gameObject;
-		coins.textChangedCoins = Number("textChangedCoins", coins.transform, 4).gameObject;
+		coins.textChangedCoins = Text("textChangedCoins", coins.transform).gameObject;
 
 		GameObject plane = Obj("Cplane", root.transform, new Vector3(0f, 50f, -5f));
 		ui.PlaneObj = plane;
@@ -606,6 +620,8 @@ public static class Scenes
 			s._adDisabledButton = b[6].gameObject;
 			s._buyDisabledButton = b[7].gameObject;
 			s.debugCoinsButton = b[9].gameObject;
+			Badge(s.transform, Notify.NotifyType.ShopRegenReady);
+			s.gameObject.AddComponent<AudioSource>();
 		});
 	}
 

@@ -39,9 +39,11 @@ public class CoinRegenerator : MonoBehaviour, IChainListener
 		COIN_REGEN_TIME = RENROREX.Singleton<GameConfig>.Instance.GetOption<int>("config.coinRegenTime", (int)COIN_REGEN_TIME);
 		COINS_REGEN_MAX = RENROREX.Singleton<GameConfig>.Instance.GetOption<int>("config.coinsRegenMax", COINS_REGEN_MAX);
 		COINS_PER_REGEN = RENROREX.Singleton<GameConfig>.Instance.GetOption<int>("config.coinsPerRegen", COINS_PER_REGEN);
-		// m_timer counts seconds while COIN_REGEN_TIME is milliseconds; this first value is
-		// replaced by CalculateRegeneration or the first tick.
-		m_timer = COIN_REGEN_TIME;		
+		// m_timer counts seconds while COIN_REGEN_TIME is milliseconds.
+		m_timer = COIN_REGEN_TIME / 1000f;
+		// The period runs from the saved time, or from now for a new player, so a pause or quit
+		// before the first check does not save a zero time.
+		m_time = Convert.ToInt64(HPlayerPrefs.GetString(REGEN_PREFIX, DateTime.Now.ToBinary().ToString()));
 		_regenSignal = new BubbleSignal( transform );	
 		m_booster = HPlayerPrefs.GetFloat(REGEN_BOOSTER, 1);
 		
