@@ -1,0 +1,227 @@
+using System;
+using System.IO;
+using System.Reflection;
+using RENROREX.Signals;
+using UnityEngine;
+using Xunit;
+
+public class ShopTest
+{
+	[Fact]
+	public void ACoinWaitsOnThePanelForACheckpointOrGoesBackOnACrashAndABoltCountsAtOnce()
+	{
+		Fresh.Game();
+		GameObject plane = GameObject.Find("Cplane");
+		CoinsUI panel = GameObject.Find("CoinsUI").GetComponent<CoinsUI>();
+		Assert.Equal(-5f, panel.transform.localPosition.y);
+		Scenes.Touch(true);
+		Player.Run(1f);
+		Scenes.Touch(false);
+
+		// The first coin, the bolt, then down on the first pad.
+		Place(plane, 20f, 5f);
+		Assert.Equal(1, PlayerData.Instance.UpcomingCoinCount);
+		Assert.Equal(1, PlayerData.Instance.CoinCount);
+		Assert.Equal(0f, panel.transform.localPosition.y);
+		Place(plane, 40f, 6f);
+		Assert.Equal(1, PlayerData.Instance.PowerUpCount);
+		Assert.Equal(1, HPlayerPrefs.GetInt("PlayerDataPowerUpCoun", 0));
+		Place(plane, 0f, 3f);
+		Player.Run(1.5f);
+		Assert.Equal(0, PlayerData.Instance.UpcomingCoinCount);
+		Assert.Equal(2, PlayerData.Instance.CoinCount);
+		Assert.Equal(2, panel.textTotalCoins.GetValue());
+
+		// The second coin, then into the ground.
+		Place(plane, 25f, 6f);
+		Assert.Equal(1, PlayerData.Instance.UpcomingCoinCount);
+		Place(plane, 25f, 0.5f);
+		Player.Run(0.4f);
+		Assert.Equal(UIController.MenuState.Crash, UIController.Instance.CurrentState);
+		Assert.Equal(0, PlayerData.Instance.UpcomingCoinCount);
+		Assert.Equal(2, PlayerData.Instance.CoinCount);
+		Assert.Equal(0f, panel.transform.localPosition.y);
+		Assert.True(panel.boltBG.activeSelf);
+		Player.Run(1f);
+		Assert.True(GameObject.Find("CollectableCoin1").collider2D.enabled);
+
+		Scenes.Start();
+		Assert.True(GameObject.Find("CollectableCoin0").GetComponent<Collectables>().IsCollected);
+		Assert.False(GameObject.Find("CollectableCoin1").GetComponent<Collectables>().IsCollected);
+		Assert.Equal(2, PlayerData.Instance.CoinCount);
+		panel = GameObject.Find("CoinsUI").GetComponent<CoinsUI>();
+		Assert.Equal(-5f, panel.transform.localPosition.y);
+		Assert.False(panel.boltBG.activeSelf);
+	}
+
+	[Fact]
+	public void AFreeCoinIsReadyWhenTheConfiguredTimeHasPassedInPlay()
+	{
+		Fresh.Game();
+		RegenTime(6000);
+		try
+		{
+			Scenes.Start();
+			Renderer badge = GameObject.Find("ScreenStore").GetComponentInChildren<Notify>().renderer;
+			Assert.False(badge.enabled);
+			Player.Run(5f);
+			Assert.True(badge.enabled);
+		}
+		finally
+		{
+			RegenTime(28800000);
+		}
+	}
+
+	/// <summary>
+	/// Nothing in the game sends the regeneration check or the collect: the test sends them.
+	/// </summary>
+	[Fact]
+	public void AClosedGameCountsItsCoinsFromTheSavedTimeUpToTheMaximum()
+	{
+		Fresh.Game();
+		Player.Quit();
+		DateTime saved = DateTime.FromBinary(long.Parse(HPlayerPrefs.GetString("CoinTimer", "0")));
+		Assert.True((DateTime.Now - saved).TotalMinutes < 1);
+		Scenes.Start();
+		Regenerate();
+		Assert.Equal(1, PlayerData.Instance.CoinCount);
+
+		HPlayerPrefs.SetString("CoinTimer", DateTime.Now.AddHours(-20).ToBinary().ToString());
+		HPlayerPrefs.Save();
+		Scenes.Start();
+		Regenerate();
+		Assert.Equal(2, PlayerData.Instance.CoinCount);
+		Assert.Equal(2, HPlayerPrefs.GetInt("PlayerDataCoinCount", 0));
+		saved = DateTime.FromBinary(long.Parse(HPlayerPrefs.GetString("CoinTimer", "0")));
+		Assert.True((DateTime.Now - saved).TotalMinutes < 1);
+	}
+
+	[Fact]
+	public void TheShopShowsSixPricesAndAnUnpaidPurchaseAddsNothing()
+	{
+		NewStore();
+		Fresh.Game();
+		Scenes.Click("buttonPausing");
+		Assert.True(Scenes.Click("buttonStore"));
+		Assert.Equal(UIController.MenuState.Shop, UIController.Instance.CurrentState);
+		string shown = Scenes.Show();
+		string[] prices = { "0,99 €", "3,99 €", "0,99 €", "3,99 €", "1,99 €", "7,99 €" };
+		for (int i = 1; i <= 6; i++)
+		{
+			Assert.Contains("_buyItem" + i + "Text: " + prices[i - 1], shown);
+			Assert.Contains("buttonBuy" + i, shown);
+		}
+		Assert.True(Scenes.Click("buttonBuy1"));
+		Player.Run(0.2f);
+		Assert.False(((ScreenShop)Scenes.CurrentScreen())._buyWaiting.activeSelf);
+		Assert.Equal(1, PlayerData.Instance.CoinCount);
+		Assert.True(Scenes.Click("buttonClose"));
+		Assert.Equal(UIController.MenuState.Mainmenu, UIController.Instance.CurrentState);
+	}
+
+	[Fact]
+	public void APaidBundleAddsTwentyCoinsAndTwentyBoltsOnceAndSavesThem()
+	{
+		NewStore();
+		Fresh.Game();
+		Scenes.Click("buttonPausing");
+		Scenes.Click("buttonStore");
+		SkynestPayment.PurchasesSucceed = true;
+		try
+		{
+			Assert.True(Scenes.Click("buttonBuy5"));
+			Player.Run(0.2f);
+			Scenes.Click("buttonMenuClose");
+			Scenes.Click("buttonStore");
+			Player.Run(0.2f);
+		}
+		finally
+		{
+			SkynestPayment.PurchasesSucceed = false;
+		}
+		Assert.Equal(21, PlayerData.Instance.CoinCount);
+		Assert.Equal(20, PlayerData.Instance.PowerUpCount);
+		Assert.Equal(21, HPlayerPrefs.GetInt("PlayerDataCoinCount", 0));
+		Assert.Equal(20, HPlayerPrefs.GetInt("PlayerDataPowerUpCoun", 0));
+		Assert.Empty(SkynestPayment.GetVouchers());
+	}
+
+	[Fact]
+	public void TheInGameShopOpensWhenCoinsRunShortClosesOnTheOutcomeAndOfflineShowsTheNetworkPopUp()
+	{
+		Fresh.Game();
+		HPlayerPrefs.SetInt("PlayerDataCoinCount", 0);
+		HPlayerPrefs.Save();
+		NewStore();
+		Scenes.Start();
+		Scenes.Touch(true);
+		Player.Run(0.2f);
+		Scenes.Touch(false);
+		// Down on the paid pad: its offer opens.
+		Place(GameObject.Find("Cplane"), 60f, 1.3f);
+		Player.Run(1f);
+		Assert.True(Scenes.Click("buttonYes"));
+		Assert.Equal(UIController.MenuState.PopupShopIngame, UIController.Instance.CurrentState);
+		Assert.Contains("_buyItem6Text: 7,99 €", Scenes.Show());
+		Assert.True(Scenes.Click("buttonBuy2"));
+		Player.Run(0.2f);
+		Assert.Equal(UIController.MenuState.Ingame, UIController.Instance.CurrentState);
+		Assert.Equal(0, PlayerData.Instance.CoinCount);
+
+		Player.Reachability = NetworkReachability.NotReachable;
+		Player.Run(2.1f);
+		Assert.True(Scenes.Click("buttonYes"));
+		Assert.DoesNotContain("_buyItem6Text", Scenes.Show());
+		Assert.True(Scenes.Click("buttonBuyDisabled"));
+		Assert.Equal(UIController.MenuState.PopUp, UIController.Instance.CurrentState);
+		Assert.Contains("No network connection", Scenes.Show().Replace("\n", " "));
+	}
+
+	static void Place(GameObject plane, float x, float y)
+	{
+		plane.transform.position = new Vector3(x, y, plane.transform.position.z);
+		plane.transform.rotation = Quaternion.identity;
+		plane.rigidbody2D.velocity = Vector2.zero;
+		Player.Run(0.1f);
+	}
+
+	static void Regenerate()
+	{
+		BubbleSignal signal = new BubbleSignal(GameObject.Find("ROOT").transform);
+		signal.Dispatch(new CoinsRegenerateCheckReady());
+		signal.Dispatch(new CoinsRegeneratedCollect());
+	}
+
+	/// <summary>
+	/// The regeneration time as a downloaded config sets it.
+	/// </summary>
+	static void RegenTime(int milliseconds)
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "game-assets-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		File.WriteAllText(Path.Combine(folder, "gameconfig.json"), "{\"config\":{\"coinRegenTime\":" + milliseconds + "}}");
+		File.WriteAllText(Path.Combine(folder, "products.json"), "{}");
+		string assets = Environment.GetEnvironmentVariable("GAME_ASSETS_DIR");
+		Environment.SetEnvironmentVariable("GAME_ASSETS_DIR", folder);
+		RENROREX.Singleton<GameConfig>.Instance.TryDownloadConfig();
+		Player.Run(0.1f);
+		Environment.SetEnvironmentVariable("GAME_ASSETS_DIR", assets);
+	}
+
+	/// <summary>
+	/// The shop's store connection is kept in a static, as for the life of the app: each test is a
+	/// new start of the app.
+	/// </summary>
+	static void NewStore()
+	{
+		typeof(ScreenShop).GetField("isConnecting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		foreach (FieldInfo field in typeof(SkynestPayment).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+		{
+			if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+			{
+				field.SetValue(null, null);
+			}
+		}
+	}
+}
