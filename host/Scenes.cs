@@ -285,6 +285,16 @@ public static class Scenes
 		return number;
 	}
 
+	/// <summary>
+	/// A badge that shows when something waits for the player: free coins, an achievement's reward.
+	/// </summary>
+	static void Badge(Transform parent, Notify.NotifyType type)
+	{
+		GameObject go = Obj("badge", parent);
+		go.AddComponent<SpriteRenderer>();
+		go.AddComponent<Notify>().type = type;
+	}
+
 	// --- The intro and Master ---
 
 	static void BuildIntro()
@@ -347,11 +357,9 @@ public static class Scenes
 		menuButtons.buttonLoad = Button("buttonLoad", buttons.transform);
 		menuButtons.buttonSettings = Button("buttonSettings", buttons.transform);
 		menuButtons.buttonStats = Button("buttonStats", buttons.transform);
-		// The badge of achievements whose reward waits on the stats screen.
-		GameObject badge = Obj("notify", menuButtons.buttonStats.transform);
-		badge.AddComponent<SpriteRenderer>();
-		badge.AddComponent<Notify>().type = Notify.NotifyType.MenuAchievementReady;
+		Badge(menuButtons.buttonStats.transform, Notify.NotifyType.MenuAchievementReady);
 		menuButtons.buttonShop = Button("buttonStore", buttons.transform);
+		Badge(menuButtons.buttonShop.transform, Notify.NotifyType.MenuRegenReady);
 		foreach (tk2dUIItem item in buttons.GetComponentsInChildren<tk2dUIItem>(true))
 		{
 			Route(item, root);
@@ -384,8 +392,9 @@ public static class Scenes
 		notification.AddComponent<AudioSource>();
 		notification.AddComponent<AchievementNotification>().trophy = Sprite<tk2dUISpriteAnimator>("trophy", notification.transform);
 
-		CoinsUI coins = Obj("CoinsUI", root.transform).AddComponent<CoinsUI>();
-		coins.gameObject.AddComponent<AudioSource>();
+		GameObject coinsPanel = Obj("CoinsUI", root.transform);
+		coinsPanel.AddComponent<AudioSource>();
+		CoinsUI coins = coinsPanel.AddComponent<CoinsUI>();
 		coins.textTotalCoins = Number("textTotalCoins", coins.transform, 4);
 		coins.textTotalBolts = Number("textTotalBolts", coins.transform, 4);
 		coins.upcomingCoins = Sprite<tk2dSpriteAnimator>("upcomingCoins", coins.transform).gameObject;
@@ -619,6 +628,8 @@ public static class Scenes
 			s._adDisabledButton = b[6].gameObject;
 			s._buyDisabledButton = b[7].gameObject;
 			s.debugCoinsButton = b[9].gameObject;
+			Badge(s.transform, Notify.NotifyType.ShopRegenReady);
+			s.gameObject.AddComponent<AudioSource>();
 		});
 	}
 
