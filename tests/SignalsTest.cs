@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using RENROREX.Signals;
 using UnityEngine;
 using Xunit;
@@ -55,7 +56,9 @@ public class SignalsTest
 		BubbleSignal signal = new BubbleSignal(first.transform.GetChild(0));
 
 		signal.Dispatch(new Ping());
-		Assert.Equal(new[] { "second", "first", "firstChild", "singleton" }, s_heard);
+		// The roots come in no set order: earlier tests' roots have come and gone in the same table.
+		Assert.Equal(new[] { "first", "firstChild", "second" }, s_heard.GetRange(0, 3).OrderBy(n => n));
+		Assert.Equal("singleton", s_heard[3]);
 
 		s_heard.Clear();
 		signal.Dispatch(new Ping(), true);
