@@ -89,7 +89,7 @@ public static class Scenes
 
 	/// <summary>
 	/// Touches the button of that name that the player can touch now, on the current screen first,
-	/// and runs a frame.
+	/// and runs a frame. A screen that its press brings up covers it, so that touch clicks nothing.
 	/// </summary>
 	public static bool Click(string name)
 	{
@@ -97,7 +97,8 @@ public static class Scenes
 		{
 			if (item.name == name)
 			{
-				item.SimulateClick();
+				MenuBase screen = CurrentScreen();
+				item.SimulateClick(() => CurrentScreen() == screen);
 				Player.Frame();
 				return true;
 			}
@@ -657,6 +658,11 @@ public static class Scenes
 		HangarParameters parameters = Obj("HangarParameters", null).AddComponent<HangarParameters>();
 		parameters._hangarTransitionAnimUnlocking = "HangarUnlocking";
 		parameters._hangarTransitionAnimUnderConstruction = "HangarUnderConstruction";
+		parameters._hangarLockedSprite = "Hangar_Locked";
+		parameters._hangarUnderConstructionSprite = "Hangar_UnderConstruction";
+		parameters._hangarUnlockedSprite = "Hangar_Unlocked";
+		parameters._hangarChallengeSprite = "Hangar_Challenge";
+		parameters._hangarBossSprite = "Hangar_Boss";
 		GameObject root = Obj("ScreenWorldMap", null);
 		WorldMap map = root.AddComponent<WorldMap>();
 		map.Camera = Obj("Camera", root.transform);
@@ -675,10 +681,12 @@ public static class Scenes
 		path.PlaneMapObject.AddComponent<AudioSource>();
 		path.Plane = Sprite<tk2dUISpriteAnimator>("sprite", path.PlaneMapObject.transform);
 
+		// The hangars sit in a group of their own in the scrolled content, as the map's scroll reads.
+		GameObject group = Obj("Hangars", content.transform);
 		Hangar[] hangars = new Hangar[Stages.Length];
 		for (int i = 0; i < Stages.Length; i++)
 		{
-			hangars[i] = Hangar(i, content.transform);
+			hangars[i] = Hangar(i, group.transform);
 		}
 		hangars[0].connectedHangars = new Hangar[] { hangars[1], hangars[3] };
 		hangars[1].connectedHangars = new Hangar[] { hangars[2] };
@@ -702,6 +710,9 @@ public static class Scenes
 		hangar.transitionAnim = Sprite<tk2dUISpriteAnimator>("transitionAnim", go.transform);
 		hangar.transitionAnim.gameObject.AddComponent<AudioSource>();
 		hangar.levelNameText = Text("levelNameText", go.transform);
+		// The info box and the stars show once the hangar opens.
+		hangar.InfoBox.SetActive(false);
+		hangar.Stars.gameObject.SetActive(false);
 		GameObject colliders = Obj("colliders", go.transform);
 		colliders.AddComponent<BoxCollider>();
 		colliders.SetActive(false);

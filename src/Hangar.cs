@@ -260,7 +260,7 @@ public class Hangar : MonoBehaviour {
             if ( m_buildingTimer <= 0 )
             {
                 LevelState = State.Unlocked;
-                StageManager.Instance.UnlockStage( StageInfo.StageName );
+                StageManager.Instance.UnlockStage( StageInfo.SceneName );
                 m_buidingOngoing = false;
             }
             else

@@ -368,9 +368,12 @@ public class StageManager : MonoBehaviour
 		return StageHangar[CurrentStage];
 	}
 	
+	/// <summary>
+	/// Null for a name that no hangar has, which the world map checks for.
+	/// </summary>
 	public Hangar GetStageHangar(string name)
 	{
-		return StageHangar[name];
+		return StageHangar.ContainsKey(name) ? StageHangar[name] : null;
 	}
 
 	public Hangar GetNextNormalHangar(string name)
@@ -534,7 +537,8 @@ public class StageManager : MonoBehaviour
 		if(!StageExists(name)) return;
 		
 		Hangar h = GetStageHangar(name);
-		if (h.StageInfo.UnderConstructionWhenUnlocking)
+		// A hangar whose building is over comes here already unlocked, and is not built again.
+		if (h.StageInfo.UnderConstructionWhenUnlocking && h.LevelState != Hangar.State.Unlocked)
 		{
 			h.LevelState = Hangar.State.InConstruction;
 			h.StartBuilding();

@@ -7,7 +7,8 @@ using UnityEngine;
 
 // A touchable item: a touch sends its Down, Up, Click and Release messages, in that order and with
 // the item as argument, to sendMessageTarget. Its touch area is a 3D Collider on its object, added
-// by whoever builds the scene.
+// by whoever builds the scene. When the press brought up something that covers the item (stillOver
+// answers false), the touch has left it: as in tk2d, Up and Release are sent but no Click.
 public class tk2dUIItem : MonoBehaviour
 {
 	public GameObject sendMessageTarget;
@@ -18,9 +19,18 @@ public class tk2dUIItem : MonoBehaviour
 
 	public void SimulateClick()
 	{
+		SimulateClick(null);
+	}
+
+	public void SimulateClick(Func<bool> stillOver)
+	{
 		Send(SendMessageOnDownMethodName);
+		bool over = stillOver == null || stillOver();
 		Send(SendMessageOnUpMethodName);
-		Send(SendMessageOnClickMethodName);
+		if (over)
+		{
+			Send(SendMessageOnClickMethodName);
+		}
 		Send(SendMessageOnReleaseMethodName);
 	}
 
