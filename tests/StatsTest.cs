@@ -206,7 +206,7 @@ public class StatsTest
 
 	static SpriteRenderer Badge()
 	{
-		return GameObject.Find("notify").GetComponent<SpriteRenderer>();
+		return GameObject.Find("ROOT").transform.Find("MenuButtons/buttonStats/badge").GetComponent<SpriteRenderer>();
 	}
 
 	static string[] Shown(params string[] names)
