@@ -216,12 +216,5 @@ public class ShopTest
 	static void NewStore()
 	{
 		typeof(ScreenShop).GetField("isConnecting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		foreach (FieldInfo field in typeof(SkynestPayment).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-		{
-			if (typeof(Delegate).IsAssignableFrom(field.FieldType))
-			{
-				field.SetValue(null, null);
-			}
-		}
 	}
 }

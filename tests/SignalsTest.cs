@@ -79,6 +79,6 @@ public class SignalsTest
 		signal.Dispatch(new Ping());
 
 		Assert.DoesNotContain("gone", s_heard);
-		Assert.DoesNotContain(gone.transform, RENROREX.Signals.SignalRoot.Instance.Roots);
+		Assert.DoesNotContain(RENROREX.Signals.SignalRoot.Instance.Roots, root => ReferenceEquals(root, gone.transform));
 	}
 }

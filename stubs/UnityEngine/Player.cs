@@ -345,14 +345,15 @@ namespace UnityEngine
 			Input.s_keys.Clear();
 		}
 
+		// As when the player quits: every object is destroyed, its scripts told with OnDestroy.
 		internal static void Clear()
 		{
-			foreach (GameObject go in Objects)
+			s_suspended = 0;
+			foreach (GameObject go in Objects.ToArray())
 			{
-				go.m_destroyed = true;
-				foreach (Component c in go.m_components)
+				if (!go.m_destroyed && go.transform.m_parent == null)
 				{
-					c.m_destroyed = true;
+					DestroyNow(go);
 				}
 			}
 			Objects.Clear();
@@ -363,7 +364,6 @@ namespace UnityEngine
 			s_coroutines.Clear();
 			s_pending.Clear();
 			s_built.Clear();
-			s_suspended = 0;
 			s_building = false;
 			Physics2D.Clear();
 		}
