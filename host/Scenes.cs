@@ -383,7 +383,7 @@ public static class Scenes
 		coins.textTotalCoins = Number("textTotalCoins", coins.transform, 4);
 		coins.textTotalBolts = Number("textTotalBolts", coins.transform, 4);
 		coins.upcomingCoins = Sprite<tk2dSpriteAnimator>("upcomingCoins", coins.transform).gameObject;
-		coins.textChangedCoins = Number("textChangedCoins", coins.transform, 4).gameObject;
+		coins.textChangedCoins = Text("textChangedCoins", coins.transform).gameObject;
 
 		GameObject plane = Obj("Cplane", root.transform, new Vector3(0f, 50f, -5f));
 		ui.PlaneObj = plane;

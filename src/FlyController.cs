@@ -668,11 +668,12 @@ public class FlyController : MonoBehaviour, IChainListener {
         if (Settings.Instance().SfxEnabled) {
             crashSoundEmitter.Play();
         }
+        _planeSignal.Dispatch(new PlaneCrashed(transform.position, Statistics.Instance().Crashes + 1));
+
+        // The pop-up opens over the crash screen that the crash has just switched to.
         if (coll.collider.tag == "LockTile" && coll.collider.GetComponent<LockTile>() != null) {
             coll.collider.GetComponent<LockTile>().ShowPopUp();
         }
-
-        _planeSignal.Dispatch(new PlaneCrashed(transform.position, Statistics.Instance().Crashes + 1));
     }
 
     /// <summary>

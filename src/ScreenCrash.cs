@@ -99,6 +99,9 @@ public class ScreenCrash : MenuBase
 	{
 		// In challenge mode with no tries left, every button leads to the no-retries screen.
 		if(challengeMode && Statistics.Instance().GetStageTries(StageManager.Instance.CurrentStage) <= 0) {
+			// The no-retries screen buys its tries for the selected stage, which the world map may
+			// have changed since this stage was loaded.
+			StageManager.Instance.SelectedStage = StageManager.Instance.CurrentStage;
 			Controller.PushState(UIController.MenuState.NoMoreRetries);
 			return true;
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +18,9 @@ public static class Fresh
 		Directory.CreateDirectory(folder);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", folder);
 		Player.Reset();
+		// The game's signal roots outlive the engine's world; left over, their order would decide
+		// who hears a signal first.
+		typeof(RENROREX.Signals.SignalRoot).GetField("root", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		return folder;
 	}
 
