@@ -791,8 +791,8 @@ public static class Scenes
 
 	/// <summary>
 	/// A stage along the x axis: ground with its top at 0, a checkpoint pad at the start, a paid one
-	/// halfway and the last at x 120, coins and a bolt in the air between them. The challenge stage
-	/// has only its start pad and is measured sideways.
+	/// halfway and the last at x 120, coins and a bolt on the way of a plane held from the start.
+	/// The challenge stage has only its start pad and is measured sideways.
 	/// </summary>
 	static void BuildStage(int index)
 	{
@@ -801,11 +801,11 @@ public static class Scenes
 		Box("Ground", root.transform, new Vector3(60f, -1f, 0f), new Vector2(400f, 2f));
 		Checkpoint(root.transform, 0, 0f, safezone.CheckpointType.First, 0);
 		int coin = 0;
-		foreach (Vector3 position in new Vector3[] { new Vector3(20f, 5f, 0f), new Vector3(25f, 6f, 0f), new Vector3(30f, 5f, 0f) })
+		foreach (Vector3 position in new Vector3[] { new Vector3(20f, 2.6f, 0f), new Vector3(25f, 2.9f, 0f), new Vector3(30f, 3.2f, 0f) })
 		{
 			Collectable(root.transform, "CollectableCoin", coin++, position, false);
 		}
-		Collectable(root.transform, "CollectableBolt", coin++, new Vector3(40f, 6f, 0f), true);
+		Collectable(root.transform, "CollectableBolt", coin++, new Vector3(40f, 3.9f, 0f), true);
 		if (Info(index).LevelType == StageType.Challenge)
 		{
 			Obj("ChallengeMode", root.transform).AddComponent<ChallegeMode>().sideWays = true;

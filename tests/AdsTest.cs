@@ -135,12 +135,12 @@ public class AdsTest
 			{
 				Assert.True(Scenes.Click(button));
 			}
-			Place(20f, 5f, 0.2f);
+			Place(20f, 2.6f, 0.2f);
 			Place(50f, 0.5f, 2f);
 			Scenes.Click("tapAgain");
 			Scenes.Click("tapAgain");
 			Player.Run(1f);
-			Place(30f, 5f, 0.2f);
+			Place(30f, 3.2f, 0.2f);
 			Place(120f, 1.5f, 4f);
 		});
 

@@ -85,7 +85,7 @@ public class FlyTest
 	public void ACrashGivesTheUpcomingCoinsBackToTheStage()
 	{
 		Fresh.Game();
-		Drop(20f, 5f, 0.1f);
+		Drop(20f, 2.6f, 0.1f);
 		GameObject coin = GameObject.Find("CollectableCoin0");
 		Assert.False(coin.renderer.enabled);
 		Assert.Equal(1, PlayerData.Instance.UpcomingCoinCount);
@@ -105,7 +105,7 @@ public class FlyTest
 	{
 		Fresh.Game();
 		Player.Run(1f);
-		Drop(20f, 5f, 0.1f);
+		Drop(20f, 2.6f, 0.1f);
 		Drop(60f, 3f, 2f);
 
 		Assert.Equal(2, PlayerData.Instance.CoinCount);

@@ -221,7 +221,7 @@ public class PauseTest
 		Player.Run(1.5f);
 		// The coin 8 away is pulled in, the one 13 away only from level 2.
 		Assert.Equal(1, PlayerData.Instance.UpcomingCoinCount);
-		Assert.Equal(new Vector3(25f, 6f, 0f), far.position);
+		Assert.Equal(new Vector3(25f, 2.9f, 0f), far.position);
 
 		Upgrade("buttonActivateCoins");
 		Player.Run(1.5f);

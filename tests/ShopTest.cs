@@ -19,11 +19,11 @@ public class ShopTest
 		Scenes.Touch(false);
 
 		// The first coin, the bolt, then down on the first pad.
-		Place(plane, 20f, 5f);
+		Place(plane, 20f, 2.6f);
 		Assert.Equal(1, PlayerData.Instance.UpcomingCoinCount);
 		Assert.Equal(1, PlayerData.Instance.CoinCount);
 		Assert.Equal(0f, panel.transform.localPosition.y);
-		Place(plane, 40f, 6f);
+		Place(plane, 40f, 3.9f);
 		Assert.Equal(1, PlayerData.Instance.PowerUpCount);
 		Assert.Equal(1, HPlayerPrefs.GetInt("PlayerDataPowerUpCoun", 0));
 		Place(plane, 0f, 3f);
@@ -33,7 +33,7 @@ public class ShopTest
 		Assert.Equal(2, panel.textTotalCoins.GetValue());
 
 		// The second coin, then into the ground.
-		Place(plane, 25f, 6f);
+		Place(plane, 25f, 2.9f);
 		Assert.Equal(1, PlayerData.Instance.UpcomingCoinCount);
 		Place(plane, 25f, 0.5f);
 		Player.Run(0.4f);
