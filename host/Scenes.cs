@@ -606,7 +606,7 @@ public static class Scenes
 		});
 		AddScreen<ScreenIOS8Reward>("ScreenIOS8Reward", UIController.MenuState.IOS8Reward, s =>
 		{
-			ScreenIOS8Reward.VideoAdd video = new ScreenIOS8Reward.VideoAdd { fileName = "reward_video.mp4", timeInSeconds = 15, clickURL = "http://www.cytavik.com" };
+			ScreenIOS8Reward.VideoAdd video = new ScreenIOS8Reward.VideoAdd { fileName = "reward_video.mp4", timeInSeconds = 15, clickURL = "http://www.example.com/" };
 			s.VideoAdds = new List<ScreenIOS8Reward.VideoAdd> { video };
 			s.VideoAddsAndroid = new List<ScreenIOS8Reward.VideoAdd> { video };
 		});
