@@ -6,25 +6,6 @@ using Xunit;
 
 public class AdsTest
 {
-	/// <summary>
-	/// What the game prints (the stand-ins' events, the engine's movie and link) while it plays.
-	/// </summary>
-	static string Printed(Action play)
-	{
-		TextWriter console = Console.Out;
-		StringWriter printed = new StringWriter();
-		Console.SetOut(printed);
-		try
-		{
-			play();
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return printed.ToString();
-	}
-
 	static int Count(string printed, string line)
 	{
 		return Regex.Matches(printed, "^" + Regex.Escape(line), RegexOptions.Multiline).Count;
@@ -62,7 +43,7 @@ public class AdsTest
 		// None left from another day: the day's five come back.
 		QuitWith(() => AdWatchesLeft(DateTime.Now.DayOfYear % 365 + 1, 0));
 		Scenes.Start();
-		string printed = Printed(() =>
+		string printed = Fresh.Printed(() =>
 		{
 			Place(60f, 1.5f, 3f);
 			Assert.True(Scenes.Click("buttonWatchAd"));
@@ -127,7 +108,7 @@ public class AdsTest
 			PlayerPrefs.SetString("AppiraterFirstUseDate", DateTime.Now.AddDays(-3).Ticks.ToString());
 			PlayerPrefs.SetInt("AppiraterSignificantEventCount", 23);
 		});
-		string printed = Printed(() =>
+		string printed = Fresh.Printed(() =>
 		{
 			Scenes.Start();
 			// The shop and a link, from the pause screen, then back to the game.
@@ -162,7 +143,7 @@ public class AdsTest
 	[Fact]
 	public void ASessionIsCountedAtEachLaunchAndAfterOverTenSecondsAway()
 	{
-		string printed = Printed(() =>
+		string printed = Fresh.Printed(() =>
 		{
 			Fresh.Game();
 			Player.ApplicationPause(true);
@@ -178,7 +159,7 @@ public class AdsTest
 		Assert.Equal(1, Count(printed, "SkynestAnalytics: InventoryBalance "));
 
 		// The next launch goes on counting; the balance went out today already.
-		printed = Printed(() => Scenes.Start());
+		printed = Fresh.Printed(() => Scenes.Start());
 		Assert.Contains("SessionStarted [Session_ID, 3]", printed);
 		Assert.DoesNotContain("InventoryBalance", printed);
 	}

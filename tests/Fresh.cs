@@ -25,6 +25,25 @@ public static class Fresh
 	}
 
 	/// <summary>
+	/// What the game prints (the stand-ins' events, the engine's movies and links) while it plays.
+	/// </summary>
+	public static string Printed(Action play)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try
+		{
+			play();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return printed.ToString();
+	}
+
+	/// <summary>
 	/// A new player's game, started through the host's scenes up to the first screen of play.
 	/// </summary>
 	public static string Game()

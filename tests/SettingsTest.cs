@@ -91,21 +91,13 @@ public class SettingsTest
 	{
 		Fresh.Game();
 		OpenSettings();
-		StringWriter output = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(output);
-		try
+		string text = Fresh.Printed(() =>
 		{
 			Assert.True(Scenes.Click("textEula"));
 			Assert.True(Scenes.Click("textPrivacy"));
 			Assert.True(Scenes.Click("textOss"));
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
+		});
 
-		string text = output.ToString();
 		foreach (string page in new string[] { "eula", "privacy", "oss" })
 		{
 			string url = "http://www.cytavik.com/" + page;

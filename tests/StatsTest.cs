@@ -105,7 +105,7 @@ public class StatsTest
 	[Fact]
 	public void NobodySignsInSoTheScreensStayDisconnectedAndInvitesAndPostsFail()
 	{
-		string output = Logged(() =>
+		string output = Fresh.Printed(() =>
 		{
 			Fresh.Game();
 			Scenes.Click("buttonPausing");
@@ -212,21 +212,5 @@ public class StatsTest
 	static string[] Shown(params string[] names)
 	{
 		return names.Where(n => GameObject.Find(n) != null && GameObject.Find(n).activeInHierarchy).ToArray();
-	}
-
-	static string Logged(Action play)
-	{
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try
-		{
-			play();
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		return log.ToString();
 	}
 }
