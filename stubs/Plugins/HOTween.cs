@@ -198,7 +198,6 @@ namespace Holoville.HOTween
 	{
 		static HOTweenDriver s_instance;
 		readonly List<Tween> m_tweens = new List<Tween>();
-		float m_realtime;
 
 		internal static void Add(Tween tween, bool overwrite)
 		{
@@ -207,7 +206,6 @@ namespace Holoville.HOTween
 				GameObject go = new GameObject("HOTween");
 				DontDestroyOnLoad(go);
 				s_instance = go.AddComponent<HOTweenDriver>();
-				s_instance.m_realtime = Time.realtimeSinceStartup;
 			}
 			if (overwrite)
 			{
@@ -218,8 +216,6 @@ namespace Holoville.HOTween
 
 		void Update()
 		{
-			float realDelta = Time.realtimeSinceStartup - m_realtime;
-			m_realtime = Time.realtimeSinceStartup;
 			foreach (Tween tween in m_tweens.ToArray())
 			{
 				// A callback may have started a tween that took this one's place.
@@ -231,7 +227,7 @@ namespace Holoville.HOTween
 				{
 					m_tweens.Remove(tween);
 				}
-				else if (tween.Advance(tween.Unscaled ? realDelta : Time.deltaTime))
+				else if (tween.Advance(tween.Unscaled ? tk2dUITime.deltaTime : Time.deltaTime))
 				{
 					m_tweens.Remove(tween);
 					tween.Complete();
