@@ -57,9 +57,7 @@ public class ConfigInitializer : MonoBehaviour
 		{
 			case State.PlayVideo:
 				Handheld.PlayFullScreenMovie("retry_intro.mp4", Color.black, FullScreenMovieControlMode.CancelOnInput, FullScreenMovieScalingMode.AspectFill);
-				// After the video it goes straight to FadeDone, so SetAlpha, LoadAssets,
-				// WaitAssets and Fade are not reached from here.
-				state = State.FadeDone;
+				state = State.SetAlpha;
 				break;
 			case State.SetAlpha:
 				fader.material.color = new Color(0, 0, 0, 0);

@@ -69,6 +69,29 @@ public class ConfigTest
 	}
 
 	[Fact]
+	public void TheIntroDownloadsTheConfigBeforeTheGameStarts()
+	{
+		string server = Directory.CreateTempSubdirectory("game-assets-").FullName;
+		File.WriteAllText(Path.Combine(server, "gameconfig.json"), "{\"version\":\"2.0.0\",\"config\":{\"startCoinCount\":50}}");
+		File.WriteAllText(Path.Combine(server, "products.json"), "{}");
+		Environment.SetEnvironmentVariable("GAME_ASSETS_DIR", server);
+		try
+		{
+			Fresh.Game();
+			Assert.Equal(50, PlayerData.Instance.CoinCount);
+			Scenes.Click("buttonPausing");
+			Scenes.Click("buttonSettings");
+			Assert.Contains("versionText: 2.0.0", Scenes.Show());
+		}
+		finally
+		{
+			// The downloaded options would stay for the tests after this one.
+			Environment.SetEnvironmentVariable("GAME_ASSETS_DIR", null);
+			typeof(RENROREX.Singleton<GameConfig>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		}
+	}
+
+	[Fact]
 	public void WithNoFilesToDownloadTheOptionsStay()
 	{
 		Fresh.World();
