@@ -887,8 +887,9 @@ public class FlyController : MonoBehaviour, IChainListener {
             return false;
         }
 
-        //set last checkpoint component
+        //set last checkpoint component; progress is saved only on a free or bought checkpoint
         lastCheckpoint = checkpoint;
+        lastCheckpoint.isBought = true;
         checkpointStartPos = lastCheckpoint.transform.FindChild("StartPos").transform.position;
 
         Statistics.Instance().SetSavedProgress(lastDistance, saveCrashes, saveDistanceWithoutCrashing, 

@@ -128,6 +128,10 @@ public class FlyTest
 		AssertAt(StartPos(2));
 		Assert.True(GameObject.Find("CollectableCoin0").GetComponent<Collectables>().IsCollected);
 		Assert.Equal(1, Statistics.Instance().GetStageRecord("Stage1").coinsCollected);
+		// Down on the restored checkpoint: it stays bought.
+		Player.Run(2f);
+		Assert.False(Checkpoint(2).isBuyMenuOpened);
+		Assert.Equal(1, PlayerData.Instance.CoinCount);
 	}
 
 	[Fact]
