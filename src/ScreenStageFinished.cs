@@ -176,7 +176,8 @@ public class ScreenStageFinished : MenuBase
         }
         
         textCoins.text = string.Format("{0}/{1}", _record.coinsCollected, _record.coins);
-		textCheckpoints.text = string.Format("{0}/{1}", _record.checkpointsOpened, _record.checkpoints);
+		// A stored total of zero falls back to the stage's own checkpoint count.
+		textCheckpoints.text = string.Format("{0}/{1}", _record.checkpointsOpened, _record.checkpoints == 0 ? _info.CheckpointsInStage : _record.checkpoints);
 
 		//Set medals earned accodingly:
 		if(_previousRecord.distance > 0)

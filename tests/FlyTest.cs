@@ -187,6 +187,7 @@ public class FlyTest
 		Assert.False(HPlayerPrefs.HasKey("SaveCheckpoint"));
 		Assert.Equal("1. Take-off", Text("textStageName"));
 		Assert.Equal("0/3", Text("textCoins"));
+		Assert.Equal("0/3", Text("textCheckpoints"));
 		Assert.True(GameObject.Find("recordBoxDistance").renderer.enabled);
 		Player.Run(5f);
 		Assert.Equal(14, GameObject.Find("animStar3").GetComponent<tk2dSpriteAnimator>().CurrentFrame);
