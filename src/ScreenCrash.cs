@@ -136,6 +136,7 @@ public class ScreenCrash : MenuBase
 			return true;
 			
 		case "buttonLevelStats":
+			StageManager.Instance.SelectedStage = StageManager.Instance.CurrentStage;
 			Controller.PushState (UIController.MenuState.StageStart);
 			return true;
 

@@ -165,6 +165,8 @@ public class ScreenPause : MenuBase
 			case "buttonLevelStats":
 		
 				Singleton<Advertisement>.Instance.Hide();
+				// The world map may have selected another stage since this one was loaded.
+				StageManager.Instance.SelectedStage = StageManager.Instance.CurrentStage;
 				Controller.PushState(UIController.MenuState.StageStart, true);
 				return true;
 				

@@ -172,6 +172,21 @@ public class WorldMapTest
 	}
 
 	[Fact]
+	public void TheStageDetailsFromPauseShowTheStageInPlayWhateverTheMapSelected()
+	{
+		Fresh.Game();
+		HPlayerPrefs.SetInt("StageUnlock_Challenge00", (int)global::Hangar.State.Unlocked);
+		Restart();
+		OpenMap();
+		Scenes.Click("hangar4");
+		Player.Run(1f);
+		Scenes.Click("buttonClose");
+		Scenes.Click("buttonMenuClose");
+		Assert.True(Scenes.Click("buttonLevelStats"));
+		Assert.Equal("1. Take-off", Object.FindObjectOfType<ScreenStageStart>().textStageName.text);
+	}
+
+	[Fact]
 	public void FlyOnTheStageAlreadyRunningResumesIt()
 	{
 		Fresh.Game();
