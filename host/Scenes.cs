@@ -532,7 +532,7 @@ public static class Scenes
 		});
 		AddScreen<ScreenPopupShopIngame>("ScreenIngamePopupShop", UIController.MenuState.PopupShopIngame, s =>
 		{
-			tk2dUIItem[] b = Buttons(s, "buttonBuy1", "buttonBuy2", "buttonBuy3", "buttonBuy4", "buttonBuy5", "buttonBuy6", "buttonBuyDisabled", "buttonCollectGainedCoinsDisabled", "buttonClose");
+			tk2dUIItem[] b = Buttons(s, "buttonBuy1", "buttonBuy2", "buttonBuy3", "buttonBuy4", "buttonBuy5", "buttonBuy6", "buttonBuyDisabled", "buttonCollectGainedCoinsDisabled", "buttonClose", "buttonCollectGainedCoins");
 			s._buyItem1Animator = Icon(b[0]);
 			s._buyItem2Animator = Icon(b[1]);
 			s._buyItem3Animator = Icon(b[2]);
@@ -540,6 +540,7 @@ public static class Scenes
 			s._buyItem5Animator = Icon(b[4]);
 			s._buyItem6Animator = Icon(b[5]);
 			s._buyDisabledButton = b[6].gameObject;
+			s._collectCoinsButton = b[9].gameObject;
 		});
 		AddScreen<ScreenLeaderboards>("ScreenLeaderboards", UIController.MenuState.Leaderboards, s =>
 		{

@@ -149,6 +149,9 @@ public class ScreenPopupShopIngame : MenuBase, IChainListener
             case "buttonBuy6":
                 BuyButtonClicked(ShopBuy.SHOP_ITEM.bundle2);
 			    return true;
+			case "buttonCollectGainedCoins":
+				_shopSignal.Dispatch(new CoinsRegeneratedCollect());
+				return true;
 			case "buttonCollectGainedCoinsDisabled":
 				Controller.ShowPopUp("STR_SRC5", new object[0]);
                 // Falls through to return false so the click is not reported as handled.

@@ -136,6 +136,8 @@ public class ScreenShop : MenuBase, IChainListener
         _buyItem6Animator.SetFrame(2);
         _buyItem5.collider.enabled = true;
         _buyItem6.collider.enabled = true;
+        // The coin regenerator counts the time away once the shop is there to show it.
+        _shopSignal.Dispatch(new CoinsRegenerateCheckReady());
     }
     
 

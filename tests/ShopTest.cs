@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using RENROREX.Signals;
 using UnityEngine;
 using Xunit;
 
@@ -73,9 +72,6 @@ public class ShopTest
 		}
 	}
 
-	/// <summary>
-	/// Nothing in the game sends the regeneration check or the collect: the test sends them.
-	/// </summary>
 	[Fact]
 	public void AClosedGameCountsItsCoinsFromTheSavedTimeUpToTheMaximum()
 	{
@@ -83,16 +79,18 @@ public class ShopTest
 		Player.Quit();
 		DateTime saved = DateTime.FromBinary(long.Parse(HPlayerPrefs.GetString("CoinTimer", "0")));
 		Assert.True((DateTime.Now - saved).TotalMinutes < 1);
-		Scenes.Start();
-		Regenerate();
-		Assert.Equal(1, PlayerData.Instance.CoinCount);
-
-		HPlayerPrefs.SetString("CoinTimer", DateTime.Now.AddHours(-20).ToBinary().ToString());
+		HPlayerPrefs.SetString("CoinTimer", saved.AddHours(-20).ToBinary().ToString());
+		HPlayerPrefs.SetInt("PlayerDataCoinCount", 0);
 		HPlayerPrefs.Save();
 		Scenes.Start();
-		Regenerate();
-		Assert.Equal(2, PlayerData.Instance.CoinCount);
-		Assert.Equal(2, HPlayerPrefs.GetInt("PlayerDataCoinCount", 0));
+		// Short of coins on the paid pad, a yes opens the shop pop-up.
+		Place(GameObject.Find("Cplane"), 60f, 1.3f);
+		Player.Run(1f);
+		Assert.True(Scenes.Click("buttonYes"));
+		Assert.True(Scenes.Click("buttonCollectGainedCoins"));
+		Assert.Equal(1, PlayerData.Instance.CoinCount);
+		Assert.True(Scenes.Click("buttonCollectGainedCoins"));
+		Assert.Equal(1, HPlayerPrefs.GetInt("PlayerDataCoinCount", 0));
 		saved = DateTime.FromBinary(long.Parse(HPlayerPrefs.GetString("CoinTimer", "0")));
 		Assert.True((DateTime.Now - saved).TotalMinutes < 1);
 	}
@@ -184,13 +182,6 @@ public class ShopTest
 		plane.transform.rotation = Quaternion.identity;
 		plane.rigidbody2D.velocity = Vector2.zero;
 		Player.Run(0.1f);
-	}
-
-	static void Regenerate()
-	{
-		BubbleSignal signal = new BubbleSignal(GameObject.Find("ROOT").transform);
-		signal.Dispatch(new CoinsRegenerateCheckReady());
-		signal.Dispatch(new CoinsRegeneratedCollect());
 	}
 
 	/// <summary>
