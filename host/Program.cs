@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
-	const string Usage = "commands: hold, release, click NAME, key Escape, pause, resume, wait SECONDS, show, quit";
+	const string Usage = "commands: hold, release, click NAME, key Escape, pause, resume, answer rate|no|later, wait SECONDS, show, quit";
 
 	public static int Main(string[] args)
 	{
@@ -59,6 +59,12 @@ public static class Program
 				case "resume":
 					Player.ApplicationPause(words[0] == "pause");
 					Player.Frame();
+					break;
+				case "answer":
+					if (!RENROREX.Appirater.Answer(argument))
+					{
+						Console.WriteLine("No rating question to answer " + argument + " here");
+					}
 					break;
 				case "wait":
 					float seconds;

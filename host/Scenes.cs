@@ -88,17 +88,18 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// Touches the button of that name that the player can touch now, on the current screen first,
-	/// and runs a frame. A screen that its press brings up covers it, so that touch clicks nothing.
+	/// Touches the button of that name (as Buttons tells it) that the player can touch now, on the
+	/// current screen first, in the next frame, which it runs. A screen that its press brings up
+	/// covers it, so that touch clicks nothing.
 	/// </summary>
 	public static bool Click(string name)
 	{
 		foreach (tk2dUIItem item in Touchable())
 		{
-			if (item.name == name)
+			if (Name(item) == name)
 			{
 				MenuBase screen = CurrentScreen();
-				item.SimulateClick(() => CurrentScreen() == screen);
+				tk2dUIManager.Instance.Touch(item, () => CurrentScreen() == screen);
 				Player.Frame();
 				return true;
 			}
@@ -148,12 +149,21 @@ public static class Scenes
 		List<string> names = new List<string>();
 		foreach (tk2dUIItem item in Touchable())
 		{
-			if (!names.Contains(item.name))
+			if (!names.Contains(Name(item)))
 			{
-				names.Add(item.name);
+				names.Add(Name(item));
 			}
 		}
 		return "buttons: " + string.Join(", ", names.ToArray());
+	}
+
+	/// <summary>
+	/// A button's name; the stats screen's achievement rows, all of one name, add their achievement's.
+	/// </summary>
+	static string Name(tk2dUIItem item)
+	{
+		AchievementItem row = item.GetComponent<AchievementItem>();
+		return row != null ? item.name + " " + row.AchievementID() : item.name;
 	}
 
 	public static MenuBase CurrentScreen()
@@ -179,7 +189,9 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The current state, the texts shown on the current screen and its buttons.
+	/// The current state, the texts shown on the current screen and what its sprites tell (the stars
+	/// given, the music and sound on or off), the total of stars, the buttons, the badges that are on,
+	/// the achievement notification while it plays.
 	/// </summary>
 	public static string Show()
 	{
@@ -199,8 +211,47 @@ public static class Scenes
 					text.AppendLine("  " + mesh.name + ": " + mesh.text.Replace("\n", " "));
 				}
 			}
+			ScreenStageFinished finished = screen as ScreenStageFinished;
+			if (finished != null)
+			{
+				int stars = 0;
+				foreach (tk2dSpriteAnimator star in new tk2dSpriteAnimator[] { finished.animStar1, finished.animStar2, finished.animStar3 })
+				{
+					stars += star.CurrentFrame > 0 ? 1 : 0;
+				}
+				text.AppendLine("  stars: " + stars);
+			}
+			ScreenSettings settings = screen as ScreenSettings;
+			if (settings != null)
+			{
+				// Frame 0 is a button's on, frame 2 its off.
+				text.AppendLine(string.Format("  music: {0}, sound: {1}", settings.musicButton.CurrentFrame == 0 ? "on" : "off", settings.sfxButton.CurrentFrame == 0 ? "on" : "off"));
+			}
+		}
+		// The total of stars shows where it was built and hides above it.
+		StarsUI total = UnityEngine.Object.FindObjectOfType<StarsUI>();
+		if (total != null && total.transform.localPosition.y == 0f)
+		{
+			text.AppendLine("  textTotalStars: " + total.textTotalStars.GetValue());
 		}
 		text.AppendLine("  " + Buttons());
+		List<string> badges = new List<string>();
+		foreach (Notify badge in UnityEngine.Object.FindObjectsOfType<Notify>())
+		{
+			if (badge.GetComponent<SpriteRenderer>().enabled)
+			{
+				badges.Add(badge.transform.parent.name);
+			}
+		}
+		if (badges.Count > 0)
+		{
+			text.AppendLine("  badges: " + string.Join(", ", badges.ToArray()));
+		}
+		AchievementNotification notification = UnityEngine.Object.FindObjectOfType<AchievementNotification>();
+		if (notification != null && notification.trophy.Playing)
+		{
+			text.AppendLine("  AchievementNotification: playing");
+		}
 		if (PlayerData.Instance != null)
 		{
 			text.AppendLine(string.Format("coins: {0}, bolts: {1}", PlayerData.Instance.CoinCount, PlayerData.Instance.PowerUpCount));
@@ -329,6 +380,8 @@ public static class Scenes
 		root.AddComponent<BackgroundMusic>();
 		root.AddComponent<StageManager>();
 		Statistics statistics = root.AddComponent<Statistics>();
+		// Analytics counts the launch's session at its start, before PlayerData's loaded balance goes out.
+		root.AddComponent<Analytics>();
 		root.AddComponent<PlayerData>();
 		root.AddComponent<Coins>();
 		PowerUpManager powerUps = root.AddComponent<PowerUpManager>();
@@ -346,7 +399,6 @@ public static class Scenes
 		root.AddComponent<Leaderboards>();
 		root.AddComponent<SocialLeaderboard>();
 		root.AddComponent<SocialSharing>();
-		root.AddComponent<Analytics>();
 		root.AddComponent<CoinRegenerator>();
 		root.AddComponent<NotifyManager>();
 		root.AddComponent<Notifications>();
@@ -378,6 +430,11 @@ public static class Scenes
 			powerUpButton.item = powerUpsButton.GetComponentInChildren<Renderer>();
 			powerUpButton.m_ingameShop = shop;
 		}
+		// The way back to the game from a menu opened in pause.
+		GameObject pauseButton = Obj("PauseButton", root.transform);
+		tk2dUIItem buttonContinue = Button("buttonContinue", pauseButton.transform);
+		Route(buttonContinue, root);
+		pauseButton.AddComponent<PauseButton>().pauseButton = buttonContinue.gameObject;
 		ui.transportEnd = Obj("transportEnd", root.transform);
 		ui.transportClose = Obj("transportClose", root.transform);
 		Button("buttonMenuClose", ui.transportClose.transform);
@@ -401,6 +458,9 @@ public static class Scenes
 		coins.upcomingCoins = Sprite<tk2dSpriteAnimator>("upcomingCoins", coins.transform).gameObject;
 		coins.textChangedCoins = Text("textChangedCoins", coins.transform).gameObject;
 
+		GameObject starsPanel = Obj("StarsUI", root.transform);
+		starsPanel.AddComponent<StarsUI>().textTotalStars = Number("textTotalStars", starsPanel.transform, 4);
+
 		GameObject plane = Obj("Cplane", root.transform, new Vector3(0f, 50f, -5f));
 		ui.PlaneObj = plane;
 		statistics.Plane = plane;
@@ -421,6 +481,10 @@ public static class Scenes
 		}
 		fly.propeller = Sprite<tk2dSpriteAnimator>("propeller", fly.airplanerotate.transform).gameObject;
 		fly.rubberPlaneHitEffect = (GameObject)Resources.Load("RubberPlaneHitEffect");
+
+		// Last, so that Master's scripts update before a touch of the same frame and see what it
+		// starts (a stage load) in the next, as they expect.
+		Add<tk2dUIManager>("tk2dUIManager", root.transform);
 	}
 
 	/// <summary>

@@ -23,6 +23,16 @@ public class AdsTest
 		PlayerPrefs.Save();
 	}
 
+	// A save on which the rating is due: two days since the first use and one significant event to go.
+	static void RatingDue()
+	{
+		QuitWith(() =>
+		{
+			PlayerPrefs.SetString("AppiraterFirstUseDate", DateTime.Now.AddDays(-3).Ticks.ToString());
+			PlayerPrefs.SetInt("AppiraterSignificantEventCount", 23);
+		});
+	}
+
 	static void Place(float x, float y, float seconds)
 	{
 		GameObject plane = GameObject.Find("Cplane");
@@ -102,12 +112,7 @@ public class AdsTest
 	[Fact]
 	public void EachEventOfAPlayIsLoggedOnceToBothServices()
 	{
-		// The rating is due: two days since the first use and one significant event to go.
-		QuitWith(() =>
-		{
-			PlayerPrefs.SetString("AppiraterFirstUseDate", DateTime.Now.AddDays(-3).Ticks.ToString());
-			PlayerPrefs.SetInt("AppiraterSignificantEventCount", 23);
-		});
+		RatingDue();
 		string printed = Fresh.Printed(() =>
 		{
 			Scenes.Start();
@@ -123,6 +128,7 @@ public class AdsTest
 			Player.Run(1f);
 			Place(30f, 3.2f, 0.2f);
 			Place(120f, 1.5f, 4f);
+			Assert.True(RENROREX.Appirater.Answer("later"));
 		});
 
 		Assert.Contains("SkynestAnalytics: SessionStarted [Session_ID, 2]", printed);
@@ -141,6 +147,22 @@ public class AdsTest
 	}
 
 	[Fact]
+	public void TheRatingQuestionWaitsForThePlayersAnswerAndRunsItsHandler()
+	{
+		RatingDue();
+		string printed = Fresh.Printed(() =>
+		{
+			Scenes.Start();
+			Place(120f, 1.5f, 4f);
+			Assert.True(RENROREX.Appirater.Answer("rate"));
+		});
+
+		Assert.Contains("Rate this app", printed);
+		Assert.Equal(1, Count(printed, "SkynestAnalytics: AppratingAccepted "));
+		Assert.Equal(0, Count(printed, "SkynestAnalytics: AppratingRemindLater "));
+	}
+
+	[Fact]
 	public void ASessionIsCountedAtEachLaunchAndAfterOverTenSecondsAway()
 	{
 		string printed = Fresh.Printed(() =>
@@ -156,7 +178,7 @@ public class AdsTest
 		});
 		Assert.Equal(2, Count(printed, "SkynestAnalytics: SessionStarted "));
 		Assert.Contains("SessionStarted [Session_ID, 2]", printed);
-		Assert.Equal(1, Count(printed, "SkynestAnalytics: InventoryBalance "));
+		Assert.Equal(1, Count(printed, "SkynestAnalytics: InventoryBalance [Session_ID, 1]"));
 
 		// The next launch goes on counting; the balance went out today already.
 		printed = Fresh.Printed(() => Scenes.Start());

@@ -135,6 +135,28 @@ public class ChallengeTest
 	}
 
 	[Fact]
+	public void TheChallengeFlownTwiceInARowGivesWayToTheNextStage()
+	{
+		Challenge(() => StageManager.Instance.UnlockStage("Stage2"));
+		CrashAt(30f);
+		Scenes.Click("buttonLoad");
+		Scenes.Click("hangar4");
+		Player.Run(1f);
+		Scenes.Click("buttonFly");
+		Player.Run(4f);
+		Is(State.Ingame);
+
+		Scenes.Click("buttonPausing");
+		Scenes.Click("buttonLoad");
+		Scenes.Click("hangar2");
+		Player.Run(1f);
+		Scenes.Click("buttonFly");
+		Player.Run(4f);
+		Is(State.Ingame);
+		Assert.Null(GameObject.Find("Challenge00"));
+	}
+
+	[Fact]
 	public void WithNoTriesLeftFlyOpensNoMoreRetriesWhereACoinBuysTen()
 	{
 		ChallengeStart(() => HPlayerPrefs.SetInt("Day_Challenge00_count", 0));

@@ -100,18 +100,20 @@ public class LibraryTest
 		Appirater.AppLaunched();
 		Appirater.UserDidSignificantEvent(true);
 		Appirater.UserDidSignificantEvent(true);
-		Assert.Equal(0, asked);
+		Assert.False(Appirater.Answer("later"));
 
 		PlayerPrefs.SetString("AppiraterFirstUseDate", DateTime.Now.AddDays(-2).Ticks.ToString());
 		Appirater.UserDidSignificantEvent(false);
-		Assert.Equal(0, asked);
+		Assert.False(Appirater.Answer("later"));
 		Appirater.AppEnteredForeground();
+		Assert.True(Appirater.Answer("later"));
 		Assert.Equal(1, asked);
 		Appirater.AppEnteredForeground();
-		Assert.Equal(1, asked);
+		Assert.False(Appirater.Answer("later"));
 
 		PlayerPrefs.SetString("AppiraterReminderRequestDate", DateTime.Now.AddDays(-1).Ticks.ToString());
 		Appirater.AppEnteredForeground();
+		Assert.True(Appirater.Answer("later"));
 		Assert.Equal(2, asked);
 	}
 }

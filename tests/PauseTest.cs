@@ -138,6 +138,19 @@ public class PauseTest
 	}
 
 	[Fact]
+	public void AMenuOpenedInPauseContinuesTheGame()
+	{
+		Fresh.Game();
+		Scenes.Click("buttonPausing");
+		Scenes.Click("buttonSettings");
+
+		Assert.True(Scenes.Click("buttonContinue"));
+		Assert.Equal(State.Ingame, UI.CurrentState);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.DoesNotContain("buttonContinue", Scenes.Show());
+	}
+
+	[Fact]
 	public void TheBackKeyPausesClosesPopUpsAndAsksBeforeQuitting()
 	{
 		Fresh.Game();

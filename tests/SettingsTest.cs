@@ -29,8 +29,7 @@ public class SettingsTest
 
 		Assert.True(Scenes.Click("buttonMusic"));
 		Assert.True(Scenes.Click("buttonSfx"));
-		Assert.Equal(2, settings.musicButton.CurrentFrame);
-		Assert.Equal(2, settings.sfxButton.CurrentFrame);
+		Assert.Contains("  music: off, sound: off\n", Scenes.Show());
 		Assert.Equal(0f, UIController.Instance.GetComponent<tk2dUIAudioManager>().audio.volume);
 
 		Scenes.Start();

@@ -45,21 +45,21 @@ public class StatsTest
 		}
 
 		Assert.True(hour.Achieved);
-		Assert.True(GameObject.Find("trophy").GetComponent<tk2dUISpriteAnimator>().Playing);
+		Assert.Contains("  AchievementNotification: playing\n", Scenes.Show());
 		Assert.True(GameObject.Find("AchievementNotification").audio.isPlaying);
 		Assert.Equal(1, HPlayerPrefs.GetInt("ArchieventsPlay1HourAchieved", 0));
 		Player.Run(1);
 		Scenes.Touch(false);
 		Scenes.Click("buttonPausing");
-		Assert.True(Badge().enabled);
+		Assert.Contains("  badges: buttonStats\n", Scenes.Show());
 		Scenes.Click("buttonStats");
 		int coins = PlayerData.Instance.CoinCount;
 
-		Touch(Row("Play1Hour"));
+		Assert.True(Scenes.Click("AchievementItem(Clone) Play1Hour"));
 		Assert.Equal(coins + 1, PlayerData.Instance.CoinCount);
-		Assert.False(Badge().enabled);
+		Assert.DoesNotContain("badges:", Scenes.Show());
 		Assert.Equal(1, HPlayerPrefs.GetInt("ArchieventsPlay1HourRewardCollected", 0));
-		Touch(Row("Play1Hour"));
+		Assert.True(Scenes.Click("AchievementItem(Clone) Play1Hour"));
 		Assert.Equal(coins + 1, PlayerData.Instance.CoinCount);
 	}
 
@@ -196,17 +196,6 @@ public class StatsTest
 	static AchievementItem Row(string name)
 	{
 		return Scenes.CurrentScreen().GetComponentsInChildren<AchievementItem>().Single(i => i.AchievementID() == name);
-	}
-
-	static void Touch(AchievementItem row)
-	{
-		row.GetComponent<tk2dUIItem>().SimulateClick();
-		Player.Frame();
-	}
-
-	static SpriteRenderer Badge()
-	{
-		return GameObject.Find("ROOT").transform.Find("MenuButtons/buttonStats/badge").GetComponent<SpriteRenderer>();
 	}
 
 	static string[] Shown(params string[] names)

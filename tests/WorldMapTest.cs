@@ -87,6 +87,17 @@ public class WorldMapTest
 	}
 
 	[Fact]
+	public void TheStageEndShowsTheStarsItGivesAndTheMapTheirTotal()
+	{
+		Fresh.Game();
+		Finish();
+		Player.Run(5f);
+		Assert.Contains("  stars: 3\n", Scenes.Show());
+		Scenes.Click("buttonNextLevel");
+		Assert.Contains("  textTotalStars: 3\n", Scenes.Show());
+	}
+
+	[Fact]
 	public void TheFsmTakesAHangarFromLockedThroughUnlockingToUnlocked()
 	{
 		Fresh.Game();

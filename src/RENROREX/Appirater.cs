@@ -7,8 +7,9 @@ namespace RENROREX
 	/// <summary>
 	/// Asks the player to rate the app once it is due: enough days since the first launch, enough
 	/// uses (launches and returns to the foreground) and enough significant events, all counted in
-	/// prefs; after "remind later" it asks again once the reminding days have passed. The question is
-	/// the device's dialog; here it is printed to standard output and answered "remind later".
+	/// prefs; after "remind later" it asks again once the reminding days have passed, after "rate" or
+	/// "no" never again. The question is the device's dialog; here a stand-in for it prints the question
+	/// to standard output and waits for the player's answer, which the host hands to Answer.
 	/// </summary>
 	public static class Appirater
 	{
@@ -16,23 +17,26 @@ namespace RENROREX
 		private const string UseCountKey = "AppiraterUseCount";
 		private const string EventCountKey = "AppiraterSignificantEventCount";
 		private const string ReminderDateKey = "AppiraterReminderRequestDate";
+		private const string AnsweredKey = "AppiraterRatedOrDeclined";
 
 		private static string m_appId;
 		private static int m_daysUntilPrompt;
 		private static int m_usesUntilPrompt;
 		private static int m_eventsUntilPrompt;
 		private static int m_daysBeforeReminding;
+		private static bool m_asking;
 
 		public static event Action DidDeclineToRate;
 		public static event Action DidOptToRate;
 		public static event Action DidOptToRemindLater;
 
 		/// <summary>
-		/// Starts afresh: every condition at zero and no handlers, so a second start does not answer
-		/// twice.
+		/// Starts afresh: every condition at zero, no handlers and no question waiting, so a second
+		/// start does not answer twice.
 		/// </summary>
 		public static void Init()
 		{
+			m_asking = false;
 			m_appId = string.Empty;
 			m_daysUntilPrompt = 0;
 			m_usesUntilPrompt = 0;
@@ -115,7 +119,8 @@ namespace RENROREX
 
 		private static void AskIfDue()
 		{
-			if (DaysSince(FirstUseDateKey) < m_daysUntilPrompt
+			if (m_asking || PlayerPrefs.HasKey(AnsweredKey)
+				|| DaysSince(FirstUseDateKey) < m_daysUntilPrompt
 				|| PlayerPrefs.GetInt(UseCountKey, 0) < m_usesUntilPrompt
 				|| PlayerPrefs.GetInt(EventCountKey, 0) < m_eventsUntilPrompt
 				|| (PlayerPrefs.HasKey(ReminderDateKey) && DaysSince(ReminderDateKey) < m_daysBeforeReminding))
@@ -123,13 +128,38 @@ namespace RENROREX
 				return;
 			}
 
-			Debug.Log("Rate this app (store id " + m_appId + ")? If you enjoy it, please take a moment to rate it. [Rate it now] [No, thanks] [Remind me later]");
-			Debug.Log("Answer: Remind me later");
-			SetDate(ReminderDateKey);
-			if (DidOptToRemindLater != null)
+			m_asking = true;
+			Debug.Log("Rate this app (store id " + m_appId + ")? If you enjoy it, please take a moment to rate it. Answers: rate (Rate it now), no (No, thanks), later (Remind me later)");
+		}
+
+		/// <summary>
+		/// The player's answer to the waiting question: "rate", "no" or "later". False when no
+		/// question waits or the answer is none of these.
+		/// </summary>
+		public static bool Answer(string answer)
+		{
+			if (!m_asking || (answer != "rate" && answer != "no" && answer != "later"))
 			{
-				DidOptToRemindLater();
+				return false;
 			}
+			m_asking = false;
+			Action handler;
+			if (answer == "later")
+			{
+				SetDate(ReminderDateKey);
+				handler = DidOptToRemindLater;
+			}
+			else
+			{
+				PlayerPrefs.SetInt(AnsweredKey, 1);
+				PlayerPrefs.Save();
+				handler = answer == "rate" ? DidOptToRate : DidDeclineToRate;
+			}
+			if (handler != null)
+			{
+				handler();
+			}
+			return true;
 		}
 	}
 }

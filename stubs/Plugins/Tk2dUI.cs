@@ -1,8 +1,9 @@
 // Stand-in for 2D Toolkit's UI (tk2dUIItem, tk2dUISoundItem, tk2dUIManager, tk2dUIAudioManager,
 // tk2dUITime, tk2dUILayoutItem, tk2dUIScrollableArea), written for this project. Nothing is drawn:
-// a touch is SimulateClick, which the host and the tests call; the scroll area keeps its lengths and
-// moves its content container.
+// a touch is SimulateClick, which the UI manager calls in its Update for the touches the host gives
+// it; the scroll area keeps its lengths and moves its content container.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 // A touchable item: a touch sends its Down, Up, Click and Release messages, in that order and with
@@ -49,8 +50,34 @@ public class tk2dUISoundItem : MonoBehaviour
 	public AudioClip clickButtonSound;
 }
 
+// Delivers the touches given to it in its Update, as the frame's input reaches the items, so the
+// scripts see a touch within a frame and what it starts in the frames after.
 public class tk2dUIManager : MonoBehaviour
 {
+	public static tk2dUIManager Instance { get; private set; }
+
+	readonly List<KeyValuePair<tk2dUIItem, Func<bool>>> m_touches = new List<KeyValuePair<tk2dUIItem, Func<bool>>>();
+
+	void Awake()
+	{
+		Instance = this;
+	}
+
+	// A touch of the item in the next Update; stillOver as in SimulateClick.
+	public void Touch(tk2dUIItem item, Func<bool> stillOver)
+	{
+		m_touches.Add(new KeyValuePair<tk2dUIItem, Func<bool>>(item, stillOver));
+	}
+
+	void Update()
+	{
+		KeyValuePair<tk2dUIItem, Func<bool>>[] touches = m_touches.ToArray();
+		m_touches.Clear();
+		foreach (KeyValuePair<tk2dUIItem, Func<bool>> touch in touches)
+		{
+			touch.Key.SimulateClick(touch.Value);
+		}
+	}
 }
 
 // Plays the UI's sounds through an audio source on its object.
