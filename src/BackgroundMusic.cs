@@ -23,7 +23,7 @@ public class BackgroundMusic : MonoBehaviour, IChainListener
 	public static BackgroundMusic Instance { get; private set; }
 
 	/// <summary>
-	/// Slow motion lowers its pitch. Added to ROOT when the scene gives none.
+	/// Slow motion lowers its pitch.
 	/// </summary>
 	public AudioSource bgMusicSource;
 
@@ -40,10 +40,6 @@ public class BackgroundMusic : MonoBehaviour, IChainListener
 	void Awake()
 	{
 		Instance = this;
-		if (bgMusicSource == null)
-		{
-			bgMusicSource = gameObject.AddComponent<AudioSource>();
-		}
 		bgMusicSource.loop = true;
 	}
 

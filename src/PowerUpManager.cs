@@ -152,8 +152,9 @@ public class PowerUpManager : MonoBehaviour, IChainListener {
         }
 		else if (message is CheckpointBought || message is StageReset || message is NewStageLoaded || message is StageFinished) {
 
-            // Any stage boundary or checkpoint clears all boosts, and CheckPowerUps then drops
-            // their levels to 0.
+            // A paid checkpoint bought from its offer (landing on a free one clears nothing), a
+            // stage reset, a new stage or a finished stage clears all boosts, and CheckPowerUps
+            // then drops their levels to 0.
             for(int i = 0; i < PowerUpEnabled.Length; i++) {
                 PowerUpEnabled[i] = false;
             }

@@ -314,17 +314,17 @@ public class MenuVisible
 /// </summary>
 public class AchievementCompleted
 {
-	private RENROREX.Achievements.Achievement _completedAchievement;
+    private RENROREX.Achievements.Achievement _completedAchievement;
 
-	public AchievementCompleted(RENROREX.Achievements.Achievement achievement)
-	{
-		_completedAchievement = achievement;
-	}
+    public AchievementCompleted(RENROREX.Achievements.Achievement achievement)
+    {
+        _completedAchievement = achievement;
+    }
 
-	public RENROREX.Achievements.Achievement CompletedAchievement
-	{
-		get { return _completedAchievement; }
-	}
+    public RENROREX.Achievements.Achievement CompletedAchievement
+    {
+        get { return _completedAchievement; }
+    }
 }
 
 /// <summary>
@@ -332,17 +332,17 @@ public class AchievementCompleted
 /// </summary>
 public class AchievementRewardCollected
 {
-	private RENROREX.Achievements.Achievement _achievement;
+    private RENROREX.Achievements.Achievement _achievement;
 
-	public AchievementRewardCollected(RENROREX.Achievements.Achievement achievement)
-	{
-		_achievement = achievement;
-	}
+    public AchievementRewardCollected(RENROREX.Achievements.Achievement achievement)
+    {
+        _achievement = achievement;
+    }
 
-	public RENROREX.Achievements.Achievement achievement
-	{
-		get { return _achievement; }
-	}
+    public RENROREX.Achievements.Achievement achievement
+    {
+        get { return _achievement; }
+    }
 }
 
 /// <summary>
@@ -350,23 +350,23 @@ public class AchievementRewardCollected
 /// </summary>
 public class AppratingAccepted
 {
-	public AppratingAccepted()
-	{
-	}
+    public AppratingAccepted()
+    {
+    }
 }
 
 public class AppratingDeclined
 {
-	public AppratingDeclined()
-	{
-	}
+    public AppratingDeclined()
+    {
+    }
 }
 
 public class AppratingRemindLater
 {
-	public AppratingRemindLater()
-	{
-	}
+    public AppratingRemindLater()
+    {
+    }
 }
 
 /// <summary>
@@ -375,24 +375,24 @@ public class AppratingRemindLater
 /// </summary>
 public class CoinCollected
 {
-	private Collectables _coin;
-	private int _coinMagnetLevel;
+    private Collectables _coin;
+    private int _coinMagnetLevel;
 
-	public CoinCollected(Collectables coin, int coinMagnetLevel)
-	{
-		_coin = coin;
-		_coinMagnetLevel = coinMagnetLevel;
-	}
+    public CoinCollected(Collectables coin, int coinMagnetLevel)
+    {
+        _coin = coin;
+        _coinMagnetLevel = coinMagnetLevel;
+    }
 
-	public Collectables Coin
-	{
-		get { return _coin; }
-	}
+    public Collectables Coin
+    {
+        get { return _coin; }
+    }
 
-	public int CoinMagnetLevel
-	{
-		get { return _coinMagnetLevel; }
-	}
+    public int CoinMagnetLevel
+    {
+        get { return _coinMagnetLevel; }
+    }
 }
 
 /// <summary>
@@ -401,17 +401,17 @@ public class CoinCollected
 /// </summary>
 public class BrandedCoinCollected
 {
-	private Collectables _coin;
+    private Collectables _coin;
 
-	public BrandedCoinCollected(Collectables coin, int coinMagnetLevel)
-	{
-		_coin = coin;
-	}
+    public BrandedCoinCollected(Collectables coin, int coinMagnetLevel)
+    {
+        _coin = coin;
+    }
 
-	public Collectables Coin
-	{
-		get { return _coin; }
-	}
+    public Collectables Coin
+    {
+        get { return _coin; }
+    }
 }
 
 /// <summary>
@@ -419,9 +419,9 @@ public class BrandedCoinCollected
 /// </summary>
 public class BrandedBonusCollected
 {
-	public BrandedBonusCollected()
-	{
-	}
+    public BrandedBonusCollected()
+    {
+    }
 }
 
 /// <summary>
@@ -429,9 +429,9 @@ public class BrandedBonusCollected
 /// </summary>
 public class CoinCountChanged
 {
-	public CoinCountChanged()
-	{
-	}
+    public CoinCountChanged()
+    {
+    }
 }
 
 /// <summary>
@@ -439,17 +439,17 @@ public class CoinCountChanged
 /// </summary>
 public class CoinsLost
 {
-	private int _count;
+    private int _count;
 
-	public CoinsLost(int count)
-	{
-		_count = count;
-	}
+    public CoinsLost(int count)
+    {
+        _count = count;
+    }
 
-	public int Count
-	{
-		get { return _count; }
-	}
+    public int Count
+    {
+        get { return _count; }
+    }
 }
 
 /// <summary>
@@ -457,24 +457,24 @@ public class CoinsLost
 /// </summary>
 public class CoinsSaved
 {
-	private int _count;
-	private safezone _checkpoint;
+    private int _count;
+    private safezone _checkpoint;
 
-	public CoinsSaved(int count, safezone checkpoint)
-	{
-		_count = count;
-		_checkpoint = checkpoint;
-	}
+    public CoinsSaved(int count, safezone checkpoint)
+    {
+        _count = count;
+        _checkpoint = checkpoint;
+    }
 
-	public int Count
-	{
-		get { return _count; }
-	}
+    public int Count
+    {
+        get { return _count; }
+    }
 
-	public safezone Checkpoint
-	{
-		get { return _checkpoint; }
-	}
+    public safezone Checkpoint
+    {
+        get { return _checkpoint; }
+    }
 }
 
 /// <summary>
@@ -482,9 +482,9 @@ public class CoinsSaved
 /// </summary>
 public class CoinsRegenerateCheckReady
 {
-	public CoinsRegenerateCheckReady()
-	{
-	}
+    public CoinsRegenerateCheckReady()
+    {
+    }
 }
 
 /// <summary>
@@ -493,9 +493,9 @@ public class CoinsRegenerateCheckReady
 /// </summary>
 public class CoinsRegenerated
 {
-	public CoinsRegenerated(int count)
-	{
-	}
+    public CoinsRegenerated(int count)
+    {
+    }
 }
 
 /// <summary>
@@ -503,9 +503,9 @@ public class CoinsRegenerated
 /// </summary>
 public class CoinsRegeneratedCollect
 {
-	public CoinsRegeneratedCollect()
-	{
-	}
+    public CoinsRegeneratedCollect()
+    {
+    }
 }
 
 /// <summary>
@@ -513,17 +513,17 @@ public class CoinsRegeneratedCollect
 /// </summary>
 public class CoinsRegeneratedSave
 {
-	private int _count;
+    private int _count;
 
-	public CoinsRegeneratedSave(int count)
-	{
-		_count = count;
-	}
+    public CoinsRegeneratedSave(int count)
+    {
+        _count = count;
+    }
 
-	public int Count
-	{
-		get { return _count; }
-	}
+    public int Count
+    {
+        get { return _count; }
+    }
 }
 
 /// <summary>
@@ -531,24 +531,24 @@ public class CoinsRegeneratedSave
 /// </summary>
 public class TreasureCollected
 {
-	private int _coins;
-	private int _bolts;
+    private int _coins;
+    private int _bolts;
 
-	public TreasureCollected(int coins, int bolts)
-	{
-		_coins = coins;
-		_bolts = bolts;
-	}
+    public TreasureCollected(int coins, int bolts)
+    {
+        _coins = coins;
+        _bolts = bolts;
+    }
 
-	public int Coins
-	{
-		get { return _coins; }
-	}
+    public int Coins
+    {
+        get { return _coins; }
+    }
 
-	public int Bolts
-	{
-		get { return _bolts; }
-	}
+    public int Bolts
+    {
+        get { return _bolts; }
+    }
 }
 
 /// <summary>
@@ -557,9 +557,9 @@ public class TreasureCollected
 /// </summary>
 public class PowerUpCollected
 {
-	public PowerUpCollected(Collectables bolt)
-	{
-	}
+    public PowerUpCollected(Collectables bolt)
+    {
+    }
 }
 
 /// <summary>
@@ -567,24 +567,24 @@ public class PowerUpCollected
 /// </summary>
 public class BuyPowerUp
 {
-	private PowerUpType _type;
-	private int _cost;
+    private PowerUpType _type;
+    private int _cost;
 
-	public BuyPowerUp(PowerUpType type, int cost)
-	{
-		_type = type;
-		_cost = cost;
-	}
+    public BuyPowerUp(PowerUpType type, int cost)
+    {
+        _type = type;
+        _cost = cost;
+    }
 
-	public PowerUpType Type
-	{
-		get { return _type; }
-	}
+    public PowerUpType Type
+    {
+        get { return _type; }
+    }
 
-	public int Cost
-	{
-		get { return _cost; }
-	}
+    public int Cost
+    {
+        get { return _cost; }
+    }
 }
 
 /// <summary>
@@ -592,17 +592,17 @@ public class BuyPowerUp
 /// </summary>
 public class ConsumePowerUp
 {
-	private PowerUpType _type;
+    private PowerUpType _type;
 
-	public ConsumePowerUp(PowerUpType type)
-	{
-		_type = type;
-	}
+    public ConsumePowerUp(PowerUpType type)
+    {
+        _type = type;
+    }
 
-	public PowerUpType Type
-	{
-		get { return _type; }
-	}
+    public PowerUpType Type
+    {
+        get { return _type; }
+    }
 }
 
 /// <summary>
@@ -610,17 +610,17 @@ public class ConsumePowerUp
 /// </summary>
 public class PowerUpUpgraded
 {
-	private PowerUpType _type;
+    private PowerUpType _type;
 
-	public PowerUpUpgraded(PowerUpType type)
-	{
-		_type = type;
-	}
+    public PowerUpUpgraded(PowerUpType type)
+    {
+        _type = type;
+    }
 
-	public PowerUpType Type
-	{
-		get { return _type; }
-	}
+    public PowerUpType Type
+    {
+        get { return _type; }
+    }
 }
 
 /// <summary>
@@ -628,9 +628,9 @@ public class PowerUpUpgraded
 /// </summary>
 public class ResetPowerUps
 {
-	public ResetPowerUps()
-	{
-	}
+    public ResetPowerUps()
+    {
+    }
 }
 
 /// <summary>
@@ -638,24 +638,24 @@ public class ResetPowerUps
 /// </summary>
 public class PlaneReset
 {
-	private Vector3 _position;
+    private Vector3 _position;
 
-	public PlaneReset(Vector3 position)
-	{
-		_position = position;
-	}
+    public PlaneReset(Vector3 position)
+    {
+        _position = position;
+    }
 
-	public Vector3 Position
-	{
-		get { return _position; }
-	}
+    public Vector3 Position
+    {
+        get { return _position; }
+    }
 }
 
 public class PlaneStartsFlying
 {
-	public PlaneStartsFlying()
-	{
-	}
+    public PlaneStartsFlying()
+    {
+    }
 }
 
 /// <summary>
@@ -663,16 +663,16 @@ public class PlaneStartsFlying
 /// </summary>
 public class RubberPlaneHit
 {
-	public RubberPlaneHit()
-	{
-	}
+    public RubberPlaneHit()
+    {
+    }
 }
 
 public class FlightInstructorActivate
 {
-	public FlightInstructorActivate()
-	{
-	}
+    public FlightInstructorActivate()
+    {
+    }
 }
 
 /// <summary>
@@ -680,21 +680,21 @@ public class FlightInstructorActivate
 /// </summary>
 public class LoadedSave
 {
-	public LoadedSave(bool stageActive, float stageDistance, float flightDistance, int crashes)
-	{
-		StageActive = stageActive;
-		StageDistance = stageDistance;
-		FlightDistance = flightDistance;
-		Crashes = crashes;
-	}
+    public LoadedSave(bool stageActive, float stageDistance, float flightDistance, int crashes)
+    {
+        StageActive = stageActive;
+        StageDistance = stageDistance;
+        FlightDistance = flightDistance;
+        Crashes = crashes;
+    }
 
-	public bool StageActive { get; private set; }
+    public bool StageActive { get; private set; }
 
-	public float StageDistance { get; private set; }
+    public float StageDistance { get; private set; }
 
-	public float FlightDistance { get; private set; }
+    public float FlightDistance { get; private set; }
 
-	public int Crashes { get; private set; }
+    public int Crashes { get; private set; }
 }
 
 /// <summary>
@@ -702,17 +702,17 @@ public class LoadedSave
 /// </summary>
 public class LastStagePassed
 {
-	private bool _allPlayed;
+    private bool _allPlayed;
 
-	public LastStagePassed(bool allPlayed)
-	{
-		_allPlayed = allPlayed;
-	}
+    public LastStagePassed(bool allPlayed)
+    {
+        _allPlayed = allPlayed;
+    }
 
-	public bool AllPlayed
-	{
-		get { return _allPlayed; }
-	}
+    public bool AllPlayed
+    {
+        get { return _allPlayed; }
+    }
 }
 
 /// <summary>
@@ -720,17 +720,17 @@ public class LastStagePassed
 /// </summary>
 public class WorldUnlocked
 {
-	private int _cost;
+    private int _cost;
 
-	public WorldUnlocked(int cost)
-	{
-		_cost = cost;
-	}
+    public WorldUnlocked(int cost)
+    {
+        _cost = cost;
+    }
 
-	public int Cost
-	{
-		get { return _cost; }
-	}
+    public int Cost
+    {
+        get { return _cost; }
+    }
 }
 
 /// <summary>
@@ -738,9 +738,9 @@ public class WorldUnlocked
 /// </summary>
 public class RetriesBought
 {
-	public RetriesBought()
-	{
-	}
+    public RetriesBought()
+    {
+    }
 }
 
 /// <summary>
@@ -748,9 +748,9 @@ public class RetriesBought
 /// </summary>
 public class PlayerDataLoaded
 {
-	public PlayerDataLoaded()
-	{
-	}
+    public PlayerDataLoaded()
+    {
+    }
 }
 
 /// <summary>
@@ -758,16 +758,16 @@ public class PlayerDataLoaded
 /// </summary>
 public class SettingsChanged
 {
-	public SettingsChanged()
-	{
-	}
+    public SettingsChanged()
+    {
+    }
 }
 
 public class NotificationCreated
 {
-	public NotificationCreated()
-	{
-	}
+    public NotificationCreated()
+    {
+    }
 }
 
 /// <summary>
@@ -775,31 +775,31 @@ public class NotificationCreated
 /// </summary>
 public class OpenLink
 {
-	private string _url;
-	private string _button;
-	private string _destination;
+    private string _url;
+    private string _button;
+    private string _destination;
 
-	public OpenLink(string url, string button, string destination)
-	{
-		_url = url;
-		_button = button;
-		_destination = destination;
-	}
+    public OpenLink(string url, string button, string destination)
+    {
+        _url = url;
+        _button = button;
+        _destination = destination;
+    }
 
-	public string Url
-	{
-		get { return _url; }
-	}
+    public string Url
+    {
+        get { return _url; }
+    }
 
-	public string Button
-	{
-		get { return _button; }
-	}
+    public string Button
+    {
+        get { return _button; }
+    }
 
-	public string Destination
-	{
-		get { return _destination; }
-	}
+    public string Destination
+    {
+        get { return _destination; }
+    }
 }
 
 /// <summary>
@@ -807,33 +807,33 @@ public class OpenLink
 /// </summary>
 public class ShopBuy
 {
-	public enum SHOP_ITEM
-	{
-		coins1,
-		coins2,
-		bolts1,
-		bolts2,
-		bundle1,
-		bundle2
-	}
+    public enum SHOP_ITEM
+    {
+        coins1,
+        coins2,
+        bolts1,
+        bolts2,
+        bundle1,
+        bundle2
+    }
 
-	/// <summary>
-	/// Item names, in the order of SHOP_ITEM. A store product id is a prefix plus one of these, and
-	/// product ids are matched with Contains, so no name may contain another.
-	/// </summary>
-	public static string[] SHOP_ITEM_NAME = { "coins1", "coins2", "bolts1", "bolts2", "bundle1", "bundle2" };
+    /// <summary>
+    /// Item names, in the order of SHOP_ITEM. A store product id is a prefix plus one of these, and
+    /// product ids are matched with Contains, so no name may contain another.
+    /// </summary>
+    public static string[] SHOP_ITEM_NAME = { "coins1", "coins2", "bolts1", "bolts2", "bundle1", "bundle2" };
 
-	private SHOP_ITEM _item;
+    private SHOP_ITEM _item;
 
-	public ShopBuy(SHOP_ITEM item)
-	{
-		_item = item;
-	}
+    public ShopBuy(SHOP_ITEM item)
+    {
+        _item = item;
+    }
 
-	public string GetItemName()
-	{
-		return SHOP_ITEM_NAME[(int)_item];
-	}
+    public string GetItemName()
+    {
+        return SHOP_ITEM_NAME[(int)_item];
+    }
 }
 
 /// <summary>
@@ -841,35 +841,35 @@ public class ShopBuy
 /// </summary>
 public class ShopBuySuccess
 {
-	private ShopBuy.SHOP_ITEM _item;
-	private string _voucherId;
-	private string _receiptId;
+    private ShopBuy.SHOP_ITEM _item;
+    private string _voucherId;
+    private string _receiptId;
 
-	/// <summary>
-	/// The item is found from its name in ShopBuy.SHOP_ITEM_NAME; an unknown name gives no
-	/// SHOP_ITEM value.
-	/// </summary>
-	public ShopBuySuccess(string itemName, string voucherId, string receiptId)
-	{
-		_item = (ShopBuy.SHOP_ITEM)System.Array.IndexOf(ShopBuy.SHOP_ITEM_NAME, itemName);
-		_voucherId = voucherId;
-		_receiptId = receiptId;
-	}
+    /// <summary>
+    /// The item is found from its name in ShopBuy.SHOP_ITEM_NAME; an unknown name gives no
+    /// SHOP_ITEM value.
+    /// </summary>
+    public ShopBuySuccess(string itemName, string voucherId, string receiptId)
+    {
+        _item = (ShopBuy.SHOP_ITEM)System.Array.IndexOf(ShopBuy.SHOP_ITEM_NAME, itemName);
+        _voucherId = voucherId;
+        _receiptId = receiptId;
+    }
 
-	public ShopBuy.SHOP_ITEM Item
-	{
-		get { return _item; }
-	}
+    public ShopBuy.SHOP_ITEM Item
+    {
+        get { return _item; }
+    }
 
-	public string VoucherId
-	{
-		get { return _voucherId; }
-	}
+    public string VoucherId
+    {
+        get { return _voucherId; }
+    }
 
-	public string ReceiptId
-	{
-		get { return _receiptId; }
-	}
+    public string ReceiptId
+    {
+        get { return _receiptId; }
+    }
 }
 
 /// <summary>
@@ -877,9 +877,9 @@ public class ShopBuySuccess
 /// </summary>
 public class ShopBuyEnded
 {
-	public ShopBuyEnded()
-	{
-	}
+    public ShopBuyEnded()
+    {
+    }
 }
 
 /// <summary>
@@ -887,51 +887,51 @@ public class ShopBuyEnded
 /// </summary>
 public class StartWatchingRewardVideo
 {
-	public StartWatchingRewardVideo()
-	{
-	}
+    public StartWatchingRewardVideo()
+    {
+    }
 }
 
 public class RewardVideoCancelled
 {
-	public RewardVideoCancelled()
-	{
-	}
+    public RewardVideoCancelled()
+    {
+    }
 }
 
 public class RewardVideoClicked
 {
-	public RewardVideoClicked()
-	{
-	}
+    public RewardVideoClicked()
+    {
+    }
 }
 
 public class RewardVideoEnded
 {
-	public RewardVideoEnded()
-	{
-	}
+    public RewardVideoEnded()
+    {
+    }
 }
 
 public class RewardVideoCompleted
 {
-	public RewardVideoCompleted()
-	{
-	}
+    public RewardVideoCompleted()
+    {
+    }
 }
 
 public class SkynestBannerClicked
 {
-	public SkynestBannerClicked()
-	{
-	}
+    public SkynestBannerClicked()
+    {
+    }
 }
 
 public class SkynestInterstitialHidden
 {
-	public SkynestInterstitialHidden()
-	{
-	}
+    public SkynestInterstitialHidden()
+    {
+    }
 }
 
 /// <summary>
@@ -939,45 +939,45 @@ public class SkynestInterstitialHidden
 /// </summary>
 public class GameCenterLoggedIn
 {
-	private string _localUserId;
+    private string _localUserId;
 
-	public GameCenterLoggedIn(string localUserId)
-	{
-		_localUserId = localUserId;
-	}
+    public GameCenterLoggedIn(string localUserId)
+    {
+        _localUserId = localUserId;
+    }
 
-	public string LocalUserId
-	{
-		get { return _localUserId; }
-	}
+    public string LocalUserId
+    {
+        get { return _localUserId; }
+    }
 }
 
 public class SocialFriendsConnected
 {
-	public SocialFriendsConnected()
-	{
-	}
+    public SocialFriendsConnected()
+    {
+    }
 }
 
 public class SocialFriendsDisconnected
 {
-	public SocialFriendsDisconnected()
-	{
-	}
+    public SocialFriendsDisconnected()
+    {
+    }
 }
 
 public class SocialFriendsRefreshed
 {
-	public SocialFriendsRefreshed()
-	{
-	}
+    public SocialFriendsRefreshed()
+    {
+    }
 }
 
 public class InviteToFacebook
 {
-	public InviteToFacebook()
-	{
-	}
+    public InviteToFacebook()
+    {
+    }
 }
 
 /// <summary>
@@ -986,21 +986,21 @@ public class InviteToFacebook
 /// </summary>
 public class LeaderboardFetchStart
 {
-	public LeaderboardFetchStart(string stageId, Leaderboards.BoardType type)
-	{
-	}
+    public LeaderboardFetchStart(string stageId, Leaderboards.BoardType type)
+    {
+    }
 }
 
 public class LeaderboardFetchSuccess
 {
-	public LeaderboardFetchSuccess(string stageId, Leaderboards.BoardType type)
-	{
-	}
+    public LeaderboardFetchSuccess(string stageId, Leaderboards.BoardType type)
+    {
+    }
 }
 
 public class LeaderboardFetchFailed
 {
-	public LeaderboardFetchFailed()
-	{
-	}
+    public LeaderboardFetchFailed()
+    {
+    }
 }
