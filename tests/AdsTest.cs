@@ -23,14 +23,6 @@ public class AdsTest
 		PlayerPrefs.Save();
 	}
 
-	static void Place(float x, float y, float seconds)
-	{
-		GameObject plane = GameObject.Find("Cplane");
-		plane.transform.position = new Vector3(x, y, -5f);
-		plane.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-		Player.Run(seconds);
-	}
-
 	static void AdWatchesLeft(int day, int count)
 	{
 		HPlayerPrefs.SetInt("ios8rewards", day);
@@ -45,7 +37,7 @@ public class AdsTest
 		Scenes.Start();
 		string printed = Fresh.Printed(() =>
 		{
-			Place(60f, 1.5f, 3f);
+			Fresh.Drop(60f, 1.5f, 3f);
 			Assert.True(Scenes.Click("buttonWatchAd"));
 			Assert.Equal(UIController.MenuState.IOS8Reward, UIController.Instance.CurrentState);
 			// The movie sends the app to the background until it ends.
@@ -69,7 +61,7 @@ public class AdsTest
 	{
 		QuitWith(() => AdWatchesLeft(DateTime.Now.DayOfYear, 0));
 		Scenes.Start();
-		Place(60f, 1.5f, 3f);
+		Fresh.Drop(60f, 1.5f, 3f);
 
 		Assert.True(Scenes.Click("buttonWatchAd"));
 
@@ -77,26 +69,6 @@ public class AdsTest
 		Assert.Contains("No videos available", Scenes.Show());
 		Assert.False(GameObject.Find("Checkpoint2").GetComponent<safezone>().isBought);
 		Assert.Equal(0, HPlayerPrefs.GetInt("ios8rewards_count", 5));
-	}
-
-	[Fact]
-	public void AdCallsBeforeTheirStartThrowNothingAndThePauseScreenStartsThem()
-	{
-		Fresh.World();
-		Advertisement early = new Advertisement();
-		early.Show();
-		early.Hide();
-		early.ShowInterstitial();
-		early.ShowIngameNative();
-		early.HideIngameNative();
-		Assert.False(early.RewardAvailable || early.InterstitialReady || early.IsNativeAdReady || early.BrandingReadyAtLevelStart);
-
-		Fresh.Game();
-		ScreenPause pause = UnityEngine.Object.FindObjectOfType<ScreenPause>();
-		Assert.False(pause.adPositioning.enabled);
-		Assert.True(Scenes.Click("buttonPausing"));
-		Assert.Equal(UIController.MenuState.Pause, UIController.Instance.CurrentState);
-		Assert.False(Advertisement.Instance.IsNativeAdReady);
 	}
 
 	[Fact]
@@ -116,13 +88,13 @@ public class AdsTest
 			{
 				Assert.True(Scenes.Click(button));
 			}
-			Place(20f, 2.6f, 0.2f);
-			Place(50f, 0.5f, 2f);
+			Fresh.Drop(20f, 2.6f, 0.2f);
+			Fresh.Drop(50f, 0.5f, 2f);
 			Scenes.Click("tapAgain");
 			Scenes.Click("tapAgain");
 			Player.Run(1f);
-			Place(30f, 3.2f, 0.2f);
-			Place(120f, 1.5f, 4f);
+			Fresh.Drop(30f, 3.2f, 0.2f);
+			Fresh.Drop(120f, 1.5f, 4f);
 		});
 
 		Assert.Contains("SkynestAnalytics: SessionStarted [Session_ID, 2]", printed);

@@ -18,11 +18,6 @@ public class ChallengeTest
 		return UnityEngine.Object.FindObjectOfType<FlightInstructor>().IsShown;
 	}
 
-	static string Text(string name)
-	{
-		return GameObject.Find(name).GetComponent<TextMesh>().text;
-	}
-
 	static int Tries()
 	{
 		return Statistics.Instance().GetStageTries("Challenge00");
@@ -73,17 +68,6 @@ public class ChallengeTest
 		Player.Run(0.1f);
 	}
 
-	/// <summary>
-	/// Puts the flying plane at a place and runs there.
-	/// </summary>
-	static void FlyAt(float x, float y, float seconds)
-	{
-		Plane.transform.position = new Vector3(x, y, -5f);
-		Plane.rigidbody2D.velocity = Vector2.zero;
-		Player.Frame();
-		Player.Run(seconds);
-	}
-
 	static RetryButton Retry(GameObject transport)
 	{
 		return transport.GetComponentInChildren<RetryButton>();
@@ -126,8 +110,8 @@ public class ChallengeTest
 		ChallengeStart();
 
 		Is(State.StageStartChallenge);
-		Assert.Equal("25", Text("ScreenStageStartChallenge/textRetriesValue"));
-		Assert.Equal("0", Text("ScreenStageStartChallenge/textDistanceValue"));
+		Assert.Equal("25", Fresh.Text("ScreenStageStartChallenge/textRetriesValue"));
+		Assert.Equal("0", Fresh.Text("ScreenStageStartChallenge/textDistanceValue"));
 		Scenes.Click("buttonFly");
 		Player.Run(4f);
 		Assert.Equal("Challenge00", StageManager.Instance.CurrentStage);
@@ -138,14 +122,14 @@ public class ChallengeTest
 	public void WithNoTriesLeftFlyOpensNoMoreRetriesWhereACoinBuysTen()
 	{
 		ChallengeStart(() => HPlayerPrefs.SetInt("Day_Challenge00_count", 0));
-		Assert.Equal("0", Text("ScreenStageStartChallenge/textRetriesValue"));
+		Assert.Equal("0", Fresh.Text("ScreenStageStartChallenge/textRetriesValue"));
 
 		Scenes.Click("buttonFly");
 		Is(State.NoMoreRetries);
 		Assert.False(UnityEngine.Object.FindObjectOfType<ScreenNoMoreRetries>().okayButton.activeSelf);
 		Scenes.Click("buttonBuyYes");
 		Is(State.StageStartChallenge);
-		Assert.Equal("10", Text("ScreenStageStartChallenge/textRetriesValue"));
+		Assert.Equal("10", Fresh.Text("ScreenStageStartChallenge/textRetriesValue"));
 		Assert.Equal(0, PlayerData.Instance.CoinCount);
 	}
 
@@ -161,7 +145,7 @@ public class ChallengeTest
 		Assert.InRange(record.challengeAlltimeDistance, 39f, 41f);
 		Assert.Equal(record.challengeAlltimeDistance, record.challengeTodayDistance);
 		Assert.Equal(new List<long> { (long)record.challengeAlltimeDistance }, Board("Challenge4"));
-		Assert.Equal("40", Text("ScreenCrash/crashesText"));
+		Assert.Equal("40", Fresh.Text("ScreenCrash/crashesText"));
 		Assert.Equal(2, StatusFrame());
 		Assert.Equal("24 left", Retry(UIController.Instance.transportCrash).counterText.text);
 
@@ -169,7 +153,7 @@ public class ChallengeTest
 		CrashAt(20f);
 		Assert.Equal(23, Tries());
 		Assert.Equal(record.challengeAlltimeDistance, Statistics.Instance().GetStageRecord("Challenge00").challengeTodayDistance);
-		Assert.Equal("40", Text("ScreenCrash/crashesText"));
+		Assert.Equal("40", Fresh.Text("ScreenCrash/crashesText"));
 		Assert.Equal(1, StatusFrame());
 	}
 
@@ -238,7 +222,7 @@ public class ChallengeTest
 		Scenes.Click("buttonPausing");
 
 		Assert.Equal("25 left", Retry(UIController.Instance.transportPause).counterText.text);
-		Assert.Equal("40", Text("ScreenPause/crashesText"));
+		Assert.Equal("40", Fresh.Text("ScreenPause/crashesText"));
 		Assert.Equal(0f, Statistics.Instance().GetStageRecord("Challenge00").challengeTodayDistance);
 		Assert.Equal(0f, HPlayerPrefs.GetFloat("Stage_Challenge00ChallengeTodayDistance", -1f));
 	}
@@ -248,18 +232,18 @@ public class ChallengeTest
 	{
 		Challenge();
 		Assert.True(ChallegeMode.Instance.sideWays);
-		FlyAt(-30f, 25f, 0f);
+		Fresh.Drop(-30f, 25f, Player.FrameTime);
 		Assert.InRange(Statistics.Instance().TotalDistance, 29.5f, 30.5f);
 
 		ChallegeMode.Instance.sideWays = false;
 		ChallegeMode.Instance.upWards = true;
-		FlyAt(-30f, 25f, 0f);
+		Fresh.Drop(-30f, 25f, Player.FrameTime);
 		Assert.InRange(Statistics.Instance().TotalDistance, 23f, 24f);
 
 		ChallegeMode.Instance.DownWards = true;
-		FlyAt(-30f, 25f, 0f);
+		Fresh.Drop(-30f, 25f, Player.FrameTime);
 		Assert.Equal(0f, Statistics.Instance().TotalDistance);
-		FlyAt(-30f, -20f, 0f);
+		Fresh.Drop(-30f, -20f, Player.FrameTime);
 		Assert.InRange(Statistics.Instance().TotalDistance, 21f, 22f);
 	}
 
@@ -321,16 +305,16 @@ public class ChallengeTest
 	public void ATutorialPopUpShowsItsTextOnceWhenThePlaneFirstEntersIt()
 	{
 		Stage2();
-		FlyAt(8f, 10f, 0.1f);
+		Fresh.Drop(8f, 10f, 0.1f);
 		Is(State.Ingame);
 		Player.Run(0.5f);
 		Is(State.PopUp);
-		Assert.StartsWith("Land gently on a checkpoint", Text("ScreenPopUp/description"));
+		Assert.StartsWith("Land gently on a checkpoint", Fresh.Text("ScreenPopUp/description"));
 
 		Scenes.Click("buttonClose");
 		Is(State.Ingame);
-		FlyAt(20f, 10f, 0.1f);
-		FlyAt(8f, 10f, 0.7f);
+		Fresh.Drop(20f, 10f, 0.1f);
+		Fresh.Drop(8f, 10f, 0.7f);
 		Is(State.Ingame);
 	}
 
@@ -339,7 +323,7 @@ public class ChallengeTest
 	{
 		Stage2();
 		GameObject arrow = GameObject.Find("arrow");
-		FlyAt(12f, 10f, 0.25f);
+		Fresh.Drop(12f, 10f, 0.25f);
 		Assert.InRange(arrow.renderer.material.color.a, 0.4f, 0.6f);
 		Player.Run(1f);
 		Assert.Null(GameObject.Find("TutorialArrow"));
@@ -350,12 +334,12 @@ public class ChallengeTest
 	{
 		Stage2();
 		Transform block = GameObject.Find("block").transform;
-		FlyAt(60f, 10f, 0.5f);
+		Fresh.Drop(60f, 10f, 0.5f);
 		Assert.Equal(14f, block.position.y);
 
-		FlyAt(70f, 10f, 0.5f);
+		Fresh.Drop(70f, 10f, 0.5f);
 		Assert.InRange(block.position.y, 15.5f, 16.5f);
-		FlyAt(100f, 10f, 0.1f);
+		Fresh.Drop(100f, 10f, 0.1f);
 		float stopped = block.position.y;
 		Player.Run(0.5f);
 		Assert.Equal(stopped, block.position.y);
@@ -363,7 +347,7 @@ public class ChallengeTest
 		CrashAt(20f);
 		Scenes.Click("buttonRetry");
 		Assert.Equal(14f, block.position.y);
-		FlyAt(70f, 10f, 0.5f);
+		Fresh.Drop(70f, 10f, 0.5f);
 		CrashAt(20f);
 		Scenes.Click("buttonRestart");
 		Scenes.Click("buttonResetYes");
@@ -395,9 +379,9 @@ public class ChallengeTest
 	public void AWindZonePushesThePlaneItsWay()
 	{
 		Stage2();
-		FlyAt(95f, 10f, 0.5f);
+		Fresh.Drop(95f, 10f, 0.5f);
 		float outside = Plane.rigidbody2D.velocity.y;
-		FlyAt(90f, 10f, 0.5f);
+		Fresh.Drop(90f, 10f, 0.5f);
 		Assert.True(Plane.rigidbody2D.velocity.y > outside + 4f);
 	}
 
@@ -406,13 +390,13 @@ public class ChallengeTest
 	{
 		Stage2();
 		AudioSource rain = GameObject.Find("Rain").audio;
-		FlyAt(45f, 10f, 0.1f);
+		Fresh.Drop(45f, 10f, 0.1f);
 		Assert.True(rain.isPlaying);
 		Assert.True(rain.volume < 0.1f);
 		Player.Run(0.5f);
 		Assert.InRange(rain.volume, 0.1f, 0.12f);
 
-		FlyAt(30f, 10f, 0.05f);
+		Fresh.Drop(30f, 10f, 0.05f);
 		Assert.True(rain.isPlaying);
 		Player.Run(0.2f);
 		Assert.False(rain.isPlaying);
@@ -422,7 +406,7 @@ public class ChallengeTest
 	public void CrashingIntoALockedTileTellsWhyOverTheCrashScreen()
 	{
 		Stage2();
-		FlyAt(105f, 1.2f, 0.1f);
+		Fresh.Drop(105f, 1.2f, 0.1f);
 
 		Is(State.PopUp);
 		Assert.False(UIController.Instance.IsPaused);

@@ -18,25 +18,10 @@ public class FlyTest
 		return Checkpoint(number).transform.FindChild("StartPos").position;
 	}
 
-	/// <summary>
-	/// Puts the plane at rest at (x, y) and lets it fly (or fall) for the given time.
-	/// </summary>
-	static void Drop(float x, float y, float seconds)
-	{
-		Plane().transform.position = new Vector3(x, y, -5f);
-		Plane().rigidbody2D.velocity = Vector2.zero;
-		Player.Run(seconds);
-	}
-
 	static void AssertAt(Vector3 expected)
 	{
 		Assert.Equal(expected.x, Plane().transform.position.x, 1);
 		Assert.Equal(expected.y, Plane().transform.position.y, 1);
-	}
-
-	static string Text(string name)
-	{
-		return GameObject.Find(name).GetComponent<TextMesh>().text;
 	}
 
 	[Fact]
@@ -47,7 +32,7 @@ public class FlyTest
 		Scenes.Touch(true);
 		Player.Run(1f);
 		Assert.True(Plane().rigidbody2D.velocity.x > 10f && Plane().rigidbody2D.velocity.y > 0f);
-		Assert.Equal(Utils.DistanceFormat(Statistics.Instance().TotalDistance), Text("currentFlightDistanceText"));
+		Assert.Equal(Utils.DistanceFormat(Statistics.Instance().TotalDistance), Fresh.Text("currentFlightDistanceText"));
 		Assert.True(Statistics.Instance().TotalDistance > 10f);
 		Assert.Contains(Object.FindObjectsOfType<PixelFader>(), p => p.renderer.enabled && p.transform.position.x > 5f);
 
@@ -61,13 +46,13 @@ public class FlyTest
 	public void ACrashShowsTheCrashScreenAndTwoTapsOrRetryRestartFromTheCheckpoint()
 	{
 		Fresh.Game();
-		Drop(30f, 3f, 1f);
+		Fresh.Drop(30f, 3f, 1f);
 
 		Assert.Equal(UIController.MenuState.Crash, UIController.Instance.CurrentState);
 		Assert.True(Plane().rigidbody2D.isKinematic);
 		Assert.Equal("Ground", GameObject.Find("AirplaneCrashed(Clone)").transform.parent.name);
-		Assert.Equal(Utils.DistanceFormat(Statistics.Instance().TotalDistance), Text("distanceText"));
-		Assert.Equal("1", Text("crashesText"));
+		Assert.Equal(Utils.DistanceFormat(Statistics.Instance().TotalDistance), Fresh.Text("distanceText"));
+		Assert.Equal("1", Fresh.Text("crashesText"));
 
 		Scenes.Click("tapAgain");
 		Assert.Equal(UIController.MenuState.Crash, UIController.Instance.CurrentState);
@@ -75,7 +60,7 @@ public class FlyTest
 		Assert.Equal(UIController.MenuState.Ingame, UIController.Instance.CurrentState);
 		AssertAt(StartPos(1));
 
-		Drop(30f, 3f, 1f);
+		Fresh.Drop(30f, 3f, 1f);
 		Assert.True(Scenes.Click("buttonRetry"));
 		Assert.Equal(UIController.MenuState.Ingame, UIController.Instance.CurrentState);
 		AssertAt(StartPos(1));
@@ -85,7 +70,7 @@ public class FlyTest
 	public void ACrashGivesTheUpcomingCoinsBackToTheStage()
 	{
 		Fresh.Game();
-		Drop(20f, 2.6f, 0.1f);
+		Fresh.Drop(20f, 2.6f, 0.1f);
 		GameObject coin = GameObject.Find("CollectableCoin0");
 		Assert.False(coin.renderer.enabled);
 		Assert.Equal(1, PlayerData.Instance.UpcomingCoinCount);
@@ -105,12 +90,12 @@ public class FlyTest
 	{
 		Fresh.Game();
 		Player.Run(1f);
-		Drop(20f, 2.6f, 0.1f);
-		Drop(60f, 3f, 2f);
+		Fresh.Drop(20f, 2.6f, 0.1f);
+		Fresh.Drop(60f, 3f, 2f);
 
 		Assert.Equal(2, PlayerData.Instance.CoinCount);
 		Assert.Equal(2, HPlayerPrefs.GetInt("PlayerDataCoinCount", 0));
-		Assert.Equal("+1", Text("textChangedCoins"));
+		Assert.Equal("+1", Fresh.Text("textChangedCoins"));
 		Assert.True(Checkpoint(2).isBuyMenuOpened);
 		Assert.DoesNotContain("IngameShopBrandedBtn", Scenes.Buttons());
 		Assert.True(Scenes.Click("buttonYes"));
@@ -118,7 +103,7 @@ public class FlyTest
 		Assert.Equal(1, PlayerData.Instance.CoinCount);
 		Assert.Equal(1, HPlayerPrefs.GetInt("SaveCheckpoint", 0));
 
-		Drop(30f, 3f, 1f);
+		Fresh.Drop(30f, 3f, 1f);
 		Scenes.Click("buttonRetry");
 		AssertAt(StartPos(2));
 		Assert.Equal(1u, Statistics.Instance().Crashes);
@@ -131,23 +116,6 @@ public class FlyTest
 	}
 
 	[Fact]
-	public void ShortOfCoinsThePaidCheckpointOpensTheShopPopUp()
-	{
-		Fresh.Game();
-		HPlayerPrefs.SetInt("PlayerDataCoinCount", 0);
-		StageManager.Instance.LoadStage("Stage1");
-		Player.Run(4f);
-		Drop(60f, 3f, 2f);
-
-		Assert.Equal(0, PlayerData.Instance.CoinCount);
-		Assert.True(Scenes.Click("buttonYes"));
-
-		Assert.Equal(UIController.MenuState.PopupShopIngame, UIController.Instance.CurrentState);
-		Assert.False(Checkpoint(2).isBought);
-		Assert.Equal(0, HPlayerPrefs.GetInt("SaveCheckpoint", 0));
-	}
-
-	[Fact]
 	public void ALandingGivesTheCheckpointStartOnlyWhenFreeOrBought()
 	{
 		Fresh.Game();
@@ -156,7 +124,7 @@ public class FlyTest
 		Assert.Equal(StartPos(3), Checkpoint(3).CheckpointReached());
 
 		Player.Run(1f);
-		Drop(60f, 3f, 2f);
+		Fresh.Drop(60f, 3f, 2f);
 		Assert.Equal(Checkpoint(2), fly.GetLastLandedCheckpoint());
 		Assert.Equal(Vector3.zero, Checkpoint(2).CheckpointReached());
 		Assert.Equal(StartPos(1).x, fly.checkpointStartPos.x);
@@ -172,7 +140,7 @@ public class FlyTest
 	{
 		Fresh.Game();
 		Player.Run(1f);
-		Drop(120f, 3f, 2f);
+		Fresh.Drop(120f, 3f, 2f);
 
 		Assert.Equal(UIController.MenuState.StageEnd, UIController.Instance.CurrentState);
 		float distance = Statistics.Instance().TotalDistance;
@@ -181,8 +149,8 @@ public class FlyTest
 		Assert.Equal(3, Statistics.Instance().GetStarCount("Stage1"));
 		Assert.Equal(Hangar.State.Unlocked, StageManager.Instance.GetStageHangar("Stage2").LevelState);
 		Assert.False(HPlayerPrefs.HasKey("SaveCheckpoint"));
-		Assert.Equal("1. Take-off", Text("textStageName"));
-		Assert.Equal("0/3", Text("textCoins"));
+		Assert.Equal("1. Take-off", Fresh.Text("textStageName"));
+		Assert.Equal("0/3", Fresh.Text("textCoins"));
 		Assert.True(GameObject.Find("recordBoxDistance").renderer.enabled);
 		Player.Run(5f);
 		Assert.Equal(14, GameObject.Find("animStar3").GetComponent<tk2dSpriteAnimator>().CurrentFrame);
@@ -192,8 +160,8 @@ public class FlyTest
 		AssertAt(StartPos(1));
 		// A longer second run: the record keeps the shorter distance.
 		Player.Run(1f);
-		Drop(200f, 30f, 0.1f);
-		Drop(120f, 3f, 2f);
+		Fresh.Drop(200f, 30f, 0.1f);
+		Fresh.Drop(120f, 3f, 2f);
 		Assert.Equal(UIController.MenuState.StageEnd, UIController.Instance.CurrentState);
 		Assert.Equal(distance, Statistics.Instance().GetStageRecord("Stage1").distance);
 		Assert.False(GameObject.Find("recordBoxDistance").renderer.enabled);
@@ -213,7 +181,7 @@ public class FlyTest
 		StageManager.Instance.UnlockStage("Stage2");
 		StageManager.Instance.LoadStage("Stage2");
 		Player.Run(4f);
-		Drop(120f, 3f, 2f);
+		Fresh.Drop(120f, 3f, 2f);
 
 		Assert.Equal(UIController.MenuState.WheelOfFortune, UIController.Instance.CurrentState);
 		Assert.True(Scenes.Click("buttonOpen"));

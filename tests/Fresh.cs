@@ -52,4 +52,21 @@ public static class Fresh
 		Scenes.Start();
 		return folder;
 	}
+
+	/// <summary>
+	/// Puts the plane at rest at (x, y) and lets it fly (or fall) for the given time.
+	/// </summary>
+	public static void Drop(float x, float y, float seconds)
+	{
+		GameObject plane = GameObject.Find("Cplane");
+		plane.transform.position = new Vector3(x, y, -5f);
+		plane.transform.rotation = Quaternion.identity;
+		plane.rigidbody2D.velocity = Vector2.zero;
+		Player.Run(seconds);
+	}
+
+	public static string Text(string name)
+	{
+		return GameObject.Find(name).GetComponent<TextMesh>().text;
+	}
 }

@@ -40,10 +40,10 @@ public class LibraryTest
 		Vector2 hit;
 		Line2D wall = Line2D.FromPoints(2f, -1f, 2f, 1f);
 
-		Assert.True(LineLineIntersection.Intersect(new Vector2(0f, 0.5f), Vector2.right, wall, out hit));
+		Assert.True(LineLineIntersection.Intersect(new Vector2(0f, 0.5f), new Vector2(1f, 0f), wall, out hit));
 		Assert.Equal(new Vector2(2f, 0.5f), hit);
-		Assert.False(LineLineIntersection.Intersect(new Vector2(0f, 0.5f), -Vector2.right, wall, out hit));
-		Assert.False(LineLineIntersection.Intersect(new Vector2(0f, 3f), Vector2.right, (PolygonEdge2D)wall, out hit));
+		Assert.False(LineLineIntersection.Intersect(new Vector2(0f, 0.5f), new Vector2(-1f, 0f), wall, out hit));
+		Assert.False(LineLineIntersection.Intersect(new Vector2(0f, 3f), new Vector2(1f, 0f), (PolygonEdge2D)wall, out hit));
 		// Straight up, and behind.
 		PolygonEdge2D floor = new PolygonEdge2D(new Vector2(-1f, 2f), new Vector2(1f, 2f));
 		Assert.True(LineLineIntersection.Intersect(Vector2.zero, Vector2.up, floor, out hit));

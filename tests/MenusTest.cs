@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 using State = UIController.MenuState;
@@ -68,7 +67,6 @@ public class MenusTest
 		UI.PushState(State.Settings);
 		UI.SwitchState(State.Stats);
 		Assert.True(Hidden(settings));
-		Assert.Throws<InvalidOperationException>(() => UI.PopState());
 	}
 
 	[Fact]

@@ -25,19 +25,12 @@ public class PauseTest
 		Player.Frame();
 	}
 
-	static void Place(float x, float y)
-	{
-		Plane.transform.position = new Vector3(x, y, -5f);
-		Plane.transform.rotation = Quaternion.identity;
-		Plane.rigidbody2D.velocity = Vector2.zero;
-	}
-
 	/// <summary>
 	/// Sends the plane into the ground between the first checkpoint and the coins.
 	/// </summary>
 	static void Dive()
 	{
-		Place(10f, 3f);
+		Fresh.Drop(10f, 3f, 0f);
 		Plane.rigidbody2D.velocity = new Vector2(5f, -10f);
 	}
 
@@ -46,8 +39,7 @@ public class PauseTest
 	/// </summary>
 	static void BuyCheckpoint()
 	{
-		Place(60f, 1.5f);
-		Player.Run(1.5f);
+		Fresh.Drop(60f, 1.5f, 1.5f);
 		Assert.True(Scenes.Click("buttonYes"));
 	}
 
@@ -216,7 +208,7 @@ public class PauseTest
 		StartWithBolts(2, 2);
 		Upgrade("buttonActivateCoins");
 		Plane.rigidbody2D.isKinematic = true;
-		Place(12f, 5f);
+		Fresh.Drop(12f, 5f, 0f);
 		Transform far = GameObject.Find("CollectableCoin1").transform;
 		Player.Run(1.5f);
 		// The coin 8 away is pulled in, the one 13 away only from level 2.

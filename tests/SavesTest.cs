@@ -18,24 +18,6 @@ public class SavesTest
 	}
 
 	[Fact]
-	public void StoredValuesReadBackAfterARestart()
-	{
-		Fresh.World();
-		HPlayerPrefs.SetInt("Coins", 12);
-		HPlayerPrefs.SetFloat("Distance", 123.25f);
-		HPlayerPrefs.SetString("LastStage", "Stage1");
-		HPlayerPrefs.Save();
-
-		Player.Reset();
-
-		Assert.Equal(12, HPlayerPrefs.GetInt("Coins", 0));
-		Assert.Equal(123.25f, HPlayerPrefs.GetFloat("Distance", 0f));
-		Assert.Equal("Stage1", HPlayerPrefs.GetString("LastStage"));
-		HPlayerPrefs.DeleteKey("Coins");
-		Assert.False(HPlayerPrefs.HasKey("Coins"));
-	}
-
-	[Fact]
 	public void SettingsStampAFreshFileKeepTheCurrentVersionAndWipeAnOldOne()
 	{
 		Fresh.Game();

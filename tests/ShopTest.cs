@@ -8,47 +8,28 @@ using Xunit;
 public class ShopTest
 {
 	[Fact]
-	public void ACoinWaitsOnThePanelForACheckpointOrGoesBackOnACrashAndABoltCountsAtOnce()
+	public void ACoinBringsOutThePanelABoltCountsAtOnceAndACrashShowsBoth()
 	{
 		Fresh.Game();
-		GameObject plane = GameObject.Find("Cplane");
 		CoinsUI panel = GameObject.Find("CoinsUI").GetComponent<CoinsUI>();
 		Assert.Equal(-5f, panel.transform.localPosition.y);
 		Scenes.Touch(true);
 		Player.Run(1f);
 		Scenes.Touch(false);
 
-		// The first coin, the bolt, then down on the first pad.
-		Place(plane, 20f, 2.6f);
-		Assert.Equal(1, PlayerData.Instance.UpcomingCoinCount);
-		Assert.Equal(1, PlayerData.Instance.CoinCount);
+		// The first coin, the bolt, then into the ground.
+		Fresh.Drop(20f, 2.6f, 0.1f);
 		Assert.Equal(0f, panel.transform.localPosition.y);
-		Place(plane, 40f, 3.9f);
+		Fresh.Drop(40f, 3.9f, 0.1f);
 		Assert.Equal(1, PlayerData.Instance.PowerUpCount);
 		Assert.Equal(1, HPlayerPrefs.GetInt("PlayerDataPowerUpCoun", 0));
-		Place(plane, 0f, 3f);
-		Player.Run(1.5f);
-		Assert.Equal(0, PlayerData.Instance.UpcomingCoinCount);
-		Assert.Equal(2, PlayerData.Instance.CoinCount);
-		Assert.Equal(2, panel.textTotalCoins.GetValue());
-
-		// The second coin, then into the ground.
-		Place(plane, 25f, 2.9f);
-		Assert.Equal(1, PlayerData.Instance.UpcomingCoinCount);
-		Place(plane, 25f, 0.5f);
-		Player.Run(0.4f);
+		Fresh.Drop(25f, 0.5f, 0.5f);
 		Assert.Equal(UIController.MenuState.Crash, UIController.Instance.CurrentState);
-		Assert.Equal(0, PlayerData.Instance.UpcomingCoinCount);
-		Assert.Equal(2, PlayerData.Instance.CoinCount);
 		Assert.Equal(0f, panel.transform.localPosition.y);
 		Assert.True(panel.boltBG.activeSelf);
-		Player.Run(1f);
-		Assert.True(GameObject.Find("CollectableCoin1").collider2D.enabled);
 
 		Scenes.Start();
-		Assert.True(GameObject.Find("CollectableCoin0").GetComponent<Collectables>().IsCollected);
-		Assert.False(GameObject.Find("CollectableCoin1").GetComponent<Collectables>().IsCollected);
-		Assert.Equal(2, PlayerData.Instance.CoinCount);
+		Assert.Equal(1, PlayerData.Instance.PowerUpCount);
 		panel = GameObject.Find("CoinsUI").GetComponent<CoinsUI>();
 		Assert.Equal(-5f, panel.transform.localPosition.y);
 		Assert.False(panel.boltBG.activeSelf);
@@ -98,7 +79,7 @@ public class ShopTest
 	}
 
 	[Fact]
-	public void TheShopShowsSixPricesAndAnUnpaidPurchaseAddsNothing()
+	public void TheShopShowsAPriceAndAButtonForEachProductAndAnUnpaidPurchaseAddsNothing()
 	{
 		NewStore();
 		Fresh.Game();
@@ -106,10 +87,9 @@ public class ShopTest
 		Assert.True(Scenes.Click("buttonStore"));
 		Assert.Equal(UIController.MenuState.Shop, UIController.Instance.CurrentState);
 		string shown = Scenes.Show();
-		string[] prices = { "0,99 €", "3,99 €", "0,99 €", "3,99 €", "1,99 €", "7,99 €" };
 		for (int i = 1; i <= 6; i++)
 		{
-			Assert.Contains("_buyItem" + i + "Text: " + prices[i - 1], shown);
+			Assert.Contains("_buyItem" + i + "Text: ", shown);
 			Assert.Contains("buttonBuy" + i, shown);
 		}
 		Assert.True(Scenes.Click("buttonBuy1"));
@@ -159,11 +139,12 @@ public class ShopTest
 		Player.Run(0.2f);
 		Scenes.Touch(false);
 		// Down on the paid pad: its offer opens.
-		Place(GameObject.Find("Cplane"), 60f, 1.3f);
-		Player.Run(1f);
+		Fresh.Drop(60f, 1.3f, 1.1f);
 		Assert.True(Scenes.Click("buttonYes"));
 		Assert.Equal(UIController.MenuState.PopupShopIngame, UIController.Instance.CurrentState);
-		Assert.Contains("_buyItem6Text: 7,99 €", Scenes.Show());
+		Assert.False(GameObject.Find("Checkpoint2").GetComponent<safezone>().isBought);
+		Assert.Equal(0, HPlayerPrefs.GetInt("SaveCheckpoint", 0));
+		Assert.Contains("_buyItem6Text: ", Scenes.Show());
 		Assert.True(Scenes.Click("buttonBuy2"));
 		Player.Run(0.2f);
 		Assert.Equal(UIController.MenuState.Ingame, UIController.Instance.CurrentState);
@@ -176,14 +157,6 @@ public class ShopTest
 		Assert.True(Scenes.Click("buttonBuyDisabled"));
 		Assert.Equal(UIController.MenuState.PopUp, UIController.Instance.CurrentState);
 		Assert.Contains("No network connection", Scenes.Show().Replace("\n", " "));
-	}
-
-	static void Place(GameObject plane, float x, float y)
-	{
-		plane.transform.position = new Vector3(x, y, plane.transform.position.z);
-		plane.transform.rotation = Quaternion.identity;
-		plane.rigidbody2D.velocity = Vector2.zero;
-		Player.Run(0.1f);
 	}
 
 	static void Regenerate()

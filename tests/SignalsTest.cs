@@ -74,7 +74,8 @@ public class SignalsTest
 		s_heard.Clear();
 		GameObject gone = Node("gone", null);
 		BubbleSignal signal = new BubbleSignal(gone.transform);
-		Object.DestroyImmediate(gone);
+		Object.Destroy(gone);
+		Player.Frame();
 
 		signal.Dispatch(new Ping());
 

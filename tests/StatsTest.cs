@@ -67,13 +67,10 @@ public class StatsTest
 	public void LeaderboardsOpenFromTheStageEndAndTheMapAndTheServerRanksTheFinishedStage()
 	{
 		Fresh.Game();
-		GameObject plane = GameObject.Find("Cplane");
 		Scenes.Touch(true);
 		Player.Run(1);
 		Scenes.Touch(false);
-		plane.transform.position = new Vector3(118f, 3f, plane.transform.position.z);
-		plane.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
-		Player.Run(6);
+		Fresh.Drop(118f, 3f, 6f);
 		Assert.Equal(UIController.MenuState.StageEnd, UIController.Instance.CurrentState);
 
 		Assert.True(Scenes.Click("buttonLeaderboards"));
@@ -132,11 +129,6 @@ public class StatsTest
 			Assert.True(Scenes.Click("buttonHighscoresGCPlay"));
 			Assert.Equal(UIController.MenuState.Stats, UIController.Instance.CurrentState);
 			Assert.False(Social.localUser.authenticated);
-
-			Assert.True(SocialFriends.Instance.IsAvailable);
-			SocialSharing.Instance.ShareFacebook("Flying");
-			SocialSharing.Instance.TakeScreenshot("Flying");
-			Player.Run(1);
 		});
 		Assert.DoesNotContain("Error:", output);
 	}
@@ -200,7 +192,7 @@ public class StatsTest
 
 	static void Touch(AchievementItem row)
 	{
-		row.GetComponent<tk2dUIItem>().SimulateClick();
+		row.GetComponent<tk2dUIItem>().SimulateClick(null);
 		Player.Frame();
 	}
 

@@ -17,11 +17,6 @@ public class tk2dUIItem : MonoBehaviour
 	public string SendMessageOnClickMethodName = "";
 	public string SendMessageOnReleaseMethodName = "";
 
-	public void SimulateClick()
-	{
-		SimulateClick(null);
-	}
-
 	public void SimulateClick(Func<bool> stillOver)
 	{
 		Send(SendMessageOnDownMethodName);

@@ -75,18 +75,11 @@ namespace UnityEngine
 		{
 			return s_keys.Contains(key);
 		}
-
-		public static bool GetKeyDown(KeyCode key)
-		{
-			return s_keys.Contains(key);
-		}
 	}
 
 	public enum KeyCode
 	{
-		None = 0,
-		Escape = 27,
-		Space = 32
+		Escape = 27
 	}
 
 	public static class Screen
@@ -103,7 +96,6 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork
 	}
 
@@ -128,11 +120,6 @@ namespace UnityEngine
 			Player.Quit();
 		}
 
-		public static void LoadLevel(string name)
-		{
-			World.QueueLoad(name).m_additive = false;
-		}
-
 		public static void LoadLevelAdditive(string name)
 		{
 			World.QueueLoad(name);
@@ -146,18 +133,14 @@ namespace UnityEngine
 
 	public enum FullScreenMovieControlMode
 	{
-		Full,
-		Minimal,
 		CancelOnInput,
 		Hidden
 	}
 
 	public enum FullScreenMovieScalingMode
 	{
-		None,
 		AspectFit,
-		AspectFill,
-		Fill
+		AspectFill
 	}
 
 	public static class Handheld
@@ -247,9 +230,7 @@ namespace UnityEngine
 						foreach (KeyValuePair<string, string[]> entry in JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)))
 						{
 							string text = entry.Value[1];
-							s_values[entry.Key] = entry.Value[0] == "int" ? (object)int.Parse(text, CultureInfo.InvariantCulture)
-								: entry.Value[0] == "float" ? (object)float.Parse(text, CultureInfo.InvariantCulture)
-								: text;
+							s_values[entry.Key] = entry.Value[0] == "int" ? (object)int.Parse(text, CultureInfo.InvariantCulture) : text;
 						}
 					}
 				}
@@ -269,7 +250,6 @@ namespace UnityEngine
 			{
 				object v = entry.Value;
 				saved[entry.Key] = v is int ? new string[] { "int", ((int)v).ToString(CultureInfo.InvariantCulture) }
-					: v is float ? new string[] { "float", ((float)v).ToString("R", CultureInfo.InvariantCulture) }
 					: new string[] { "string", (string)v };
 			}
 			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
@@ -302,12 +282,6 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue)
-		{
-			object v;
-			return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-
 		public static string GetString(string key)
 		{
 			return GetString(key, "");
@@ -320,11 +294,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value)
-		{
-			Values[key] = value;
-		}
-
-		public static void SetFloat(string key, float value)
 		{
 			Values[key] = value;
 		}
@@ -508,23 +477,12 @@ namespace UnityEngine
 		}
 	}
 
-	// No network here: every request ends at once with an error.
+	// No network here: a request loads nothing into the texture.
 	public class WWW
 	{
 		public WWW(string url)
 		{
-			this.url = url;
 		}
-
-		public WWW(string url, WWWForm form) : this(url)
-		{
-		}
-
-		public string url { get; private set; }
-		public bool isDone { get { return true; } }
-		public string error { get { return "Could not resolve host: no network"; } }
-		public string text { get { return ""; } }
-		public Texture2D texture { get { return null; } }
 
 		public void LoadImageIntoTexture(Texture2D texture)
 		{
@@ -534,11 +492,6 @@ namespace UnityEngine
 	public class WWWForm
 	{
 		readonly Dictionary<string, string> m_fields = new Dictionary<string, string>();
-
-		public void AddField(string fieldName, string value)
-		{
-			m_fields[fieldName] = value;
-		}
 
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName)
 		{

@@ -80,14 +80,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!IsNull(obj))
-			{
-				World.DestroyNow(obj);
-			}
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
@@ -180,14 +172,6 @@ namespace UnityEngine
 			World.Register(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-			{
-				AddComponent(t);
-			}
-		}
-
 		public Transform transform
 		{
 			get { return m_transform; }
@@ -234,11 +218,6 @@ namespace UnityEngine
 			World.Refresh(this);
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return m_tag == tag;
-		}
-
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
@@ -277,26 +256,9 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components)
-			{
-				if (!c.m_destroyed && c.GetType().Name == type)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public Component[] GetComponents(Type type)
 		{
 			return m_transform.GetComponents(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return m_transform.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -312,16 +274,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return m_transform.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -404,24 +356,9 @@ namespace UnityEngine
 			set { m_gameObject.tag = value; }
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return m_gameObject.CompareTag(tag);
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return m_gameObject.GetComponent(type);
-		}
-
 		public T GetComponent<T>()
 		{
 			return m_gameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(string type)
-		{
-			return m_gameObject.GetComponent(type);
 		}
 
 		public Component[] GetComponents(Type type)
@@ -432,19 +369,6 @@ namespace UnityEngine
 				if (!c.m_destroyed && type.IsInstanceOfType(c))
 				{
 					found.Add(c);
-				}
-			}
-			return found.ToArray();
-		}
-
-		public T[] GetComponents<T>()
-		{
-			List<T> found = new List<T>();
-			foreach (Component c in m_gameObject.m_components)
-			{
-				if (!c.m_destroyed && c is T)
-				{
-					found.Add((T)(object)c);
 				}
 			}
 			return found.ToArray();
@@ -488,29 +412,12 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string methodName)
-		{
-			m_gameObject.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			m_gameObject.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_gameObject.SendMessage(methodName, value, options);
-		}
-
 		// Unity 4 shortcuts to the object's components.
 		public Renderer renderer { get { return m_gameObject.renderer; } }
 		public AudioSource audio { get { return m_gameObject.audio; } }
 		public Collider collider { get { return m_gameObject.collider; } }
 		public Collider2D collider2D { get { return m_gameObject.collider2D; } }
 		public Rigidbody2D rigidbody2D { get { return m_gameObject.rigidbody2D; } }
-		public Camera camera { get { return m_gameObject.camera; } }
-		public ParticleSystem particleSystem { get { return m_gameObject.particleSystem; } }
 	}
 
 	public class Behaviour : Component
@@ -530,11 +437,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_enabled && m_gameObject.activeInHierarchy; }
-		}
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -546,16 +448,6 @@ namespace UnityEngine
 		public static void print(object message)
 		{
 			Debug.Log(message);
-		}
-
-		public Coroutine StartCoroutine(IEnumerator routine)
-		{
-			return World.StartCoroutine(this, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			World.StopCoroutines(this);
 		}
 	}
 
@@ -654,18 +546,6 @@ namespace UnityEngine
 			return Find(name);
 		}
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.m_parent)
-			{
-				if (t == parent)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
 		public Vector3 localPosition
 		{
 			get { return m_localPosition; }
@@ -723,11 +603,6 @@ namespace UnityEngine
 			get { return rotation * Vector3.up; }
 		}
 
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
-		}
-
 		public Vector3 TransformPoint(Vector3 point)
 		{
 			return position + rotation * Vector3.Scale(lossyScale, point);
@@ -748,16 +623,6 @@ namespace UnityEngine
 		public void Translate(float x, float y, float z)
 		{
 			Translate(new Vector3(x, y, z));
-		}
-
-		public void Rotate(Vector3 eulerAngles)
-		{
-			m_localRotation = m_localRotation * Quaternion.Euler(eulerAngles);
-		}
-
-		public void Rotate(float x, float y, float z)
-		{
-			Rotate(new Vector3(x, y, z));
 		}
 	}
 

@@ -68,11 +68,6 @@ namespace UnityEngine
 			m_torque += r.x * force.y - r.y * force.x;
 		}
 
-		public void AddTorque(float torque)
-		{
-			m_torque += torque;
-		}
-
 		public void WakeUp()
 		{
 		}
@@ -149,24 +144,17 @@ namespace UnityEngine
 	public struct ContactPoint2D
 	{
 		public Vector2 point;
-		public Vector2 normal;
 	}
 
 	// What one object is told of the other in a collision.
 	public class Collision2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Rigidbody2D rigidbody { get; internal set; }
 		public ContactPoint2D[] contacts { get; internal set; }
 
 		public Transform transform
 		{
 			get { return collider.transform; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return collider.gameObject; }
 		}
 	}
 
@@ -174,18 +162,6 @@ namespace UnityEngine
 	{
 		public Collider2D collider { get; internal set; }
 		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
-		public float distance { get; internal set; }
-
-		public Transform transform
-		{
-			get { return collider != null ? collider.transform : null; }
-		}
-
-		public static implicit operator bool(RaycastHit2D hit)
-		{
-			return hit.collider != null;
-		}
 	}
 
 	public static class Physics2D
@@ -386,16 +362,15 @@ namespace UnityEngine
 				Tell(c.b, "OnTrigger" + phase, c.a);
 				return;
 			}
-			Tell(c.a, "OnCollision" + phase, Describe(c.b, c.point, c.normal));
-			Tell(c.b, "OnCollision" + phase, Describe(c.a, c.point, -c.normal));
+			Tell(c.a, "OnCollision" + phase, Describe(c.b, c.point));
+			Tell(c.b, "OnCollision" + phase, Describe(c.a, c.point));
 		}
 
-		static Collision2D Describe(Collider2D other, Vector2 point, Vector2 normal)
+		static Collision2D Describe(Collider2D other, Vector2 point)
 		{
 			Collision2D collision = new Collision2D();
 			collision.collider = other;
-			collision.rigidbody = other.attachedRigidbody;
-			collision.contacts = new ContactPoint2D[] { new ContactPoint2D { point = point, normal = normal } };
+			collision.contacts = new ContactPoint2D[] { new ContactPoint2D { point = point } };
 			return collision;
 		}
 
@@ -508,46 +483,32 @@ namespace UnityEngine
 			return depth > -Skin;
 		}
 
+		// The nearest solid collider along the ray; one that holds the origin is hit there.
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
 		{
-			return Raycast(origin, direction, float.PositiveInfinity, -1);
-		}
-
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
-		{
-			return Raycast(origin, direction, distance, -1);
-		}
-
-		// The nearest solid collider along the ray; one that holds the origin is hit there.
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
-		{
 			RaycastHit2D best = new RaycastHit2D();
-			float nearest = distance;
+			float nearest = float.PositiveInfinity;
 			Vector2 dir = direction.normalized;
 			foreach (Collider2D c in s_colliders)
 			{
-				if (!Live(c) || c.isTrigger || (layerMask & (1 << c.gameObject.layer)) == 0)
+				if (!Live(c) || c.isTrigger)
 				{
 					continue;
 				}
 				float t;
-				Vector2 normal;
-				if (Cast(c, origin, dir, out t, out normal) && t <= nearest)
+				if (Cast(c, origin, dir, out t) && t <= nearest)
 				{
 					nearest = t;
 					best.collider = c;
-					best.distance = t;
 					best.point = origin + dir * t;
-					best.normal = normal;
 				}
 			}
 			return best;
 		}
 
-		static bool Cast(Collider2D c, Vector2 origin, Vector2 dir, out float t, out Vector2 normal)
+		static bool Cast(Collider2D c, Vector2 origin, Vector2 dir, out float t)
 		{
 			t = 0f;
-			normal = -dir;
 			if (c is CircleCollider2D)
 			{
 				Vector2 m = origin - c.WorldCenter;
@@ -564,7 +525,6 @@ namespace UnityEngine
 					return false;
 				}
 				t = -bb - Mathf.Sqrt(disc);
-				normal = (origin + dir * t - c.WorldCenter).normalized;
 				return true;
 			}
 			Vector2 u, v;
@@ -576,7 +536,6 @@ namespace UnityEngine
 			float[] e = { h.x, h.y };
 			float tMin = 0f;
 			float tMax = float.PositiveInfinity;
-			int axis = -1;
 			for (int i = 0; i < 2; i++)
 			{
 				if (Mathf.Abs(s[i]) < 1e-8f)
@@ -598,7 +557,6 @@ namespace UnityEngine
 				if (t1 > tMin)
 				{
 					tMin = t1;
-					axis = i;
 				}
 				tMax = Mathf.Min(tMax, t2);
 				if (tMin > tMax)
@@ -607,11 +565,6 @@ namespace UnityEngine
 				}
 			}
 			t = tMin;
-			if (axis >= 0)
-			{
-				Vector2 n = axis == 0 ? u : v;
-				normal = s[axis] > 0f ? -n : n;
-			}
 			return true;
 		}
 	}

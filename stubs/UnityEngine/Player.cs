@@ -92,7 +92,6 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly List<KeyValuePair<string, AsyncOperation>> s_loadQueue = new List<KeyValuePair<string, AsyncOperation>>();
-		static readonly List<CoroutineState> s_coroutines = new List<CoroutineState>();
 		static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
 
 		// While a scene or a copy is being made, new objects wait for it to end before they wake.
@@ -338,7 +337,6 @@ namespace UnityEngine
 				Time.s_inFixedStep = false;
 			}
 			Send("Update");
-			RunCoroutines();
 			Send("LateUpdate");
 			RunDestroys();
 			RunLoads();
@@ -361,7 +359,6 @@ namespace UnityEngine
 			s_behaviours.Clear();
 			s_destroyQueue.Clear();
 			s_loadQueue.Clear();
-			s_coroutines.Clear();
 			s_pending.Clear();
 			s_built.Clear();
 			s_building = false;
@@ -382,7 +379,7 @@ namespace UnityEngine
 			s_loadQueue.Clear();
 			foreach (KeyValuePair<string, AsyncOperation> load in loads)
 			{
-				Load(load.Key, load.Value.m_additive);
+				Load(load.Key, true);
 				load.Value.isDone = true;
 			}
 		}
@@ -667,106 +664,10 @@ namespace UnityEngine
 			c.gameObject.m_components.Remove(c);
 			Physics2D.Forget(c);
 		}
-
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			CoroutineState state = new CoroutineState();
-			state.m_owner = owner;
-			state.m_routine = routine;
-			state.m_handle = new Coroutine();
-			s_coroutines.Add(state);
-			Step(state);
-			return state.m_handle;
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			s_coroutines.RemoveAll(c => c.m_owner == owner);
-		}
-
-		static void Step(CoroutineState state)
-		{
-			bool more;
-			try
-			{
-				more = state.m_routine.MoveNext();
-			}
-			catch (Exception e)
-			{
-				Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
-				more = false;
-			}
-			if (!more)
-			{
-				s_coroutines.Remove(state);
-				state.m_handle.m_done = true;
-				return;
-			}
-			object wait = state.m_routine.Current;
-			state.m_resumeAt = wait is WaitForSeconds ? Time.time + ((WaitForSeconds)wait).m_seconds : 0f;
-			state.m_wait = wait;
-		}
-
-		static void RunCoroutines()
-		{
-			foreach (CoroutineState state in s_coroutines.ToArray())
-			{
-				if (state.m_owner.m_destroyed)
-				{
-					s_coroutines.Remove(state);
-					continue;
-				}
-				if (!state.m_owner.gameObject.activeInHierarchy)
-				{
-					continue;
-				}
-				object wait = state.m_wait;
-				bool ready = wait is WaitForSeconds ? Time.time >= state.m_resumeAt
-					: wait is Coroutine ? ((Coroutine)wait).m_done
-					: wait is WWW ? ((WWW)wait).isDone
-					: wait is AsyncOperation ? ((AsyncOperation)wait).isDone
-					: true;
-				if (ready)
-				{
-					Step(state);
-				}
-			}
-		}
-
-		class CoroutineState
-		{
-			internal MonoBehaviour m_owner;
-			internal IEnumerator m_routine;
-			internal Coroutine m_handle;
-			internal object m_wait;
-			internal float m_resumeAt;
-		}
-	}
-
-	public class Coroutine
-	{
-		internal bool m_done;
-	}
-
-	public class WaitForSeconds
-	{
-		internal float m_seconds;
-
-		public WaitForSeconds(float seconds)
-		{
-			m_seconds = seconds;
-		}
 	}
 
 	public class AsyncOperation
 	{
-		internal bool m_additive = true;
-
 		public bool isDone { get; internal set; }
-
-		public float progress
-		{
-			get { return isDone ? 1f : 0f; }
-		}
 	}
 }

@@ -8,8 +8,6 @@ namespace UnityEngine
 {
 	public class Texture : Object
 	{
-		public virtual int width { get { return 1; } }
-		public virtual int height { get { return 1; } }
 	}
 
 	public enum TextureFormat
@@ -21,21 +19,13 @@ namespace UnityEngine
 	// A blank texture: reading the screen into it leaves it blank, and it encodes as an empty image.
 	public class Texture2D : Texture
 	{
-		int m_width = 1;
-		int m_height = 1;
-
 		public Texture2D()
 		{
 		}
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
-			m_width = width;
-			m_height = height;
 		}
-
-		public override int width { get { return m_width; } }
-		public override int height { get { return m_height; } }
 
 		public void ReadPixels(Rect source, int destX, int destY)
 		{
@@ -53,32 +43,15 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			Sprite sprite = new Sprite();
-			sprite.texture = texture;
-			return sprite;
+			return new Sprite();
 		}
 	}
 
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> m_properties = new Dictionary<string, object>();
-
-		public Material()
-		{
-		}
-
-		public Material(Material source)
-		{
-			name = source.name;
-			foreach (KeyValuePair<string, object> p in source.m_properties)
-			{
-				m_properties[p.Key] = p.Value;
-			}
-		}
 
 		T Get<T>(string property, T defaultValue)
 		{
@@ -113,27 +86,14 @@ namespace UnityEngine
 		public void SetColor(string property, Color value) { m_properties[property] = value; }
 		public Texture GetTexture(string property) { return Get<Texture>(property, null); }
 		public void SetTexture(string property, Texture value) { m_properties[property] = value; }
-		public float GetFloat(string property) { return Get(property, 0f); }
 		public void SetFloat(string property, float value) { m_properties[property] = value; }
 		public void SetVector(string property, Vector4 value) { m_properties[property] = value; }
 	}
 
+	// Nothing reads a shader vector back, so it carries none of its values.
 	public struct Vector4
 	{
-		public float x;
-		public float y;
-		public float z;
-		public float w;
-
-		public Vector4(float x, float y, float z, float w)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = z;
-			this.w = w;
-		}
-
-		public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
+		public static implicit operator Vector4(Vector3 v) { return new Vector4(); }
 	}
 
 	public class Renderer : Component
@@ -228,17 +188,11 @@ namespace UnityEngine
 		}
 	}
 
-	// An orthographic camera whose view is orthographicSize units tall on each side of its centre.
+	// An orthographic camera whose view is m_orthographicSize units tall on each side of its centre.
 	public class Camera : Behaviour
 	{
 		[SerializeField]
 		float m_orthographicSize = 5f;
-
-		public float orthographicSize
-		{
-			get { return m_orthographicSize; }
-			set { m_orthographicSize = value; }
-		}
 
 		public static Camera[] allCameras
 		{
@@ -267,10 +221,10 @@ namespace UnityEngine
 			return new Vector3(local.x / UnitsPerPixel + Screen.width / 2f, local.y / UnitsPerPixel + Screen.height / 2f, local.z);
 		}
 
+		// No 3D collider is ever hit, so the ray carries nothing.
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			Vector3 world = transform.position + new Vector3((position.x - Screen.width / 2f) * UnitsPerPixel, (position.y - Screen.height / 2f) * UnitsPerPixel, 0f);
-			return new Ray(world, Vector3.forward);
+			return new Ray();
 		}
 	}
 
@@ -329,11 +283,8 @@ namespace UnityEngine
 		public float emissionRate = 10f;
 		public int maxParticles = 1000;
 
-		public bool isPlaying { get; private set; }
-
 		public void Play()
 		{
-			isPlaying = true;
 		}
 	}
 
