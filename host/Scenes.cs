@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -205,6 +206,13 @@ public static class Scenes
 		{
 			text.AppendLine(string.Format("coins: {0}, bolts: {1}", PlayerData.Instance.CoinCount, PlayerData.Instance.PowerUpCount));
 		}
+		UIController.MenuState state = UIController.Instance.CurrentState;
+		if (state == UIController.MenuState.Ingame || state == UIController.MenuState.Crash)
+		{
+			Transform plane = UIController.Instance.PlaneObj.transform;
+			float angle = plane.eulerAngles.z > 180f ? plane.eulerAngles.z - 360f : plane.eulerAngles.z;
+			text.AppendLine(string.Format(CultureInfo.InvariantCulture, "plane: x {0:0.0}, y {1:0.0}, angle {2}", plane.position.x, plane.position.y, (int)Math.Round(angle)));
+		}
 		return text.ToString();
 	}
 
@@ -408,10 +416,16 @@ public static class Scenes
 		plane.AddComponent<AudioSource>();
 		Rigidbody2D body = plane.AddComponent<Rigidbody2D>();
 		body.gravityScale = 0f;
-		plane.AddComponent<BoxCollider2D>().size = new Vector2(1f, 0.4f);
+		// The size and angular drag that SlowMotionPowerUp gives back to the plane.
+		body.angularDrag = 4f;
+		plane.AddComponent<BoxCollider2D>().size = new Vector2(1.42f, 0.53f);
 		FlyController fly = plane.AddComponent<FlyController>();
 		fly.mainCamera = mainCamera;
 		fly.m_ingameShop = shop;
+		// The motor pulls at the nose and the wing holds the plane from under its middle, so a held
+		// motor pitches it up and a glide lets the nose drop.
+		fly.MotorForcePosition = Obj("MotorForcePosition", plane.transform, new Vector3(0.5f, 0f, 0f));
+		fly.wingLiftPosition = Obj("wingLiftPosition", plane.transform, new Vector3(0f, -0.2f, 0f));
 		fly.airplanerotate = Obj("airplanerotate", plane.transform);
 		foreach (string angle in new string[] { "0", "45", "90", "135", "180", "225", "270", "315" })
 		{
@@ -576,6 +590,10 @@ public static class Scenes
 			{
 				s.SymbolSprites[i] = new ScreenWheelOfFortune.TreasureData { coinPrize = 5 * i, boltPrize = 2 * i };
 			}
+			// The cat is the prize of neither coins nor bolts.
+			s.SymbolSprites[(int)StageInfo.TreasureType.Cat] = new ScreenWheelOfFortune.TreasureData();
+			s.catPrize = Obj("catPrize", s.transform);
+			s.catPrize.AddComponent<AudioSource>();
 		});
 		AddScreen<ScreenPopUpLanguage>("ScreenPopUpLanguage", UIController.MenuState.PopUpLanguage, s =>
 		{
@@ -698,8 +716,8 @@ public static class Scenes
 		tk2dUIScrollableArea area = ScrollArea("map", map.transform);
 		area.ContentLength = 40f;
 		GameObject content = area.contentContainer;
-		Obj("cat", content.transform).AddComponent<Cat>();
-		Route(Button("buttonCat", map.transform), map.gameObject);
+		Cat cat = Obj("cat", content.transform).AddComponent<Cat>();
+		Route(Button("buttonCat", cat.transform), map.gameObject);
 		Buttons(map, "buttonAvatar", "buttonConnectFacebook", "buttonInviteFB");
 
 		parameters.ContentParent = content;
@@ -768,13 +786,14 @@ public static class Scenes
 				break;
 			case 1:
 				info.WorldType = StageInfo.WORLD_TYPE.Grass;
-				info.Treasure = StageInfo.TreasureType.Coins;
+				info.Treasure = StageInfo.TreasureType.Cat;
 				break;
 			case 2:
 				info.LevelType = StageType.Boss;
 				info.WorldType = StageInfo.WORLD_TYPE.Winter;
 				info.ThisIsLastStage = true;
-				info.BossMedalLimit = 3;
+				info.BossMedalLimit = 5;
+				info.isBrandedLevel = true;
 				info.UnderConstructionWhenUnlocking = true;
 				info.VisibleStageId = "B";
 				break;
@@ -791,7 +810,7 @@ public static class Scenes
 
 	/// <summary>
 	/// A stage along the x axis: ground with its top at 0, a checkpoint pad at the start, a paid one
-	/// halfway and the last at x 120, coins and a bolt on the way of a plane held from the start.
+	/// halfway and the last at x 120, coins and a bolt on the way of a low flight from the start.
 	/// The challenge stage has only its start pad and is measured sideways.
 	/// </summary>
 	static void BuildStage(int index)
@@ -827,7 +846,8 @@ public static class Scenes
 
 	/// <summary>
 	/// The second stage's elements: a tutorial pop-up and arrow at the start, rain, blocks that move
-	/// between a start and an end trigger, a lift, a fan, a wind zone and a locked tile.
+	/// between a start and an end trigger, a lift, a fan, a wind zone, a slow-down zone and a locked
+	/// tile; the lift, the blocks and the fan stand where a flight goes.
 	/// </summary>
 	static void BuildStageElements(Transform root)
 	{
@@ -840,22 +860,25 @@ public static class Scenes
 		rain.AddComponent<AudioSource>();
 		rain.AddComponent<RainSoundTrigget>();
 
-		MovingElementParent blocks = Obj("MovingBlocks", root, new Vector3(80f, 14f, 0f)).AddComponent<MovingElementParent>();
+		MovingElementParent blocks = Obj("MovingBlocks", root, new Vector3(80f, 3f, 0f)).AddComponent<MovingElementParent>();
 		blocks.amplitude = new Vector3(0f, 4f, 0f);
 		blocks.Duration = 2f;
 		Box("block", blocks.transform, Vector3.zero, Vector2.one).AddComponent<MovableElement>();
 		Trigger("StartTrigger", root, new Vector3(70f, 10f, 0f)).AddComponent<StartTrigger>().targetObject = blocks.gameObject;
 		Trigger("EndTrigger", root, new Vector3(100f, 10f, 0f)).AddComponent<EndTrigger>().targetObject = blocks.gameObject;
 
-		MovingElement lift = Box("Lift", root, new Vector3(50f, 16f, 0f), Vector2.one).AddComponent<MovingElement>();
-		lift.endPoint = Obj("LiftEnd", root, new Vector3(50f, 20f, 0f));
+		MovingElement lift = Box("Lift", root, new Vector3(50f, 3f, 0f), Vector2.one).AddComponent<MovingElement>();
+		lift.endPoint = Obj("LiftEnd", root, new Vector3(50f, 8f, 0f));
 		lift.animationtime = 2f;
 		lift.looping = true;
-		RotatingElement fan = Box("Fan", root, new Vector3(85f, 18f, 0f), new Vector2(3f, 0.5f)).AddComponent<RotatingElement>();
+		RotatingElement fan = Box("Fan", root, new Vector3(88f, 8f, 0f), new Vector2(3f, 0.5f)).AddComponent<RotatingElement>();
 		fan.animationtime = 4f;
 		Wind wind = Trigger("Wind", root, new Vector3(90f, 10f, 0f)).AddComponent<Wind>();
 		wind.windDirection = 90f;
 		wind.windForce = 30f;
+		GameObject slow = Trigger("SlowDownZone", root, new Vector3(85f, 10f, 0f));
+		slow.GetComponent<BoxCollider2D>().size = new Vector2(20f, 20f);
+		slow.AddComponent<SlowDownZone>();
 		Box("LockedTile", root, new Vector3(105f, 0.5f, 0f), Vector2.one).AddComponent<LockTile>().tag = "LockTile";
 	}
 

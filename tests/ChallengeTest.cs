@@ -351,10 +351,10 @@ public class ChallengeTest
 		Stage2();
 		Transform block = GameObject.Find("block").transform;
 		FlyAt(60f, 10f, 0.5f);
-		Assert.Equal(14f, block.position.y);
+		Assert.Equal(3f, block.position.y);
 
 		FlyAt(70f, 10f, 0.5f);
-		Assert.InRange(block.position.y, 15.5f, 16.5f);
+		Assert.InRange(block.position.y, 4.5f, 5.5f);
 		FlyAt(100f, 10f, 0.1f);
 		float stopped = block.position.y;
 		Player.Run(0.5f);
@@ -362,13 +362,13 @@ public class ChallengeTest
 
 		CrashAt(20f);
 		Scenes.Click("buttonRetry");
-		Assert.Equal(14f, block.position.y);
+		Assert.Equal(3f, block.position.y);
 		FlyAt(70f, 10f, 0.5f);
 		CrashAt(20f);
 		Scenes.Click("buttonRestart");
 		Scenes.Click("buttonResetYes");
 		Player.Run(0.5f);
-		Assert.Equal(14f, block.position.y);
+		Assert.Equal(3f, block.position.y);
 	}
 
 	[Fact]
@@ -385,10 +385,23 @@ public class ChallengeTest
 			low = Mathf.Min(low, lift.position.y);
 			high = Mathf.Max(high, lift.position.y);
 		}
-		Assert.InRange(low, 16f, 16.1f);
-		Assert.InRange(high, 19.9f, 20f);
+		Assert.InRange(low, 3f, 3.1f);
+		Assert.InRange(high, 7.9f, 8f);
 		Player.Run(1f);
 		Assert.InRange((fan.eulerAngles.z - angle + 360f) % 360f, 89f, 91f);
+	}
+
+	[Fact]
+	public void APlaneFlownIntoTheLiftCrashesAndRidesOnIt()
+	{
+		Stage2();
+		Transform lift = GameObject.Find("Lift").transform;
+		FlyAt(lift.position.x - 1f, lift.position.y, 0.1f);
+		Is(State.Crash);
+		Assert.Same(lift, Plane.transform.parent);
+		Vector3 offset = Plane.transform.position - lift.position;
+		Player.Run(0.5f);
+		Assert.Equal(offset, Plane.transform.position - lift.position);
 	}
 
 	[Fact]

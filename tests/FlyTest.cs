@@ -39,6 +39,20 @@ public class FlyTest
 		return GameObject.Find(name).GetComponent<TextMesh>().text;
 	}
 
+	/// <summary>
+	/// The plane's angle, nose up above 0, and how much its sprite for that angle shows.
+	/// </summary>
+	static float Angle()
+	{
+		float z = Plane().transform.eulerAngles.z;
+		return z > 180f ? z - 360f : z;
+	}
+
+	static float Shown(string sprite)
+	{
+		return GameObject.Find(sprite).GetComponent<SpriteRenderer>().color.a;
+	}
+
 	[Fact]
 	public void HoldingRunsTheMotorAndReleasingGlidesLeavingATrail()
 	{
@@ -46,14 +60,18 @@ public class FlyTest
 
 		Scenes.Touch(true);
 		Player.Run(1f);
-		Assert.True(Plane().rigidbody2D.velocity.x > 10f && Plane().rigidbody2D.velocity.y > 0f);
+		Assert.True(Plane().rigidbody2D.velocity.x > 5f && Plane().rigidbody2D.velocity.y > 0f);
+		Assert.InRange(Angle(), 30f, 90f);
+		Assert.True(Shown("airplane_45") > 0f);
 		Assert.Equal(Utils.DistanceFormat(Statistics.Instance().TotalDistance), Text("currentFlightDistanceText"));
 		Assert.True(Statistics.Instance().TotalDistance > 10f);
 		Assert.Contains(Object.FindObjectsOfType<PixelFader>(), p => p.renderer.enabled && p.transform.position.x > 5f);
 
 		Scenes.Touch(false);
-		Player.Run(0.5f);
+		Player.Run(1.1f);
 		Assert.True(Plane().rigidbody2D.velocity.y < 0f);
+		Assert.InRange(Angle(), -30f, -1f);
+		Assert.True(Shown("airplane_315") > 0f);
 		Assert.Equal(UIController.MenuState.Ingame, UIController.Instance.CurrentState);
 	}
 
@@ -207,7 +225,7 @@ public class FlyTest
 	}
 
 	[Fact]
-	public void ATreasureStageShowsTheWheelAndTwoTouchesCollectIt()
+	public void ATreasureStageShowsTheWheelAndTwoTouchesCollectItsCatForTheMap()
 	{
 		Fresh.Game();
 		StageManager.Instance.UnlockStage("Stage2");
@@ -217,12 +235,50 @@ public class FlyTest
 
 		Assert.Equal(UIController.MenuState.WheelOfFortune, UIController.Instance.CurrentState);
 		Assert.True(Scenes.Click("buttonOpen"));
+		Assert.True(Object.FindObjectOfType<ScreenWheelOfFortune>().catPrize.activeSelf);
 		Assert.False(Scenes.Click("buttonOkay"));
 		Player.Run(1.1f);
 		Assert.True(Scenes.Click("buttonOkay"));
 
 		Assert.Equal(UIController.MenuState.StageEnd, UIController.Instance.CurrentState);
-		Assert.Equal(1 + 5, PlayerData.Instance.CoinCount);
-		Assert.Equal(2, PlayerData.Instance.PowerUpCount);
+		Assert.Equal(1, PlayerData.Instance.CoinCount);
+		Assert.Equal(0, PlayerData.Instance.PowerUpCount);
+		Player.Run(3f);
+		Scenes.Click("buttonNextLevel");
+		Assert.Equal(UIController.MenuState.WorldMap, UIController.Instance.CurrentState);
+		Assert.Contains("buttonCat", Scenes.Buttons());
+	}
+
+	[Fact]
+	public void ABrandedStageHasTheSponsorsCoinsCheckpointOfferAndCrashScreenLink()
+	{
+		Fresh.Game();
+		StageManager.Instance.UnlockStage("Stage3");
+		StageManager.Instance.LoadStage("Stage3");
+		Player.Run(4f);
+		// A low flight over the coins onto the paid checkpoint.
+		string printed = Fresh.Printed(() =>
+		{
+			for (int i = 0; i < 4; i++)
+			{
+				Scenes.Touch(true);
+				Player.Run(0.4f);
+				Scenes.Touch(false);
+				Player.Run(0.6f);
+			}
+			Player.Run(2f);
+		});
+		Assert.Contains("BrandedCoinCollected", printed);
+		Assert.Equal(0, PlayerData.Instance.UpcomingCoinCount);
+		Assert.True(Scenes.Click("IngameShopBrandedBtn"));
+		Assert.True(Checkpoint(2).isBought);
+		Assert.Equal(1, PlayerData.Instance.CoinCount);
+
+		Scenes.Touch(true);
+		Player.Run(1f);
+		Scenes.Touch(false);
+		Player.Run(3f);
+		Assert.Equal(UIController.MenuState.Crash, UIController.Instance.CurrentState);
+		Assert.Contains("OpenURL", Fresh.Printed(() => Scenes.Click("brandedLink")));
 	}
 }

@@ -246,6 +246,28 @@ public class PauseTest
 	}
 
 	[Fact]
+	public void ASlowDownZoneSlowsTheGameWhileThePlaneIsInsideUnlessSlowMotionRuns()
+	{
+		StartWithBolts(2, 1);
+		StageManager.Instance.UnlockStage("Stage2");
+		StageManager.Instance.LoadStage("Stage2");
+		Player.Run(4f);
+		Place(85f, 10f);
+		Player.Run(0.1f);
+		Assert.Equal(0.6f, Time.timeScale);
+		Place(110f, 10f);
+		Player.Run(0.1f);
+		Assert.Equal(1f, Time.timeScale);
+
+		Upgrade("buttonActivateSteering");
+		Place(85f, 10f);
+		Player.Run(0.1f);
+		Place(110f, 10f);
+		Player.Run(0.1f);
+		Assert.Equal(SlowMotionPowerUp.slowScale, Time.timeScale);
+	}
+
+	[Fact]
 	public void TheRubberPlaneAbsorbsACrashPerLife()
 	{
 		StartWithBolts(2, 1);

@@ -111,6 +111,12 @@ public class WorldMapTest
 	{
 		Fresh.Game();
 		HPlayerPrefs.SetInt("StageUnlock_Stage3", (int)global::Hangar.State.Unlocked);
+		// The first two stages flown with many crashes: two stars each.
+		foreach (string stage in new[] { "Stage_Stage1", "Stage_Stage2" })
+		{
+			HPlayerPrefs.SetInt(stage + "Crashes", 3);
+			HPlayerPrefs.SetFloat(stage + "Distance", 130f);
+		}
 		Restart();
 		OpenMap();
 		Scenes.Click("hangar2");
@@ -118,7 +124,7 @@ public class WorldMapTest
 		Assert.StartsWith("This hangar is locked.", PopUpText());
 		Scenes.Click("buttonClose");
 		Scenes.Click("hangar3");
-		Assert.Equal("Collect 3 more stars to open the boss stage.", PopUpText());
+		Assert.Equal("Collect 1 more stars to open the boss stage.", PopUpText());
 		Assert.Equal("StarbaLocked", BossLockClip());
 		Scenes.Click("buttonClose");
 
