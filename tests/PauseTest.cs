@@ -251,6 +251,24 @@ public class PauseTest
 	}
 
 	[Fact]
+	public void ASlowDownZoneSlowsTheGameWhileThePlaneIsInsideUnlessSlowMotionRuns()
+	{
+		StartWithBolts(2, 1);
+		StageManager.Instance.UnlockStage("Stage2");
+		StageManager.Instance.LoadStage("Stage2");
+		Player.Run(4f);
+		Fresh.Drop(85f, 10f, 0.1f);
+		Assert.Equal(0.6f, Time.timeScale);
+		Fresh.Drop(110f, 10f, 0.1f);
+		Assert.Equal(1f, Time.timeScale);
+
+		Upgrade("buttonActivateSteering");
+		Fresh.Drop(85f, 10f, 0.1f);
+		Fresh.Drop(110f, 10f, 0.1f);
+		Assert.Equal(SlowMotionPowerUp.slowScale, Time.timeScale);
+	}
+
+	[Fact]
 	public void TheRubberPlaneAbsorbsACrashPerLife()
 	{
 		StartWithBolts(2, 1);
