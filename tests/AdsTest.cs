@@ -23,7 +23,7 @@ public class AdsTest
 		PlayerPrefs.Save();
 	}
 
-	// A save on which the rating is due: two days since the first use and one significant event to go.
+	// A save on which the rating is due: three days since the first use (two are asked) and one significant event to go.
 	static void RatingDue()
 	{
 		QuitWith(() =>
