@@ -17,6 +17,7 @@ public class Leaderboards : MonoBehaviour
 	private Dictionary<string, string> challengeModeNameMilenor;
 
 	private BubbleSignal _signal;
+	private Action friendsRefreshed;
 
 	// STATIC function that clients use to get access to the Leaderboards object
 	public static Leaderboards Instance { get; private set; }
@@ -41,7 +42,7 @@ public class Leaderboards : MonoBehaviour
       challengeModeName.Add("Challenge00", "CgkIqaKcxrcDEAIQGg");
       challengeModeName.Add("Challenge01", "CgkIqaKcxrcDEAIQGQ");
       challengeModeName.Add("Challenge02", "CgkIqaKcxrcDEAIQFw");
-      challengeModeName.Add("Challenge04", "CgkIqaKcxrcDEAIQGA");
+      challengeModeName.Add("Challenge03", "CgkIqaKcxrcDEAIQGA");
 
 	  	challengeModeNameMilenor.Add("Challenge00", "Challenge4");
 	  	challengeModeNameMilenor.Add("Challenge01", "Challenge3");
@@ -57,10 +58,15 @@ public class Leaderboards : MonoBehaviour
 		
 		// A friends refresh forces the next GetScores call to refetch, so friend names get
 		// re-resolved.
-		MilenorFriendsStore.Refreshed += () => {
+		friendsRefreshed = () => {
 			forceUpdate = true;
 			_signal.Dispatch<SocialFriendsRefreshed>(new SocialFriendsRefreshed());
 		};
+		MilenorFriendsStore.Refreshed += friendsRefreshed;
+	}
+
+	private void OnDestroy() {
+		MilenorFriendsStore.Refreshed -= friendsRefreshed;
 	}
 
 	private void SendSignal(object t) { _signal.Dispatch<object>(t); }
@@ -201,7 +207,9 @@ public class Leaderboards : MonoBehaviour
 		}
 
 		// Reached on a cache miss or a forced update; callers get null and should wait for the
-		// fetch success signal.
+		// fetch success signal. A forced update drops the cached board so that it is fetched again.
+		if (forceUpdate && leaderboards.ContainsKey(type))
+			leaderboards[type].Remove(stage);
 		StartFetchingScores(stage, type);
 		startedFetching = true;
 		// Cleared here so a single friends refresh causes only one refetch.
@@ -274,6 +282,7 @@ public class Leaderboards : MonoBehaviour
 					Debug.LogError("leaderboard type " + request.type + " not implemented yet");
 					// Unsupported types, such as Local, are dropped without a signal and the loop
 					// moves on to the next request.
+					CurrentlyFetching = false;
 					break;
 				}
 			}
@@ -316,7 +325,7 @@ public class Leaderboards : MonoBehaviour
 				Statistics.StageRecord record = Statistics.Instance().GetStageRecord(currentFetchRequest.stageId);
 				if(record.distance > 0.0f) {
 					Utils.DebugLog("Local user score replacing gc score");
-					// Rank 1 is only a sort placeholder; ranks are renumbered after sorting.
+					// Rank 1 is only a placeholder; ranks are renumbered after sorting by score.
 					LeaderboardScore boardScore = new LeaderboardScore(record.distance, score.userID, 1, true);	
 					tmpl.Add(boardScore);
 					replacedLocalPlayer = true;
@@ -338,7 +347,8 @@ public class Leaderboards : MonoBehaviour
 		}
 		
 		// RELOAD SCORE MAP AND EXCHANGE USER ID'S WITH NAMES
-		tmpl.Sort(); // the ranks needs to be resorted
+		// Sorted by score, so the local record takes its place among the others.
+		tmpl.Sort((a, b) => b.Score.CompareTo(a.Score));
 		
 		// Ranks become 1..n in sorted order, hiding gaps or duplicates in server ranks.
 		int rank = 1;

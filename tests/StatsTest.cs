@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using RENROREX.Achievements;
 using UnityEngine;
 using Xunit;
@@ -149,7 +150,7 @@ public class StatsTest
 	}
 
 	[Fact]
-	public void AFetchedBoardIsKeptForAMinuteAndAFailedFetchKeepsNothing()
+	public void AFetchedBoardIsKeptForAMinuteOrUntilTheFriendsChangeAndAFailedFetchKeepsNothing()
 	{
 		Fresh.World();
 		Leaderboards boards = new GameObject("ROOT").AddComponent<Leaderboards>();
@@ -161,6 +162,8 @@ public class StatsTest
 		Assert.False(boards.CurrentlyFetching || boards.IsScoresAvailable("WorldMap", Leaderboards.BoardType.Friends));
 
 		Player.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		// No service serves the local board: its request is dropped and the next one goes on.
+		Assert.Null(boards.GetScores("WorldMap", Leaderboards.BoardType.Local, out fetching));
 		Assert.Null(boards.GetScores("WorldMap", Leaderboards.BoardType.Friends, out fetching));
 		Assert.True(fetching);
 		Player.Run(0.1f);
@@ -169,6 +172,15 @@ public class StatsTest
 		Assert.NotNull(boards.GetScores("WorldMap", Leaderboards.BoardType.Friends, out fetching));
 		Player.Run(1f);
 		Assert.Null(boards.GetScores("WorldMap", Leaderboards.BoardType.Friends, out fetching));
+
+		Player.Run(0.1f);
+		SkynestLeaderboard.SubmitScore(new SkynestGameScore(SocialLeaderboard.MAP_LEADERBOARD_NAME) { Points = 5 }, () => { }, e => { });
+		((Action)typeof(MilenorFriendsStore).GetField("Refreshed", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))();
+		Assert.Null(boards.GetScores("WorldMap", Leaderboards.BoardType.Friends, out fetching));
+		Player.Run(0.1f);
+		Assert.Equal(5f, boards.GetScores("WorldMap", Leaderboards.BoardType.Friends, out fetching).Single().Score);
+		// Every challenge has its board on both services.
+		Assert.NotEqual("Challenge03", boards.GetChallengeLeaderBoard("Challenge03"));
 	}
 
 	// A player who has played before: saved settings of this version and the given values (saved

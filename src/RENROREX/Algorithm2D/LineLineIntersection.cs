@@ -44,8 +44,9 @@ namespace RENROREX.Algorithm2D
             float c1 = Mathf.Sqrt(dx1*dx1 + dy1*dy1);
             float c2 = Mathf.Sqrt(dx2*dx2 + dy2*dy2);
 
-            // Lines with the same unit direction are parallel and have no single crossing point.
-            if (dx1/c1 == dx2/c2 && dy1/c1 == dy2/c2)
+            // Lines with the same or the opposite unit direction are parallel and have no single
+            // crossing point.
+            if ((dx1/c1 == dx2/c2 && dy1/c1 == dy2/c2) || (dx1/c1 == -dx2/c2 && dy1/c1 == -dy2/c2))
             {
                 return false;
             }
