@@ -220,6 +220,7 @@ public class Collectables : MonoBehaviour, IChainListener
 	private void ResetMagnet()
 	{
 		stopFollowing = true;
+		magnetActivated = false;
 		
 		ReturnCoin();
 	}

@@ -231,6 +231,17 @@ public class PauseTest
 		Upgrade("buttonActivateCoins");
 		Player.Run(1.5f);
 		Assert.Equal(2, PlayerData.Instance.UpcomingCoinCount);
+
+		// A coin pulled part way when a bought checkpoint ends the magnet flies back and can be
+		// collected again.
+		Transform last = GameObject.Find("CollectableCoin2").transform;
+		Fresh.Drop(20f, 5f, 0.5f);
+		Assert.NotEqual(new Vector3(30f, 3.2f, 0f), last.position);
+		Plane.rigidbody2D.isKinematic = false;
+		BuyCheckpoint();
+		Player.Run(1f);
+		Assert.Equal(new Vector3(30f, 3.2f, 0f), last.position);
+		Assert.True(last.collider2D.enabled);
 	}
 
 	[Fact]
