@@ -89,7 +89,8 @@ public class FlightPath : MonoBehaviour, IChainListener
             ShowProgress( StartHangar, hangar );
             Tweening = true;
 
-            m_waitTime = waitTime;
+            // A wait of zero still lets Update start the flight, on its next frame.
+            m_waitTime = Mathf.Max( waitTime, float.Epsilon );
         }
     }
 

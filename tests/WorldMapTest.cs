@@ -84,6 +84,12 @@ public class WorldMapTest
 		Assert.Equal(8f, next.transform.parent.parent.localPosition.y, 0.5f);
 		Assert.Equal(UIController.MenuState.StageStart, State());
 		Assert.Equal("Stage2", StageManager.Instance.SelectedStage);
+
+		// A flight with no wait starts at once.
+		FlightPath.Instance.FlyToHangar(first, 0f);
+		Player.Run(3f);
+		Assert.False(FlightPath.Instance.Tweening);
+		Assert.Equal(first.transform.position, FlightPath.Instance.PlaneMapObject.transform.position);
 	}
 
 	[Fact]
