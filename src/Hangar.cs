@@ -236,6 +236,7 @@ public class Hangar : MonoBehaviour {
             {
                 m_buidingOngoing = false;
                 LevelState = State.Unlocked;
+                StageManager.Instance.UnlockStage( StageInfo.SceneName );
             }
             else
             {

@@ -252,6 +252,21 @@ public class WorldMapTest
 	}
 
 	[Fact]
+	public void AStageBuiltWhileTheGameWasClosedOpensForGood()
+	{
+		Fresh.Game();
+		HPlayerPrefs.SetInt("StageUnlock_Stage2", (int)global::Hangar.State.Unlocked);
+		HPlayerPrefs.SetString("LastStage", "Stage2");
+		Restart();
+		Finish();
+		HPlayerPrefs.SetString("HangarBuilder" + StageManager.Instance.GetStageHangar("Stage3").StageNumber + "_time", System.DateTime.Now.AddMinutes(-2).ToBinary().ToString());
+
+		Restart();
+		Assert.Equal(global::Hangar.State.Unlocked, Hangar(3).LevelState);
+		Assert.Equal((int)global::Hangar.State.Unlocked, HPlayerPrefs.GetInt("StageUnlock_Stage3", 0));
+	}
+
+	[Fact]
 	public void ASavedStageTheMapNoLongerHasFallsBackToTheFirstHangar()
 	{
 		Fresh.Game();
