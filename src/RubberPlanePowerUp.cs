@@ -118,8 +118,10 @@ public class RubberPlanePowerUp : PowerUp
             if (msg.Type == PowerUpType.RubberPlane)
             {
                 lifes = Level;
-                // After a purchase this fades the icon for the new level rather than showing it.
-                RubberPlaneUpdate(lifes);
+                // Shows an icon for each life, the new one too, and keeps the counter shown or hidden.
+                bool shown = rubberPlaneUI.activeSelf;
+                RubberPlaneActive(true);
+                rubberPlaneUI.SetActive(shown);
             }
         }
     }

@@ -282,15 +282,19 @@ public class PauseTest
 	[Fact]
 	public void TheRubberPlaneAbsorbsACrashPerLife()
 	{
-		StartWithBolts(2, 1);
+		StartWithBolts(2, 2);
 		Upgrade("buttonActivateEndurance");
-		SpriteRenderer icon = GameObject.Find("rubberPlane").transform.FindChild("1").GetComponent<SpriteRenderer>();
+		// A life added on a later pause shows its icon.
+		Upgrade("buttonActivateEndurance");
+		Transform icons = GameObject.Find("rubberPlane").transform;
+		Assert.Equal(1f, icons.FindChild("1").GetComponent<SpriteRenderer>().color.a);
+		SpriteRenderer icon = icons.FindChild("2").GetComponent<SpriteRenderer>();
 		Assert.Equal(1f, icon.color.a);
 
 		Dive();
 		Player.Run(0.3f);
 		Assert.Equal(State.Ingame, UI.CurrentState);
-		Assert.Equal(0, ((RubberPlanePowerUp)Boost(PowerUpType.RubberPlane)).lifes);
+		Assert.Equal(1, ((RubberPlanePowerUp)Boost(PowerUpType.RubberPlane)).lifes);
 		Assert.Equal(0f, icon.color.a);
 
 		Player.Run(2f);
