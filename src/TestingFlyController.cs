@@ -22,6 +22,7 @@ public class TestingFlyController : MonoBehaviour {
     private float audioPitch = 1.5f;
 
     public bool hit = false;
+    private bool m_tapReleased;
 	public GameObject StartPos;
 	public GameObject airplane_0, airplane_45, airplane_90, airplane_135, airplane_180, airplane_225, airplane_270, airplane_315, propeller, crashSoundEmitter, mainCamera, wingLiftPosition, MotorForcePosition;
     private float lastCollisionTime;
@@ -63,13 +64,14 @@ public class TestingFlyController : MonoBehaviour {
         // applied then.
         if (!startTap)
 		{
-			// After a crash, pressing again reloads the checkpoint and resumes at once in the same
-			// step.
-			if(hit && Input.GetMouseButton(0))
+			// After a crash, a new press reloads the checkpoint and resumes at once in the same
+			// step; a press held through the crash does not count.
+			if(hit && Input.GetMouseButton(0) && m_tapReleased)
 			{
                 loadCheckPoint();
 				startFlying();
 			}
+			m_tapReleased = !Input.GetMouseButton(0);
 			if (!hit)
 			{
                 waitTrailTime -= Time.fixedDeltaTime;

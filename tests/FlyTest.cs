@@ -85,6 +85,48 @@ public class FlyTest
 	}
 
 	[Fact]
+	public void TheTestPlaneCrashedWithTheTouchHeldWaitsForANewTouch()
+	{
+		Fresh.World();
+		Player.RegisterScene("TestFlight", () =>
+		{
+			new GameObject("Ground").AddComponent<BoxCollider2D>().size = new Vector2(100f, 2f);
+			GameObject plane = new GameObject("TestPlane");
+			plane.transform.position = new Vector3(0f, 3f, 0f);
+			plane.AddComponent<AudioSource>();
+			plane.AddComponent<Rigidbody2D>();
+			plane.AddComponent<BoxCollider2D>();
+			TestingFlyController fly = plane.AddComponent<TestingFlyController>();
+			foreach (string angle in new string[] { "45", "90", "135", "180", "225", "270", "315" })
+			{
+				GameObject sprite = new GameObject("airplane_" + angle);
+				sprite.AddComponent<SpriteRenderer>();
+				typeof(TestingFlyController).GetField(sprite.name).SetValue(fly, sprite);
+			}
+			fly.propeller = new GameObject("propeller");
+			fly.propeller.AddComponent<tk2dSpriteAnimator>();
+			fly.crashSoundEmitter = new GameObject("crashSound");
+			fly.crashSoundEmitter.AddComponent<AudioSource>();
+		});
+		Player.LoadScene("TestFlight");
+		Scenes.Touch(true);
+		GameObject.Find("TestPlane").rigidbody2D.velocity = new Vector2(0f, -20f);
+		Player.Run(0.2f);
+		TestingFlyController test = Object.FindObjectOfType<TestingFlyController>();
+		Assert.True(test.hit);
+		Vector3 wreck = test.transform.position;
+
+		Player.Run(1f);
+		Assert.Equal(wreck, test.transform.position);
+		Scenes.Touch(false);
+		Player.Run(0.1f);
+		Scenes.Touch(true);
+		Player.Run(0.05f);
+		Assert.False(test.hit);
+		Assert.Equal(3f, test.transform.position.y, 1);
+	}
+
+	[Fact]
 	public void ACrashGivesTheUpcomingCoinsBackToTheStage()
 	{
 		Fresh.Game();
