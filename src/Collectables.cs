@@ -182,7 +182,7 @@ public class Collectables : MonoBehaviour, IChainListener
 			{
 				start = plane.transform.position;
 			}
-			float delta = Vector3.Distance(transform.position, start) / RETURN_SPEED;
+			float delta = Vector3.Distance(originalPos, start) / RETURN_SPEED;
 			// The return time is kept between 0.5 and 1.7 seconds; at speed 30, a 21 unit trip
 			// takes 0.7 s.
 			delta = delta < 0.5f ? 0.5f : (delta > 1.7 ? 1.7f : delta);
