@@ -225,7 +225,7 @@ public class TestingFlyController : MonoBehaviour {
 		// Places the plane 5 units further toward the camera on z than the stored checkpoint
 		// position.
 		transform.position = new Vector3(checkpointStartPos.x, checkpointStartPos.y, checkpointStartPos.z - 5);
-		transform.rotation = new Quaternion(0f,0f,0f,0f);
+		transform.rotation = Quaternion.identity;
 		// Stays kinematic until startFlying, so the plane holds still at the checkpoint.
 		rigidbody2D.isKinematic = true;
         rigidbody2D.WakeUp();
