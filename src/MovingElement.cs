@@ -12,12 +12,11 @@ public class MovingElement : MonoBehaviour {
 
 
 	/// <summary>
-	/// Counts down the delay, then starts the tween once; the delay uses the fixed step even though
-	/// this runs per frame.
+	/// Counts down the delay each frame, then starts the tween once.
 	/// </summary>
 	void Update () {
 		if (delayAnimation) {
-			delay -= Time.fixedDeltaTime;
+			delay -= Time.deltaTime;
 			if (delay <= 0)
 				StartAnimate();
 		}
