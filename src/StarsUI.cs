@@ -23,8 +23,8 @@ public class StarsUI : MonoBehaviour, IChainListener
 	{
 		int starCount = Statistics.Instance().GetStarCount();
 		// Each time the count reaches 100, 1000 and so on, both positions shift 0.7 left to make
-		// room for the extra digit. At most one shift happens per call.
-		if(starCount >= moveMod)
+		// room for the extra digit, once for each threshold passed.
+		while(starCount >= moveMod)
 		{
 			originalPosition.x -= 0.7f;
 			hidePosition.x -= 0.7f;
