@@ -18,6 +18,7 @@ public class TriggerBase : MonoBehaviour
         {
             Debug.LogError("Trigger target cannot be null");
             Debug.Break();
+            return;
         }
         Component[] components = targetObject.GetComponents(typeof(MonoBehaviour));
         foreach (Component component in components)
