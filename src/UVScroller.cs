@@ -50,6 +50,6 @@ public class UVScroller : MonoBehaviour
         }
 
 
-        renderer.material.mainTextureOffset = UVScrollSpeed;
+        renderer.material.mainTextureOffset = uvScrollV + UVScrollSpeed;
     }
 }
