@@ -48,7 +48,7 @@ public class WaterEffect : MonoBehaviour
 			fadeAmount = maxAlpha;
 			// The texture is picked by material name, so a second material that does not match
 			// this name starts on the first texture.
-			if(renderer.material.name == "WaterEffect")
+			if(renderer.sharedMaterial.name == "WaterEffect")
 			{
 		        renderer.material.SetTexture("_MainTex", waveTexture2);		
 			}
