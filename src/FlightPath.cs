@@ -171,8 +171,8 @@ public class FlightPath : MonoBehaviour, IChainListener
 
         //the animation "PlaneMarker" contains 8 frames each with a delta of 45°. We need the frame to play.
         int frame = Mathf.RoundToInt( deg / 45.0f );
-        // 337.5° and up rounds to 8 and is clamped to frame 7, not wrapped to 0.
-        Plane.SetFrame( ( frame > 7 ) ? 7 : ( frame < 0 ) ? 0 : frame );
+        // 337.5° and up rounds to 8 and wraps to frame 0.
+        Plane.SetFrame( ( frame > 7 ) ? 0 : ( frame < 0 ) ? 0 : frame );
         PlaneMapObject.gameObject.transform.position = this.StartHangar.transform.position;
         PlaneMapObject.gameObject.SetActive(true);
     }
