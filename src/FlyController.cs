@@ -375,7 +375,7 @@ public class FlyController : MonoBehaviour, IChainListener {
         RaycastHit2D hit = Physics2D.Raycast (safezoneRayPosition, -Vector2.up);
         // Counts only when the ground under the plane is less than 1.5 units below it and tagged
         // safezone.
-        if(Mathf.Abs(hit.point.y - transform.position.y) < 1.5f && hit.collider.tag == "safezone")
+        if(hit.collider != null && Mathf.Abs(hit.point.y - transform.position.y) < 1.5f && hit.collider.tag == "safezone")
         {
             var currentCheckpoint = hit.collider.gameObject.transform.parent.GetComponent<safezone>();
             // Lands only on a checkpoint other than the last one recorded, and no sooner than 1 s
