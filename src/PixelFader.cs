@@ -92,7 +92,7 @@ public class PixelFader : MonoBehaviour {
 		// Only 19 of the integers 0 to 19 qualify, so about one pixel in twenty spirals.
 		int flipCoin = Random.Range(0,20);
 		if(flipCoin>18){
-			originalPosition = transform.position;
+			originalPosition = transform.localPosition;
 			spiral = true;	
 		}
 	}
