@@ -83,7 +83,7 @@ public class PixelFader : MonoBehaviour {
 			speed = Random.Range(0,2);
 		}
 		//Speedy small pixel
-		if(randomNumber >= 4 && randomNumber <= 7){
+		if(randomNumber >= 4 && randomNumber <= 6){
 			fadeAmount = 1.15f;
 			newPosition.x = 0.2f; newPosition.y=0.2f; newPosition.z = 0.2f;
 			transform.localScale = newPosition;
