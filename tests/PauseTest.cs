@@ -231,6 +231,17 @@ public class PauseTest
 		Upgrade("buttonActivateCoins");
 		Player.Run(1.5f);
 		Assert.Equal(2, PlayerData.Instance.UpcomingCoinCount);
+
+		// A coin pulled part way when a bought checkpoint ends the magnet flies back and can be
+		// collected again.
+		Transform last = GameObject.Find("CollectableCoin2").transform;
+		Fresh.Drop(20f, 5f, 0.5f);
+		Assert.NotEqual(new Vector3(30f, 3.2f, 0f), last.position);
+		Plane.rigidbody2D.isKinematic = false;
+		BuyCheckpoint();
+		Player.Run(1f);
+		Assert.Equal(new Vector3(30f, 3.2f, 0f), last.position);
+		Assert.True(last.collider2D.enabled);
 	}
 
 	[Fact]
@@ -271,15 +282,19 @@ public class PauseTest
 	[Fact]
 	public void TheRubberPlaneAbsorbsACrashPerLife()
 	{
-		StartWithBolts(2, 1);
+		StartWithBolts(2, 2);
 		Upgrade("buttonActivateEndurance");
-		SpriteRenderer icon = GameObject.Find("rubberPlane").transform.FindChild("1").GetComponent<SpriteRenderer>();
+		// A life added on a later pause shows its icon.
+		Upgrade("buttonActivateEndurance");
+		Transform icons = GameObject.Find("rubberPlane").transform;
+		Assert.Equal(1f, icons.FindChild("1").GetComponent<SpriteRenderer>().color.a);
+		SpriteRenderer icon = icons.FindChild("2").GetComponent<SpriteRenderer>();
 		Assert.Equal(1f, icon.color.a);
 
 		Dive();
 		Player.Run(0.3f);
 		Assert.Equal(State.Ingame, UI.CurrentState);
-		Assert.Equal(0, ((RubberPlanePowerUp)Boost(PowerUpType.RubberPlane)).lifes);
+		Assert.Equal(1, ((RubberPlanePowerUp)Boost(PowerUpType.RubberPlane)).lifes);
 		Assert.Equal(0f, icon.color.a);
 
 		Player.Run(2f);

@@ -84,6 +84,12 @@ public class WorldMapTest
 		Assert.Equal(8f, next.transform.parent.parent.localPosition.y, 0.5f);
 		Assert.Equal(UIController.MenuState.StageStart, State());
 		Assert.Equal("Stage2", StageManager.Instance.SelectedStage);
+
+		// A flight with no wait starts at once.
+		FlightPath.Instance.FlyToHangar(first, 0f);
+		Player.Run(3f);
+		Assert.False(FlightPath.Instance.Tweening);
+		Assert.Equal(first.transform.position, FlightPath.Instance.PlaneMapObject.transform.position);
 	}
 
 	[Fact]
@@ -243,6 +249,21 @@ public class WorldMapTest
 		Assert.Equal((int)global::Hangar.State.Unlocked, HPlayerPrefs.GetInt("StageUnlock_Stage3", 0));
 		Restart();
 		Assert.Equal(global::Hangar.State.Unlocked, Hangar(3).LevelState);
+	}
+
+	[Fact]
+	public void AStageBuiltWhileTheGameWasClosedOpensForGood()
+	{
+		Fresh.Game();
+		HPlayerPrefs.SetInt("StageUnlock_Stage2", (int)global::Hangar.State.Unlocked);
+		HPlayerPrefs.SetString("LastStage", "Stage2");
+		Restart();
+		Finish();
+		HPlayerPrefs.SetString("HangarBuilder" + StageManager.Instance.GetStageHangar("Stage3").StageNumber + "_time", System.DateTime.Now.AddMinutes(-2).ToBinary().ToString());
+
+		Restart();
+		Assert.Equal(global::Hangar.State.Unlocked, Hangar(3).LevelState);
+		Assert.Equal((int)global::Hangar.State.Unlocked, HPlayerPrefs.GetInt("StageUnlock_Stage3", 0));
 	}
 
 	[Fact]
