@@ -148,7 +148,7 @@ public class AchievementManager : MonoBehaviour, RENROREX.Signals.IChainListener
 		{
 			// If no owner key is stored, the fallback is userId itself, so a first login on a
 			// device keeps existing local progress.
-			string ident = HPlayerPrefs.GetString(string.Format("Archievents_id{0}", userId), userId);
+			string ident = HPlayerPrefs.GetString("Archievents_id", userId);
 			// A different stored owner means the saved flags belong to another player, so they are
 			// wiped before reading; every flag then loads as false.
 			if (ident != userId)
@@ -178,7 +178,7 @@ public class AchievementManager : MonoBehaviour, RENROREX.Signals.IChainListener
 		// previous owner in place.
 		if (loggedUserId != string.Empty)
 		{
-			HPlayerPrefs.SetString(string.Format("Archievents_id{0}", loggedUserId), loggedUserId);
+			HPlayerPrefs.SetString("Archievents_id", loggedUserId);
 		}
 		
 		foreach (KeyValuePair<string, Achievement> item in Achievements)

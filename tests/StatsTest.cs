@@ -64,6 +64,20 @@ public class StatsTest
 	}
 
 	[Fact]
+	public void AnotherPlayerSigningInOnTheDeviceStartsWithoutTheFirstOnesAchievements()
+	{
+		Returning(new Dictionary<string, float> { { "AlltimeFlightTime", 3599f } });
+		SignIn("first");
+		Scenes.Touch(true);
+		Player.Run(2);
+		Assert.True(AchievementManager.Instance.Achievements["Play1Hour"].Achieved);
+
+		SignIn("second");
+		Assert.False(AchievementManager.Instance.Achievements["Play1Hour"].Achieved);
+		Assert.Equal(0, HPlayerPrefs.GetInt("ArchieventsPlay1HourAchieved", 0));
+	}
+
+	[Fact]
 	public void LeaderboardsOpenFromTheStageEndAndTheMapAndTheServerRanksTheFinishedStage()
 	{
 		Fresh.Game();
@@ -183,6 +197,12 @@ public class StatsTest
 		}
 		HPlayerPrefs.Save();
 		Scenes.Start();
+	}
+
+	// What the platform's game service tells the game when a player signs in.
+	static void SignIn(string id)
+	{
+		new RENROREX.Signals.BubbleSignal(PlayService.Instance.transform).Dispatch(new GameCenterLoggedIn(id));
 	}
 
 	static AchievementItem Row(string name)
