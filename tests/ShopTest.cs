@@ -77,6 +77,24 @@ public class ShopTest
 	}
 
 	[Fact]
+	public void AGameSentToTheBackgroundWhileLoadingKeepsTheSavedCoinTime()
+	{
+		Fresh.Game();
+		Player.Quit();
+		string saved = HPlayerPrefs.GetString("CoinTimer", "none");
+		Player.Reset();
+		Scenes.Register();
+		Player.LoadScene(Scenes.Intro);
+		for (int i = 0; i < 600 && UnityEngine.Object.FindObjectOfType<CoinRegenerator>() == null; i++)
+		{
+			Player.Frame();
+		}
+
+		Player.ApplicationPause(true);
+		Assert.Equal(saved, HPlayerPrefs.GetString("CoinTimer", "none"));
+	}
+
+	[Fact]
 	public void TheShopShowsAPriceAndAButtonForEachProductAndAnUnpaidPurchaseAddsNothing()
 	{
 		NewStore();
