@@ -118,8 +118,10 @@ public class GameConfig : RENROREX.Singleton<GameConfig>
 	/// <summary> Get a config file setting or if it doesn't exist, the supplied default value </summary>
 	public T GetOption<T>(string name, T defaultValue)
 	{		
-		// The cast throws if the stored type differs, e.g. a JSON integer read as float.
-		return HasOption(name) ? (T) GetOptionWithPath(name) : defaultValue;
+		if (!HasOption(name)) { return defaultValue; }
+		// A value of another type is converted, e.g. a JSON integer read as float.
+		object value = GetOptionWithPath(name);
+		return value is T ? (T) value : (T) Convert.ChangeType(value, typeof(T));
 	}
 	
 	/// <summary> Check to see if the value of an option is of a certain type </summary>

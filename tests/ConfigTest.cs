@@ -36,6 +36,7 @@ public class ConfigTest
 
 		Assert.Equal("1.0.0", config.GetOption("version", "none"));
 		Assert.Equal(1, config.GetOption("config.startCoinCount", 0));
+		Assert.Equal(1f, config.GetOption("config.startCoinCount", 0f));
 		Assert.Equal(80, config.GetOption("config.medalPercentages.medal2", 0));
 		Assert.True(config.HasOption("rewards.achievements.LogIntoFacebook"));
 		Assert.False(config.HasOption("rewards.achievements.Nothing"));
