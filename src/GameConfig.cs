@@ -166,8 +166,8 @@ public class GameConfig : RENROREX.Singleton<GameConfig>
 			if(a.ContainsKey(keypair.Key))
 			{
 				// Nested objects merge key by key, so an override file only needs the keys it
-				// changes; a dictionary replacing a scalar makes the recursion get null.
-				if(keypair.Value is StringDictionary)
+				// changes; a dictionary over a scalar replaces it.
+				if(keypair.Value is StringDictionary && a[keypair.Key] is StringDictionary)
 				{
 					RecursiveMerge(a[keypair.Key] as StringDictionary, keypair.Value as StringDictionary);
 				}

@@ -57,7 +57,7 @@ public class ConfigTest
 		string server = Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "server");
 		Directory.CreateDirectory(server);
 		File.WriteAllText(Path.Combine(server, "gameconfig.json"), "{ \"version\": \"2.0.0\", \"rewards\": { \"achievements\": { \"Fly\": 3 } } }");
-		File.WriteAllText(Path.Combine(server, "products.json"), "{ \"products\": { \"coins\": 100 } }");
+		File.WriteAllText(Path.Combine(server, "products.json"), "{ \"products\": { \"coins\": 100 }, \"config\": { \"starValueInCoins\": { \"ios\": 2 } } }");
 
 		GameConfig config = Downloaded(server);
 
@@ -66,6 +66,7 @@ public class ConfigTest
 		Assert.Equal(5, config.GetOption("rewards.achievements.LogIntoFacebook", 0));
 		Assert.Equal(1, config.GetOption("rewards.defaults.achievement", 0));
 		Assert.Equal(100, config.GetOption("products.coins", 0));
+		Assert.Equal(2, config.GetOption("config.starValueInCoins.ios", 0));
 		Assert.Equal("1.0.0", GameConfig.Instance.GetOption("version", "none"));
 	}
 
