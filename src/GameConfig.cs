@@ -89,8 +89,9 @@ public class GameConfig : RENROREX.Singleton<GameConfig>
 			{
 				String s = names[i];
 				if (!d.ContainsKey(s))	{ return false; }
-				// A non-dictionary value on the path turns d into null, so a deeper lookup throws.
+				// A non-dictionary value on the path holds no options below it.
 				d = d[s] as StringDictionary;			
+				if (d == null)	{ return false; }
 			}
 			name = names[names.Length - 1];
 		}
