@@ -360,6 +360,7 @@ public class Statistics : MonoBehaviour, IChainListener
 	private void ResetStats()
 	{
 		distanceTotal = 0.0f;
+		tempdistance = 0.0f;
 		distanceFlight = 0.0f;
 		crashes = 0;
 	}
