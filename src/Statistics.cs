@@ -744,7 +744,8 @@ public class Statistics : MonoBehaviour, IChainListener
 			{
 				//save highscore as record distance
 
-				//keep record on max of distanceTotal
+				//keep record on max of distanceTotal, from this stage's best today
+				recordDistance = GetStageRecord(StageManager.Instance.CurrentStage).challengeTodayDistance;
 				if(TotalDistance > RecordDistance)
 				{
 					recordDistance = TotalDistance;
