@@ -884,6 +884,7 @@ public class Statistics : MonoBehaviour, IChainListener
 
 			stageActive = save.StageActive;
 			distanceTotal = save.StageDistance;
+			tempdistance = distanceTotal;
 			distanceFlight = save.FlightDistance;
 			crashes = (uint)save.Crashes;
 		}
