@@ -312,9 +312,9 @@ public class IngameShop : MonoBehaviour, RENROREX.Signals.IChainListener
 			if (HPlayerPrefs.HasKey(prefName))
 			{
 				int rewardDay = HPlayerPrefs.GetInt(prefName, 0);
-				// Day of year alone is compared, so the same day in another year counts as the
-				// same day.
-				if (rewardDay == DateTime.Now.DayOfYear)
+				// The day of the year and its year are compared; a save without the year counts
+				// as this year's.
+				if (rewardDay == DateTime.Now.DayOfYear && HPlayerPrefs.GetInt(prefName + "_year", DateTime.Now.Year) == DateTime.Now.Year)
 				{
 					// Same day
 					rewardCoount =  HPlayerPrefs.GetInt(prefName + "_count", 5);
@@ -324,12 +324,14 @@ public class IngameShop : MonoBehaviour, RENROREX.Signals.IChainListener
 					// A new day has arrived, reset ad counter
 					HPlayerPrefs.SetInt(prefName + "_count", 5);
 					HPlayerPrefs.SetInt(prefName, DateTime.Now.DayOfYear);
+					HPlayerPrefs.SetInt(prefName + "_year", DateTime.Now.Year);
 				}
 			}
 			else
 			{
 				// First time, set date
 				HPlayerPrefs.SetInt(prefName, DateTime.Now.DayOfYear);
+				HPlayerPrefs.SetInt(prefName + "_year", DateTime.Now.Year);
 			}
 			HPlayerPrefs.Save();
 			return rewardCoount;

@@ -649,14 +649,13 @@ public class Statistics : MonoBehaviour, IChainListener
 	{
 		int challengeTries = CHALLENGE_DAILY_RETRIES;
 		
-		// Day_{id} holds the day of the year when the counter was last reset. Day_{id}_count holds
-		// the tries left.
+		// Day_{id} holds the day of the year when the counter was last reset, and Day_{id}_year
+		// its year. Day_{id}_count holds the tries left.
 		string playerKey = string.Format("Day_{0}", stageId);
 		if(HPlayerPrefs.HasKey(playerKey))
 		{
-			// Only the day of the year is compared, so the same day in a later year does not reset
-			// the counter.
-			if(HPlayerPrefs.GetInt(playerKey,0) == DateTime.Now.DayOfYear)
+			// The day and its year are compared; a save without the year counts as this year's.
+			if(HPlayerPrefs.GetInt(playerKey,0) == DateTime.Now.DayOfYear && HPlayerPrefs.GetInt(playerKey+"_year", DateTime.Now.Year) == DateTime.Now.Year)
 			{
 				challengeTries = HPlayerPrefs.GetInt(playerKey+"_count", CHALLENGE_DAILY_RETRIES);
 				if(StageManager.Instance.GetStageInfo(stageId).LevelType == StageType.Challenge)
@@ -670,6 +669,7 @@ public class Statistics : MonoBehaviour, IChainListener
 				// in memory and in prefs.
 				HPlayerPrefs.SetInt(playerKey+"_count", CHALLENGE_DAILY_RETRIES);
 				HPlayerPrefs.SetInt(playerKey, DateTime.Now.DayOfYear);
+				HPlayerPrefs.SetInt(playerKey+"_year", DateTime.Now.Year);
 				if(StageRecordExists(stageId))
 				{
 					StageRecord r = GetStageRecord(stageId);
@@ -683,6 +683,7 @@ public class Statistics : MonoBehaviour, IChainListener
 		{
 			// On the first ever call the day is only stamped and the full 25 tries are returned.
 			HPlayerPrefs.SetInt(playerKey, DateTime.Now.DayOfYear);
+			HPlayerPrefs.SetInt(playerKey+"_year", DateTime.Now.Year);
 		}
 		return challengeTries;
 	}
