@@ -344,10 +344,10 @@ public class AchievementManager : MonoBehaviour, RENROREX.Signals.IChainListener
 		}
 		else if (message is SocialFriendsConnected)
 		{
-			// Completion is skipped once the reward has been collected, so repeated connections do
-			// not re-fire the notification.
+			// Completion is skipped once achieved, so repeated connections do not re-fire the
+			// notification.
 			var loginAchievement = Achievements.Values.FirstOrDefault(item => item.Name == "LogIntoFacebook");
-			if (loginAchievement != null && !loginAchievement.RewardCollected)
+			if (loginAchievement != null && !loginAchievement.Achieved)
 			{
 				CompleteAchievement(loginAchievement);
 			}
