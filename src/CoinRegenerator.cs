@@ -154,7 +154,7 @@ public class CoinRegenerator : MonoBehaviour, IChainListener
 			
 			if(m_shop != null && m_updateEtaText == true)
 			{
-				m_shop.UpdateRegen("4/4 coins");
+				m_shop.UpdateRegen(m_gainedCoins + "/" + COINS_REGEN_MAX + " coins");
 			}
 			
 			return;
