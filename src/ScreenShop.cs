@@ -217,7 +217,8 @@ public class ScreenShop : MenuBase, IChainListener
     public override void Update()
     {
         // Polls every 2 seconds of real time, so a paused timeScale does not stop it. Buttons are
-        // enabled only when payments are enabled and the network is reachable.
+        // enabled only when payments are enabled and the network is reachable, and a price shows
+        // only once the catalog holds its product.
         if (checkTime < Time.realtimeSinceStartup)
         {
             checkTime = Time.realtimeSinceStartup + 2f;
@@ -233,14 +234,14 @@ public class ScreenShop : MenuBase, IChainListener
             _buyItem5Animator.SetFrame(isEnabled ? 0 : 2);
             _buyItem6Animator.SetFrame(isEnabled ? 0 : 2);
             
-            _buyItem1Text.renderer.enabled = isEnabled;
-            _buyItem2Text.renderer.enabled = isEnabled;
+            _buyItem1Text.renderer.enabled = isEnabled && HasPrice(ShopBuy.SHOP_ITEM.coins1);
+            _buyItem2Text.renderer.enabled = isEnabled && HasPrice(ShopBuy.SHOP_ITEM.coins2);
             
-            _buyItem3Text.renderer.enabled = isEnabled;
-            _buyItem4Text.renderer.enabled = isEnabled;
+            _buyItem3Text.renderer.enabled = isEnabled && HasPrice(ShopBuy.SHOP_ITEM.bolts1);
+            _buyItem4Text.renderer.enabled = isEnabled && HasPrice(ShopBuy.SHOP_ITEM.bolts2);
             
-            _buyItem5Text.renderer.enabled = isEnabled;
-            _buyItem6Text.renderer.enabled = isEnabled;
+            _buyItem5Text.renderer.enabled = isEnabled && HasPrice(ShopBuy.SHOP_ITEM.bundle1);
+            _buyItem6Text.renderer.enabled = isEnabled && HasPrice(ShopBuy.SHOP_ITEM.bundle2);
         }
 
 
@@ -254,6 +255,14 @@ public class ScreenShop : MenuBase, IChainListener
                 _buyWaiting.SetActive(false);
             }
         }
+    }
+
+    /// <summary>
+    /// Whether the loaded catalog holds the item's product, whose price SetPrizes has set.
+    /// </summary>
+    bool HasPrice(ShopBuy.SHOP_ITEM item)
+    {
+        return _products != null && _products.Exists(p => p.productId.Contains(ShopBuy.SHOP_ITEM_NAME[(int)item]));
     }
 
     public void UpdateRegen(string timer)
