@@ -34,7 +34,8 @@ public class SocialSharing : MonoBehaviour
 	{
 		Utils.DebugLog("SocialSharing:: isConnected = " + FB.IsLoggedIn);
 		Utils.DebugLog("SocialSharing:: Sharing text " + content);
-		url = URL;
+		// Without a link of its own the post links to the store.
+		if (url == String.Empty) url = URL;
 		// Kept so that PhotoPosted can reuse the text once the upload callback arrives.
 		shareText = content;
 		FB.Feed( string.Empty, url, linkName, linkCaption, content );
