@@ -67,6 +67,7 @@ public class SocialSharing : MonoBehaviour
 		screenshot.ReadPixels( new Rect(0,0, width,height), 0, 0 );
 		screenshot.Apply();
 		byte[] screenshotBytes = screenshot.EncodeToPNG();
+		Destroy(screenshot);
 		Utils.DebugLog("SocialSharing:: TakeScreenshot screenshot.Length : " + screenshotBytes.Length);
 		WWWForm wwwForm = new WWWForm();
 		wwwForm.AddBinaryData("image",screenshotBytes, "RETRY.png");
