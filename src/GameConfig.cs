@@ -89,8 +89,9 @@ public class GameConfig : RENROREX.Singleton<GameConfig>
 			{
 				String s = names[i];
 				if (!d.ContainsKey(s))	{ return false; }
-				// A non-dictionary value on the path turns d into null, so a deeper lookup throws.
+				// A non-dictionary value on the path holds no options below it.
 				d = d[s] as StringDictionary;			
+				if (d == null)	{ return false; }
 			}
 			name = names[names.Length - 1];
 		}
@@ -118,8 +119,10 @@ public class GameConfig : RENROREX.Singleton<GameConfig>
 	/// <summary> Get a config file setting or if it doesn't exist, the supplied default value </summary>
 	public T GetOption<T>(string name, T defaultValue)
 	{		
-		// The cast throws if the stored type differs, e.g. a JSON integer read as float.
-		return HasOption(name) ? (T) GetOptionWithPath(name) : defaultValue;
+		if (!HasOption(name)) { return defaultValue; }
+		// A value of another type is converted, e.g. a JSON integer read as float.
+		object value = GetOptionWithPath(name);
+		return value is T ? (T) value : (T) Convert.ChangeType(value, typeof(T));
 	}
 	
 	/// <summary> Check to see if the value of an option is of a certain type </summary>
@@ -164,8 +167,8 @@ public class GameConfig : RENROREX.Singleton<GameConfig>
 			if(a.ContainsKey(keypair.Key))
 			{
 				// Nested objects merge key by key, so an override file only needs the keys it
-				// changes; a dictionary replacing a scalar makes the recursion get null.
-				if(keypair.Value is StringDictionary)
+				// changes; a dictionary over a scalar replaces it.
+				if(keypair.Value is StringDictionary && a[keypair.Key] is StringDictionary)
 				{
 					RecursiveMerge(a[keypair.Key] as StringDictionary, keypair.Value as StringDictionary);
 				}
