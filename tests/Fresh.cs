@@ -21,6 +21,8 @@ public static class Fresh
 		// The game's signal roots outlive the engine's world; left over, their order would decide
 		// who hears a signal first.
 		typeof(RENROREX.Signals.SignalRoot).GetField("root", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		// So do the leaderboard server's scores, where one test's best would outrank the next one's.
+		((System.Collections.IDictionary)typeof(SkynestLeaderboard).GetField("s_boards", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		return folder;
 	}
 
