@@ -58,6 +58,17 @@ public class WorldMapTest
 		Scenes.Start();
 	}
 
+	// A new player's game, started again on Stage2 and that stage finished, which sets the boss
+	// hangar after it building.
+	static void FinishStage2()
+	{
+		Fresh.Game();
+		HPlayerPrefs.SetInt("StageUnlock_Stage2", (int)global::Hangar.State.Unlocked);
+		HPlayerPrefs.SetString("LastStage", "Stage2");
+		Restart();
+		Finish();
+	}
+
 	[Fact]
 	public void AfterAStageEndTheMapShowsEachHangarAndFliesToTheNextStage()
 	{
@@ -227,11 +238,7 @@ public class WorldMapTest
 	[Fact]
 	public void AStageBuiltAfterItsUnlockCountsDownThenOpensAndStaysOpen()
 	{
-		Fresh.Game();
-		HPlayerPrefs.SetInt("StageUnlock_Stage2", (int)global::Hangar.State.Unlocked);
-		HPlayerPrefs.SetString("LastStage", "Stage2");
-		Restart();
-		Finish();
+		FinishStage2();
 		Assert.Equal((int)global::Hangar.State.InConstruction, HPlayerPrefs.GetInt("StageUnlock_Stage3", 0));
 
 		Restart();
@@ -254,11 +261,7 @@ public class WorldMapTest
 	[Fact]
 	public void AStageBuiltWhileTheGameWasClosedOpensForGood()
 	{
-		Fresh.Game();
-		HPlayerPrefs.SetInt("StageUnlock_Stage2", (int)global::Hangar.State.Unlocked);
-		HPlayerPrefs.SetString("LastStage", "Stage2");
-		Restart();
-		Finish();
+		FinishStage2();
 		HPlayerPrefs.SetString("HangarBuilder" + StageManager.Instance.GetStageHangar("Stage3").StageNumber + "_time", System.DateTime.Now.AddMinutes(-2).ToBinary().ToString());
 
 		Restart();
