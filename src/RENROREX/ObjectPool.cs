@@ -89,10 +89,10 @@ namespace RENROREX
         public GameObject Acquire(Transform parent)
         {
             // Throws NullReferenceException when the pool is empty, because the base returns null.
-            var temp = base.Acquire();
-            temp.transform.parent = parent;
-            temp.SetActive(true);
-            return temp;
+            var obj = base.Acquire();
+            obj.transform.parent = parent;
+            obj.SetActive(true);
+            return obj;
         }
 
         public GameObject Acquire(GameObject parent)
@@ -102,11 +102,11 @@ namespace RENROREX
 
         public GameObject Acquire(Vector3 pos, Quaternion rotation)
         {
-            var temp = base.Acquire();
-            temp.transform.position = pos;
-            temp.transform.rotation = rotation;
-            temp.SetActive(true);
-            return temp;
+            var obj = base.Acquire();
+            obj.transform.position = pos;
+            obj.transform.rotation = rotation;
+            obj.SetActive(true);
+            return obj;
         }
     }
 }
