@@ -63,23 +63,21 @@ public static class HPlayerPrefs {
   public static float GetFloat(string key, float defaultValue = 0) {
     if(!HasKey(key)) return defaultValue;
 
-    float i = defaultValue;
+    float value = defaultValue;
     // Parsing uses the current culture, as does ToString in SetFloat, so a value saved under one
     // decimal separator may not parse under another and falls back to the default.
-    if(!float.TryParse(Get(key), out i)) return defaultValue;
+    if(!float.TryParse(Get(key), out value)) return defaultValue;
 
-    return i;
+    return value;
   }
 
   public static void SetFloat(string key, float value) {
     // Stored as text in the current culture's format.
-    string s = value.ToString();
-    PlayerPrefs.SetString(key, s);
+    PlayerPrefs.SetString(key, value.ToString());
   }
 
   public static void SetInt(string key, int value) {
-    string s = value.ToString();
-    PlayerPrefs.SetString(key, s);
+    PlayerPrefs.SetString(key, value.ToString());
   }
 
   public static void SetString(string key, string s) {

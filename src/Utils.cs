@@ -17,13 +17,13 @@ public static class Utils
 	{
 		if (!cond)
 		{
-			var messageToUseInside = "";
+			var quotedMessage = "";
 			if (message != null)
 			{
-				messageToUseInside = string.Format("'{0}'", message);
+				quotedMessage = string.Format("'{0}'", message);
 			}
 			
-			Debug.LogError(string.Format("Assert failed! {0}", messageToUseInside));
+			Debug.LogError(string.Format("Assert failed! {0}", quotedMessage));
 			// Debug.Break pauses the game when run in the editor.
 			Debug.Break();
 		}
@@ -44,19 +44,19 @@ public static class Utils
 
 	public static void SetStageName(TextMesh mesh, TextMeshParameters meshParams, StageInfo info, string stageID)
 	{
-		var locale = Localizer.FormatTextMesh(mesh, meshParams, info.StageName);
+		var stageName = Localizer.FormatTextMesh(mesh, meshParams, info.StageName);
 		switch (info.LevelType)
 		{
 		case StageType.Boss:
-			mesh.text = string.Format("{0}. {1}", StageManager.Instance.GetStageHangar(stageID).VisibleStageName, locale.translation);
+			mesh.text = string.Format("{0}. {1}", StageManager.Instance.GetStageHangar(stageID).VisibleStageName, stageName.translation);
 			break;
 		case StageType.Challenge:
-			mesh.text = locale.translation;
+			mesh.text = stageName.translation;
 			break;
 		case StageType.Normal:
 		case StageType.Treasure:
 		default:
-			mesh.text = string.Format("{0}. {1}", StageManager.Instance.GetStageHangar(stageID).StageNumber + 1, locale.translation);
+			mesh.text = string.Format("{0}. {1}", StageManager.Instance.GetStageHangar(stageID).StageNumber + 1, stageName.translation);
 			break;
 		}
 	}
@@ -68,20 +68,20 @@ public static class Utils
 	/// </summary>
 	public static string ResolveTextSize(string input, int lineLength)
 	{
-		string[] arg = input.Split(' ');
+		string[] words = input.Split(' ');
 				
 		string result = "";
 		
 		string line = "";
 				
 		// For each new line that needs to be added.
-			foreach (var tmpString in arg) {
-				string temp = line + " " + tmpString;
-				if (temp.Length > lineLength) {
+			foreach (var word in words) {
+				string extendedLine = line + " " + word;
+				if (extendedLine.Length > lineLength) {
 					result = result + line + "\n";
-					line = tmpString;
+					line = word;
 				} else {
-					line = temp;
+					line = extendedLine;
 				}
 			}
 
