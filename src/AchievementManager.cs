@@ -426,23 +426,23 @@ public class AchievementManager : MonoBehaviour, RENROREX.Signals.IChainListener
 	
 	private void AnalyzerCheckForFlightDistance(bool v)
 	{
-		UpdateAchievementProgress("Fly2000meters", (float)Statistics.Instance().AlltimeDistance, 10000);
-		UpdateAchievementProgress("Fly20000meters", (float)Statistics.Instance().AlltimeDistance, 50000);
-		UpdateAchievementProgress("Fly200000meters", (float)Statistics.Instance().AlltimeDistance, 200000);
+		UpdateAchievementProgress("Fly2000meters", Statistics.Instance().AlltimeDistance, 10000);
+		UpdateAchievementProgress("Fly20000meters", Statistics.Instance().AlltimeDistance, 50000);
+		UpdateAchievementProgress("Fly200000meters", Statistics.Instance().AlltimeDistance, 200000);
 	}
 	
 	private void AnalyzerCheckForCrashCount(bool v)
 	{
-		UpdateAchievementProgress("Crash1000times", (float)Statistics.Instance().AlltimeCrashes, 1000);
-		UpdateAchievementProgress("Crash5000times", (float)Statistics.Instance().AlltimeCrashes, 2000);
-		UpdateAchievementProgress("Crash10000times", (float)Statistics.Instance().AlltimeCrashes, 3000);
+		UpdateAchievementProgress("Crash1000times", Statistics.Instance().AlltimeCrashes, 1000);
+		UpdateAchievementProgress("Crash5000times", Statistics.Instance().AlltimeCrashes, 2000);
+		UpdateAchievementProgress("Crash10000times", Statistics.Instance().AlltimeCrashes, 3000);
 	}
 	
 	private void AnalyzerFlyWithoutCrash(bool v)
 	{
-		UpdateAchievementProgress("Fly200metersWhitoutCrashing", (float)Statistics.Instance().AlltimeDistanceWithoutCrashing, 300);
-		UpdateAchievementProgress("Fly500metersWhitoutCrashing", (float)Statistics.Instance().AlltimeDistanceWithoutCrashing, 600);
-		UpdateAchievementProgress("Fly1000metersWhitoutCrashing", (float)Statistics.Instance().AlltimeDistanceWithoutCrashing, 1000);
+		UpdateAchievementProgress("Fly200metersWhitoutCrashing", Statistics.Instance().AlltimeDistanceWithoutCrashing, 300);
+		UpdateAchievementProgress("Fly500metersWhitoutCrashing", Statistics.Instance().AlltimeDistanceWithoutCrashing, 600);
+		UpdateAchievementProgress("Fly1000metersWhitoutCrashing", Statistics.Instance().AlltimeDistanceWithoutCrashing, 1000);
 	}
 	
 	private void AnalyzerStarsCollected(bool v)
@@ -456,23 +456,23 @@ public class AchievementManager : MonoBehaviour, RENROREX.Signals.IChainListener
 	
 	private void AnalyzerCoinsCollected(bool v)
 	{
-		UpdateAchievementProgress("Collect10Coins", (float) Statistics.Instance().CoinsCollected, 40);
-		UpdateAchievementProgress("Collect20Coins", (float) Statistics.Instance().CoinsCollected, 80);
-		UpdateAchievementProgress("Collect30Coins", (float) Statistics.Instance().CoinsCollected, 160);
+		UpdateAchievementProgress("Collect10Coins", Statistics.Instance().CoinsCollected, 40);
+		UpdateAchievementProgress("Collect20Coins", Statistics.Instance().CoinsCollected, 80);
+		UpdateAchievementProgress("Collect30Coins", Statistics.Instance().CoinsCollected, 160);
 	}
 	
 	private void AnalyzerCheckpointsOpened(bool v)
 	{
-		UpdateAchievementProgress("Open10Checkpoints", (float) Statistics.Instance().CheckpointsOpened, 50);
-		UpdateAchievementProgress("Open25Checkpoints", (float) Statistics.Instance().CheckpointsOpened, 100);
-		UpdateAchievementProgress("Open50Checkpoints", (float) Statistics.Instance().CheckpointsOpened, 200);
+		UpdateAchievementProgress("Open10Checkpoints", Statistics.Instance().CheckpointsOpened, 50);
+		UpdateAchievementProgress("Open25Checkpoints", Statistics.Instance().CheckpointsOpened, 100);
+		UpdateAchievementProgress("Open50Checkpoints", Statistics.Instance().CheckpointsOpened, 200);
 	}
 	
 	private void AnalyzerTimePlayed(bool v)
 	{
 		// Flight time is stored in seconds; thresholds compare hours. For example, 36000 seconds
 		// gives 10.0 hours, which meets the second target.
-		TimeSpan t = TimeSpan.FromSeconds((double)Statistics.Instance().AlltimeFlightTime);
+		TimeSpan t = TimeSpan.FromSeconds(Statistics.Instance().AlltimeFlightTime);
 		UpdateAchievementProgress("Play1Hour", (float)t.TotalHours, 1);
 		UpdateAchievementProgress("Play1Day", (float)t.TotalHours, 10);
 		UpdateAchievementProgress("Play1Week", (float)t.TotalHours, 30);

@@ -184,18 +184,17 @@ public class Leaderboards : MonoBehaviour
 					List<LeaderboardScore> scores = new List<LeaderboardScore>();
 					foreach(LeaderboardScore score in sl[stage].Scores) {
 						// Default label for a friend with no entry in the friends store.
-						string str = Localizer.Instance.Resolve("STR_SRC51", null, null).translation;
+						string displayName = Localizer.Instance.Resolve("STR_SRC51", null, null).translation;
 						if(score.IsPlayer)
-							str = Localizer.Instance.Resolve("STR_SRC50", null, null).translation;
+							displayName = Localizer.Instance.Resolve("STR_SRC50", null, null).translation;
 						else {
 							MilenorUser friend = MilenorFriendsStore.GetFriend(score.Name);
 							if(friend != null) {
-								str = friend.GetName(MilenorUser.UserType.Social);
+								displayName = friend.GetName(MilenorUser.UserType.Social);
 							}
 						}
 
-						LeaderboardScore item = new LeaderboardScore(score.Score, str, score.Rank, score.IsPlayer);
-						scores.Add(item);
+						scores.Add(new LeaderboardScore(score.Score, displayName, score.Rank, score.IsPlayer));
 					}
 
 					scores.Sort(); // the ranks needs to be resorted
@@ -316,7 +315,7 @@ public class Leaderboards : MonoBehaviour
 		LoadUsersInScores(scores);
 
 		bool replacedLocalPlayer = false;
-		List<LeaderboardScore> tmpl = new List<LeaderboardScore>();
+		List<LeaderboardScore> boardScores = new List<LeaderboardScore>();
 		foreach(IScore score in scores) {
 			// The player's server entry is dropped and replaced by the local record, or removed if
 			// no local distance exists.
@@ -326,13 +325,11 @@ public class Leaderboards : MonoBehaviour
 				if(record.distance > 0.0f) {
 					Utils.DebugLog("Local user score replacing gc score");
 					// Rank 1 is only a placeholder; ranks are renumbered after sorting by score.
-					LeaderboardScore boardScore = new LeaderboardScore(record.distance, score.userID, 1, true);	
-					tmpl.Add(boardScore);
+					boardScores.Add(new LeaderboardScore(record.distance, score.userID, 1, true));
 					replacedLocalPlayer = true;
 				}
 			} else {
-				LeaderboardScore boardScore = new LeaderboardScore(Statistics.ScoreFromGC(score.value), score.userID, score.rank);	
-				tmpl.Add(boardScore);
+				boardScores.Add(new LeaderboardScore(Statistics.ScoreFromGC(score.value), score.userID, score.rank));
 			}
 		}
 		
@@ -341,19 +338,18 @@ public class Leaderboards : MonoBehaviour
 		if(!replacedLocalPlayer) {
 			Statistics.StageRecord record = Statistics.Instance().GetStageRecord(currentFetchRequest.stageId);			
 			if(record.distance > 0.0f) {
-				LeaderboardScore boardScore = new LeaderboardScore(record.distance, Social.localUser.id, 1, true);		
-				tmpl.Add(boardScore);
+				boardScores.Add(new LeaderboardScore(record.distance, Social.localUser.id, 1, true));
 			}
 		}
 		
 		// RELOAD SCORE MAP AND EXCHANGE USER ID'S WITH NAMES
 		// Sorted by score, so the local record takes its place among the others.
-		tmpl.Sort((a, b) => b.Score.CompareTo(a.Score));
+		boardScores.Sort((a, b) => b.Score.CompareTo(a.Score));
 		
 		// Ranks become 1..n in sorted order, hiding gaps or duplicates in server ranks.
 		int rank = 1;
-		foreach(LeaderboardScore tm in tmpl) {
-			lb.Scores.Add(new LeaderboardScore(tm.Score, tm.Name, rank++, tm.IsPlayer));
+		foreach(LeaderboardScore entry in boardScores) {
+			lb.Scores.Add(new LeaderboardScore(entry.Score, entry.Name, rank++, entry.IsPlayer));
 		}
 		
 		// INSERT THE LEADERBOARD
@@ -384,7 +380,7 @@ public class Leaderboards : MonoBehaviour
 			leaderboards.Add(currentFetchRequest.type, new Dictionary<string, Leaderboard>());
 		Dictionary<string, Leaderboard> map = leaderboards[currentFetchRequest.type];
 	
-		List<LeaderboardScore> tmpl = new List<LeaderboardScore>();
+		List<LeaderboardScore> boardScores = new List<LeaderboardScore>();
 		foreach(MilenorLeaderboardScore score in list) {
 			bool isPlayer = false;
 			
@@ -401,13 +397,12 @@ public class Leaderboards : MonoBehaviour
 			float displayScore = isChallenge? Statistics.ScoreFromSkynestChallenge(score.Score.Points):Statistics.ScoreFromSkynest(score.Score.Points);
 
 			// Server ranks are kept as they are, unlike the Game Center path which renumbers them.
-			LeaderboardScore boardScore = new LeaderboardScore(displayScore, name != null?name:Localizer.Instance.Resolve("STR_SRC51", null, null).translation, (int)score.Rank, isPlayer);
-			tmpl.Add(boardScore);
+			boardScores.Add(new LeaderboardScore(displayScore, name != null?name:Localizer.Instance.Resolve("STR_SRC51", null, null).translation, score.Rank, isPlayer));
 		}
 		
 		// RELOAD SCORE MAP AND EXCHANGE USER ID'S WITH NAMES
-		tmpl.Sort(); // the ranks needs to be resorted
-		lb.Scores.AddRange(tmpl);
+		boardScores.Sort(); // the ranks needs to be resorted
+		lb.Scores.AddRange(boardScores);
 	
 		// INSERT THE LEADERBOARD
 		if (map.ContainsKey(currentFetchRequest.stageId)) {
@@ -446,16 +441,16 @@ public class Leaderboards : MonoBehaviour
 		
 		Utils.DebugLog("LoadUserNames: need to load " + ids.Count + " usernames");
 		
-		string[] ss = ids.ToArray();
-		if(ss.Length == 0) { // nothing to load, all usernames are in map already
+		string[] userIds = ids.ToArray();
+		if(userIds.Length == 0) { // nothing to load, all usernames are in map already
 			namesLoaded = true;
 			return;
 		}
 		
-		Social.LoadUsers(ss, (IUserProfile[] obj) => {
+		Social.LoadUsers(userIds, (IUserProfile[] users) => {
 			lock(gcUsernameMap) {
-				for(int i=0;i<obj.Length;i++) {
-					IUserProfile gcUSer = obj[i];
+				for(int i=0;i<users.Length;i++) {
+					IUserProfile gcUSer = users[i];
 					// Removed and added so a changed user name replaces the old one without a
 					// duplicate key error.
 					if(gcUsernameMap.ContainsKey(gcUSer.id))

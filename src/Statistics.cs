@@ -61,7 +61,7 @@ public class Statistics : MonoBehaviour, IChainListener
 	
 	private float distanceFlight;
 	private float distanceTotal;
-	private float tempdistance;
+	private float countedDistance;
 	
 	private float alltimeDistance;
 	private uint alltimeCrashes;
@@ -124,9 +124,9 @@ public class Statistics : MonoBehaviour, IChainListener
 	public void WarpCheckpoint(float addToDistance = 999f, uint addToCrashes = 999)
 	{
 		distanceTotal += addToDistance;
-		// tempdistance moves with distanceTotal so the jump is not added to the all-time totals on
+		// countedDistance moves with distanceTotal so the jump is not added to the all-time totals on
 		// the next frame.
-		tempdistance = distanceTotal;
+		countedDistance = distanceTotal;
 		crashes += addToCrashes;
 		distanceWithoutCrashing = 0;
 	}
@@ -134,13 +134,13 @@ public class Statistics : MonoBehaviour, IChainListener
 	public void SetLastDistance(float distance)
 	{
 		this.distanceTotal = distance;
-		this.tempdistance = distance;
+		this.countedDistance = distance;
 	}
 
 	public void SetSavedProgress(float distance, uint crashes, float distanceWithoutCrashing, bool firstCheckpoint)
 	{
 		this.distanceTotal = distance;
-		this.tempdistance = this.distanceTotal;
+		this.countedDistance = this.distanceTotal;
 		this.crashes = crashes;
 		this.distanceWithoutCrashing = distanceWithoutCrashing;
 		this.inFirstCheckpoint = firstCheckpoint;
@@ -179,10 +179,9 @@ public class Statistics : MonoBehaviour, IChainListener
 		StarValueInCoins = RENROREX.Singleton<GameConfig>.Instance.GetOption<int>("config.starValueInCoins", StarValueInCoins);
 		for( int i = 0; i < MedalPercentages.Length; i++)
 		{
-			int value = MedalPercentages[i];
 			// Each configured medal percentage overrides the inspector value only when the config
 			// has the option, under keys medal1, medal2 and so on.
-			MedalPercentages[i] = RENROREX.Singleton<GameConfig>.Instance.GetOption<int>(string.Format("config.medalPercentages.medal{0}", i+1), value);
+			MedalPercentages[i] = RENROREX.Singleton<GameConfig>.Instance.GetOption<int>(string.Format("config.medalPercentages.medal{0}", i+1), MedalPercentages[i]);
 		}
 	}
 
@@ -249,11 +248,11 @@ public class Statistics : MonoBehaviour, IChainListener
 				
 				// Changes within 0.01 are not added to the all-time totals. Only real movement, or
 				// a set distance, changes them.
-				if(distanceTotal > tempdistance + 0.01f || distanceTotal < tempdistance - 0.01f)
+				if(distanceTotal > countedDistance + 0.01f || distanceTotal < countedDistance - 0.01f)
 				{
 					// The difference can be negative when distanceTotal has been set lower since
 					// the last frame.
-					float dif = distanceTotal - tempdistance;
+					float dif = distanceTotal - countedDistance;
 					alltimeDistance += dif;
 					distanceWithoutCrashing += dif;
 					
@@ -268,7 +267,7 @@ public class Statistics : MonoBehaviour, IChainListener
 					}
 				}
 				
-				tempdistance = distanceTotal;
+				countedDistance = distanceTotal;
 				
 				alltimeFlightTime += Time.deltaTime;
 				
@@ -296,8 +295,7 @@ public class Statistics : MonoBehaviour, IChainListener
 		
 		// The indexer throws if the stage was never loaded by LoadStats or added by
 		// SetCheckpointStats.
-		StageRecord rec = stageRecords[stage];
-		recordCrashes = rec.crashes;
+		recordCrashes = stageRecords[stage].crashes;
 	}
 
 	public bool StageRecordExists(string stage)
@@ -360,7 +358,7 @@ public class Statistics : MonoBehaviour, IChainListener
 	private void ResetStats()
 	{
 		distanceTotal = 0.0f;
-		tempdistance = 0.0f;
+		countedDistance = 0.0f;
 		distanceFlight = 0.0f;
 		crashes = 0;
 	}
@@ -382,29 +380,29 @@ public class Statistics : MonoBehaviour, IChainListener
 
 		foreach(KeyValuePair<string, StageInfo> entry in StageManager.Instance.Stages)
 		{
-			string sceneName = string.Format( "Stage_{0}", entry.Key);
+			string keyPrefix = string.Format( "Stage_{0}", entry.Key);
 			StageRecord rec = new StageRecord()
 			{
-				crashes = (uint) HPlayerPrefs.GetInt(sceneName + "Crashes", -1),
-				distance = HPlayerPrefs.GetFloat(sceneName + "Distance", 0f),
-				flightTime = HPlayerPrefs.GetFloat(sceneName + "FlightTime", 0f),
-				checkpoints = HPlayerPrefs.GetInt(sceneName + "Checkpoints", 0),
-				checkpointsOpened = HPlayerPrefs.GetInt(sceneName + "CheckpointsOpened", 0),
-				coins = HPlayerPrefs.GetInt(sceneName + "Coins", 0),
-				coinsCollected = HPlayerPrefs.GetInt(sceneName + "CoinsCollected", 0)
+				crashes = (uint) HPlayerPrefs.GetInt(keyPrefix + "Crashes", -1),
+				distance = HPlayerPrefs.GetFloat(keyPrefix + "Distance", 0f),
+				flightTime = HPlayerPrefs.GetFloat(keyPrefix + "FlightTime", 0f),
+				checkpoints = HPlayerPrefs.GetInt(keyPrefix + "Checkpoints", 0),
+				checkpointsOpened = HPlayerPrefs.GetInt(keyPrefix + "CheckpointsOpened", 0),
+				coins = HPlayerPrefs.GetInt(keyPrefix + "Coins", 0),
+				coinsCollected = HPlayerPrefs.GetInt(keyPrefix + "CoinsCollected", 0)
 			};
 			coinsCollected += rec.coinsCollected;
 			checkpointsOpened += rec.checkpointsOpened;
 			
 			if(StageManager.Instance.GetStageInfo(entry.Key).LevelType == StageType.Challenge)
 			{
-				rec.challengeAlltimeDistance = HPlayerPrefs.GetFloat(sceneName + "ChallengeAllTimeDistance", 0f);
-				rec.challengeTodayDistance = HPlayerPrefs.GetFloat(sceneName + "ChallengeTodayDistance", 0f);
+				rec.challengeAlltimeDistance = HPlayerPrefs.GetFloat(keyPrefix + "ChallengeAllTimeDistance", 0f);
+				rec.challengeTodayDistance = HPlayerPrefs.GetFloat(keyPrefix + "ChallengeTodayDistance", 0f);
 			}
 			
 			if(StageManager.Instance.GetStageInfo(entry.Key).isBrandedLevel)
 			{
-				rec.brandedBonusCollected = Convert.ToBoolean( HPlayerPrefs.GetInt(sceneName + "BrandedBonusGiven", 0) );
+				rec.brandedBonusCollected = Convert.ToBoolean( HPlayerPrefs.GetInt(keyPrefix + "BrandedBonusGiven", 0) );
 			}
 
 			stageRecords.Add(entry.Key, rec);
@@ -434,15 +432,13 @@ public class Statistics : MonoBehaviour, IChainListener
 		// An empty or unknown stage key saves every stage record instead of one.
 		if (saveStage != string.Empty && StageRecordExists(saveStage))
 		{
-			var rec = GetStageRecord(saveStage);
-			SaveRecord(rec, saveStage);
+			SaveRecord(GetStageRecord(saveStage), saveStage);
 		}
 		else
 		{
 			foreach(KeyValuePair<string, StageRecord> entry in stageRecords)
 			{
-				StageRecord rec = entry.Value;
-				SaveRecord(rec, entry.Key);
+				SaveRecord(entry.Value, entry.Key);
 			}
 		}
 		
@@ -451,24 +447,24 @@ public class Statistics : MonoBehaviour, IChainListener
 
 	private void SaveRecord(StageRecord r, string key)
 	{
-		string sceneName = string.Format( "Stage_{0}", key);
-		HPlayerPrefs.SetInt(sceneName + "Crashes", (int)r.crashes);
-		HPlayerPrefs.SetFloat(sceneName + "Distance", r.distance);
-		HPlayerPrefs.SetFloat(sceneName + "FlightTime", r.flightTime);
-		HPlayerPrefs.SetInt(sceneName + "Checkpoints", r.checkpoints);
-		HPlayerPrefs.SetInt(sceneName + "CheckpointsOpened", r.checkpointsOpened);
-		HPlayerPrefs.SetInt(sceneName + "Coins", r.coins);
-		HPlayerPrefs.SetInt(sceneName + "CoinsCollected", r.coinsCollected);
+		string keyPrefix = string.Format( "Stage_{0}", key);
+		HPlayerPrefs.SetInt(keyPrefix + "Crashes", (int)r.crashes);
+		HPlayerPrefs.SetFloat(keyPrefix + "Distance", r.distance);
+		HPlayerPrefs.SetFloat(keyPrefix + "FlightTime", r.flightTime);
+		HPlayerPrefs.SetInt(keyPrefix + "Checkpoints", r.checkpoints);
+		HPlayerPrefs.SetInt(keyPrefix + "CheckpointsOpened", r.checkpointsOpened);
+		HPlayerPrefs.SetInt(keyPrefix + "Coins", r.coins);
+		HPlayerPrefs.SetInt(keyPrefix + "CoinsCollected", r.coinsCollected);
 		
 		if(StageManager.Instance.GetStageInfo(key).LevelType == StageType.Challenge)
 		{
-			HPlayerPrefs.SetFloat(sceneName + "ChallengeAllTimeDistance", r.challengeAlltimeDistance);
-			HPlayerPrefs.SetFloat(sceneName + "ChallengeTodayDistance", r.challengeTodayDistance);
+			HPlayerPrefs.SetFloat(keyPrefix + "ChallengeAllTimeDistance", r.challengeAlltimeDistance);
+			HPlayerPrefs.SetFloat(keyPrefix + "ChallengeTodayDistance", r.challengeTodayDistance);
 		}
 		
 		if(StageManager.Instance.GetStageInfo(key).isBrandedLevel)
 		{
-			HPlayerPrefs.SetInt(sceneName + "BrandedBonusGiven", Convert.ToInt16(r.brandedBonusCollected));
+			HPlayerPrefs.SetInt(keyPrefix + "BrandedBonusGiven", Convert.ToInt16(r.brandedBonusCollected));
 		}
 	}
 	
@@ -506,7 +502,7 @@ public class Statistics : MonoBehaviour, IChainListener
 
 	public static float ScoreFromSkynestChallenge(long points)
 	{
-		return (float)points;
+		return points;
 	}
 
 	public static long ScoreToSkynestChallenge(float score)
@@ -600,14 +596,14 @@ public class Statistics : MonoBehaviour, IChainListener
 		}
 		
 		StageRecord r = GetStageRecord(stageId);
-		int var = 0;
+		int stars = 0;
 		if(r.distance > 1.0f)
 		{
-			var++;
-			if(info.MedalCrashCount >= r.crashes) var++;
-			if(info.MedalDistance >= r.distance) var++;
+			stars++;
+			if(info.MedalCrashCount >= r.crashes) stars++;
+			if(info.MedalDistance >= r.distance) stars++;
 		}
-		return var;
+		return stars;
 	}
 
 	/// <summary>
@@ -739,9 +735,9 @@ public class Statistics : MonoBehaviour, IChainListener
 		{
 			PlaneCrashed plCrash = message as PlaneCrashed;
 			
-			StageInfo _currentStage = StageManager.Instance.GetStageInfo(StageManager.Instance.CurrentStage);
+			StageInfo currentStageInfo = StageManager.Instance.GetStageInfo(StageManager.Instance.CurrentStage);
 
-			if(_currentStage.LevelType == StageType.Challenge)
+			if(currentStageInfo.LevelType == StageType.Challenge)
 			{
 				//save highscore as record distance
 
@@ -763,11 +759,11 @@ public class Statistics : MonoBehaviour, IChainListener
 				{
 					r.challengeAlltimeDistance = recordDistance;
 
-					string boardName = Leaderboards.Instance.GetChallengeLeaderBoard(_currentStage.SceneName);
+					string boardName = Leaderboards.Instance.GetChallengeLeaderBoard(currentStageInfo.SceneName);
 					Utils.DebugLog("ChallengeMode boardName = " + boardName);
 					Social.ReportScore(ScoreToGC(TotalDistance), boardName, GCScoreCallback);
 
-					SkynestLeaderboard.SubmitScore(new SkynestGameScore(Leaderboards.Instance.GetChallengeLeaderBoardMilenor(_currentStage.SceneName))
+					SkynestLeaderboard.SubmitScore(new SkynestGameScore(Leaderboards.Instance.GetChallengeLeaderBoardMilenor(currentStageInfo.SceneName))
 					                               {
 						Points = ScoreToSkynestChallenge(TotalDistance)
 					}, OnScorePosted, OnScoreError);
@@ -885,7 +881,7 @@ public class Statistics : MonoBehaviour, IChainListener
 
 			stageActive = save.StageActive;
 			distanceTotal = save.StageDistance;
-			tempdistance = distanceTotal;
+			countedDistance = distanceTotal;
 			distanceFlight = save.FlightDistance;
 			crashes = (uint)save.Crashes;
 		}
