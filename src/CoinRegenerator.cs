@@ -95,46 +95,46 @@ public class CoinRegenerator : MonoBehaviour, IChainListener
 		}
 		
 		//get time from player prefs as long		
-		long timeDiff = Convert.ToInt64(HPlayerPrefs.GetString(REGEN_PREFIX, DateTime.Now.ToBinary().ToString()));
+		long storedTime = Convert.ToInt64(HPlayerPrefs.GetString(REGEN_PREFIX, DateTime.Now.ToBinary().ToString()));
 		
-		var dateTime = DateTime.FromBinary(timeDiff);
-		var extractedTime = DateTime.Now;
+		var periodStart = DateTime.FromBinary(storedTime);
+		var now = DateTime.Now;
 			
-		var leftOver = 0;
+		var regeneratedCoins = 0;
 
 					
 		// Steps one period at a time from the stored time, capped at COINS_REGEN_MAX. With 8 h
-		// periods, max 1 and 20 h away, leftOver is 1.
-		while( leftOver < COINS_REGEN_MAX && (extractedTime - dateTime).TotalMilliseconds > ((float)COIN_REGEN_TIME * m_booster))
+		// periods, max 1 and 20 h away, regeneratedCoins is 1.
+		while( regeneratedCoins < COINS_REGEN_MAX && (now - periodStart).TotalMilliseconds > (COIN_REGEN_TIME * m_booster))
 		{
-			leftOver ++;
-			dateTime = dateTime.AddMilliseconds( COIN_REGEN_TIME * m_booster);		
+			regeneratedCoins ++;
+			periodStart = periodStart.AddMilliseconds( COIN_REGEN_TIME * m_booster);		
 		}
 		
 		
 		// At the cap the leftover time is dropped, so the countdown restarts from now rather than
 		// carrying the surplus.
-		if(leftOver == COINS_REGEN_MAX)
+		if(regeneratedCoins == COINS_REGEN_MAX)
 		{
-			dateTime = extractedTime;
+			periodStart = now;
 		}
 		
-		m_time = Convert.ToInt64(dateTime.ToBinary().ToString());	
+		m_time = Convert.ToInt64(periodStart.ToBinary().ToString());	
 		
 
 			// The countdown resumes with the part of the period already used. 3 h into an 8 h
 			// period gives 18,000 s left.
-			TimeSpan span = extractedTime - dateTime;
+			TimeSpan span = now - periodStart;
 			m_timer = ( COIN_REGEN_TIME / 1000f) * m_booster - Convert.ToSingle( span.TotalSeconds );
 		
 		
-		if( leftOver > 0)
+		if( regeneratedCoins > 0)
 		{			
-			Utils.DebugLog("Regenerated " + leftOver + " coins, next regen after " + m_timer + " sec");
+			Utils.DebugLog("Regenerated " + regeneratedCoins + " coins, next regen after " + m_timer + " sec");
 			
-			m_gainedCoins = leftOver;			
+			m_gainedCoins = regeneratedCoins;			
 			
-			_regenSignal.Dispatch( new CoinsRegenerated( leftOver ));
+			_regenSignal.Dispatch( new CoinsRegenerated( regeneratedCoins ));
 		}
 	}
 	

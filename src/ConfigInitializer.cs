@@ -18,7 +18,7 @@ public class ConfigInitializer : MonoBehaviour
 	
 	public GameObject introParent;
 		
-	private float delta;
+	private float fadeAlpha;
 	private float loadStartTime;
 	
 	private State state;
@@ -73,7 +73,7 @@ public class ConfigInitializer : MonoBehaviour
 			// Waits at least 2 seconds even when the download ends sooner.
 			if(!GameConfig.Instance.IsDownloading && loadStartTime + 2f < Time.realtimeSinceStartup)
 			{
-				delta = 0;
+				fadeAlpha = 0;
 				
 				FlurryBinding.logEvent("AssetsLoading", false);
 				
@@ -82,13 +82,13 @@ public class ConfigInitializer : MonoBehaviour
 			break;
 		case State.Fade:
 			// Alpha goes from 0 to 1 in half a second.
-			delta += Time.deltaTime * 2;
-			if(delta >= 1)
+			fadeAlpha += Time.deltaTime * 2;
+			if(fadeAlpha >= 1)
 			{
-				delta = 1;
+				fadeAlpha = 1;
 				state = State.FadeDone;
 			}
-			fader.material.color = new Color(0, 0, 0, delta);
+			fader.material.color = new Color(0, 0, 0, fadeAlpha);
 			break;
 		case State.FadeDone:
 			fader.material.color = new Color(0, 0, 0, 0);
