@@ -33,7 +33,7 @@ public class Localizer
 	/// <summary>
 	/// Locale name to its flag.
 	/// </summary>
-	public Dictionary<string, Sprite> localeTexts;
+	public Dictionary<string, Sprite> localeFlags;
 
 	public static Localizer Instance
 	{
@@ -49,10 +49,10 @@ public class Localizer
 
 	private Localizer()
 	{
-		localeTexts = new Dictionary<string, Sprite>();
+		localeFlags = new Dictionary<string, Sprite>();
 		foreach (string locale in Locales)
 		{
-			localeTexts.Add(locale, Resources.Load<Sprite>("Locales/" + locale));
+			localeFlags.Add(locale, Resources.Load<Sprite>("Locales/" + locale));
 		}
 	}
 
@@ -66,7 +66,7 @@ public class Localizer
 
 	public Sprite CurrentLocaleImage
 	{
-		get { return localeTexts[CurrentLocale]; }
+		get { return localeFlags[CurrentLocale]; }
 	}
 
 	/// <summary>

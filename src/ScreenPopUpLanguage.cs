@@ -35,11 +35,11 @@ public class ScreenPopUpLanguage : MenuBase
 		// highlighted.
 		if (buttons == null)
 		{
-			buttons = new GameObject[Localizer.Instance.localeTexts.Count];
+			buttons = new GameObject[Localizer.Instance.localeFlags.Count];
 			
 			int i = 0;
 			
-			foreach (string locale in Localizer.Instance.localeTexts.Keys)
+			foreach (string locale in Localizer.Instance.localeFlags.Keys)
 			{
 				GameObject b = Instantiate(langButton) as GameObject;
 				
@@ -50,7 +50,7 @@ public class ScreenPopUpLanguage : MenuBase
 				// Two columns of six: index 7 goes to the second column, second row (x 5.6, y
 				// 2.5). Entries past twelve overlap.
 				b.transform.localPosition = new Vector3(-3.6f + firstYOffset * (i < 6 ? 0 : 1), 4.5f - (i % 6) * betweenXOffset, 0);
-				b.transform.GetComponentInChildren<SpriteRenderer>().sprite = Localizer.Instance.localeTexts[locale];
+				b.transform.GetComponentInChildren<SpriteRenderer>().sprite = Localizer.Instance.localeFlags[locale];
 				
 				// The null check guards only this first build; later refreshes assume each button
 				// has an animator.

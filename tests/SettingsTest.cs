@@ -25,7 +25,7 @@ public class SettingsTest
 		ScreenSettings settings = OpenSettings();
 		Assert.Equal("1.0.0", settings.versionText.text);
 		Assert.Equal(0, settings.musicButton.CurrentFrame);
-		Assert.Same(Localizer.Instance.localeTexts["en"], settings.languageSprite.sprite);
+		Assert.Same(Localizer.Instance.localeFlags["en"], settings.languageSprite.sprite);
 
 		Assert.True(Scenes.Click("buttonMusic"));
 		Assert.True(Scenes.Click("buttonSfx"));
@@ -61,7 +61,7 @@ public class SettingsTest
 		Assert.NotNull(GameObject.Find("ScreenPopUpLanguage/en"));
 		Assert.True(Scenes.Click("fi"));
 		Assert.Equal(UIController.MenuState.Settings, State);
-		Assert.Same(Localizer.Instance.localeTexts["fi"], ((ScreenSettings)Scenes.CurrentScreen()).languageSprite.sprite);
+		Assert.Same(Localizer.Instance.localeFlags["fi"], ((ScreenSettings)Scenes.CurrentScreen()).languageSprite.sprite);
 
 		Scenes.Start();
 		Scenes.Click("buttonPausing");
