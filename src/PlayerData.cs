@@ -15,7 +15,7 @@ using RENROREX.Signals;
  * to zero.
  * 
  * When UI has visualized this, it sends CoinsSaved when reached checkpoint
- * or level end. UpcomingCoinSaved is called and added upcoming coins to
+ * or level end. UpcomingCoinsSaved is called and added upcoming coins to
  * account coins. CoinsChanged is sent (again, so UI can visualize this)
  * Upcoming coins are reset to 0.
  * 
