@@ -160,7 +160,7 @@ public class FlightPath : MonoBehaviour, IChainListener
         //get the angle the plane marker is facing
         float rad = Mathf.Atan2( end.transform.position.y - start.transform.position.y, end.transform.position.x - start.transform.position.x );
         // Folds atan2's -180..180 into 0..360; e.g. -90 becomes 270.
-        float deg = rad * 180 / 3.1415927f;   
+        float deg = rad * 180 / Mathf.PI;   
         if(deg < 0)
         {
             deg = 360 + deg;

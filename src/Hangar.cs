@@ -221,13 +221,13 @@ public class Hangar : MonoBehaviour {
         if ( HPlayerPrefs.HasKey( string.Format( "HangarBuilder{0}_started", StageNumber ) ) )
         {
             // If only the time key is missing, the fallback is now, so the full duration remains.
-            long task2Converted = Convert.ToInt64( HPlayerPrefs.GetString( string.Format( "HangarBuilder{0}_time", StageNumber ), DateTime.Now.ToBinary().ToString() ) );
-            DateTime ableTime = DateTime.FromBinary( task2Converted );
+            long savedStart = Convert.ToInt64( HPlayerPrefs.GetString( string.Format( "HangarBuilder{0}_time", StageNumber ), DateTime.Now.ToBinary().ToString() ) );
+            DateTime startTime = DateTime.FromBinary( savedStart );
             DateTime currentTime = DateTime.Now;
 
-            m_buildingTime = Convert.ToInt64( ableTime.ToBinary().ToString() );
+            m_buildingTime = Convert.ToInt64( startTime.ToBinary().ToString() );
 
-            TimeSpan timeDif = currentTime - ableTime;
+            TimeSpan timeDif = currentTime - startTime;
             // A clock moved backwards makes timeDif negative and the remaining time longer than
             // the full duration.
             m_buildingTimer = BuildingTime / 1000.0f - Convert.ToSingle( timeDif.TotalSeconds );
@@ -380,12 +380,12 @@ public class Hangar : MonoBehaviour {
         stateLocked.AddTransition( new FSM.Transition()
         {
             to = stateUnlocking, 
-            condition = ( to, from ) => { return LevelState == State.Unlocked; }
+            condition = ( from, to ) => { return LevelState == State.Unlocked; }
         } );
         stateLocked.AddTransition( new FSM.Transition()
         {
             to = stateUnderConstruction,
-            condition = ( to, from ) => { return LevelState == State.InConstruction; }
+            condition = ( from, to ) => { return LevelState == State.InConstruction; }
         } );
 
         // Unlocking State
@@ -419,7 +419,7 @@ public class Hangar : MonoBehaviour {
         stateUnlocking.AddTransition( new FSM.Transition()
         {
             to = stateUnlocked,
-            condition = ( to, from ) => { return !transitionAnim.Playing; }
+            condition = ( from, to ) => { return !transitionAnim.Playing; }
         } );
 
         // Under construction state
@@ -446,7 +446,7 @@ public class Hangar : MonoBehaviour {
         stateUnderConstruction.AddTransition( new FSM.Transition()
         {
             to = stateUnlocked,
-            condition = ( to, from ) => { return LevelState == State.Unlocked; }
+            condition = ( from, to ) => { return LevelState == State.Unlocked; }
         } );
 
         // Unlocked state
@@ -609,14 +609,14 @@ public class Hangar : MonoBehaviour {
             start.z = zLevel;
             end.z = zLevel;
             
-            var arr = MakeCurve( start, end );
+            var points = MakeCurve( start, end );
 
             // Curves of two points or fewer get no line and no dictionary entry.
-            if ( arr.Length > 2 )
+            if ( points.Length > 2 )
             {
                 VectorPoints line = new VectorPoints( string.Format( "{0}_{1}",
                     name, h.name ),
-                    arr, HangarParameters.Instance.hangarLineMaterial, 15.0f );
+                    points, HangarParameters.Instance.hangarLineMaterial, 15.0f );
                 line.layer = 11;
                 line.textureScale = 1;
                 line.Draw3D();
@@ -690,9 +690,9 @@ public class Hangar : MonoBehaviour {
     /// </summary>
     private Vector3 Parabola( Vector3 start, Vector3 end, float height, float t )
     {
-        float someTime = ( t * 2.0f ) - 1.0f;
+        float fromMiddle = ( t * 2.0f ) - 1.0f;
         var result = ( start + ( t * ( end - start ) ) );
-        result.y += ( -( someTime * someTime ) + 1 ) * height;
+        result.y += ( -( fromMiddle * fromMiddle ) + 1 ) * height;
         return result;
     }
 }

@@ -408,21 +408,21 @@ public class StageManager : MonoBehaviour
 		
 		if (!wasPassedPreviously)
 		{
-			Hangar[] c = h.connectedHangars.ToArray();
+			Hangar[] connected = h.connectedHangars.ToArray();
 			
-			for (int i = 0; i < c.Length; i++)
+			for (int i = 0; i < connected.Length; i++)
 			{
-				if (c[i] == null)
+				if (connected[i] == null)
 					continue;
 				
-				if (c[i].StageInfo.UnderConstructionWhenUnlocking)
+				if (connected[i].StageInfo.UnderConstructionWhenUnlocking)
 				{
-					c[i].LevelState = Hangar.State.InConstruction;
-					c[i].StartBuilding();
+					connected[i].LevelState = Hangar.State.InConstruction;
+					connected[i].StartBuilding();
 				}
 				else
 				{
-					c[i].LevelState = Hangar.State.Unlocked;
+					connected[i].LevelState = Hangar.State.Unlocked;
 				}
 			}
 		
@@ -481,9 +481,9 @@ public class StageManager : MonoBehaviour
 		foreach (KeyValuePair<string, StageInfo> kvp in Stages)
 		{
 			// A stage with no saved key reads 0, cast to Hangar.State.
-			int l = HPlayerPrefs.GetInt(string.Format("StageUnlock_{0}", kvp.Key), 0);
+			int savedState = HPlayerPrefs.GetInt(string.Format("StageUnlock_{0}", kvp.Key), 0);
 			Hangar h = StageHangar[kvp.Key];
-			h.LevelState = (Hangar.State)l;
+			h.LevelState = (Hangar.State)savedState;
 		}
 		
 		// Unlock the first stage, always!

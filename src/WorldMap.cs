@@ -161,10 +161,10 @@ public class WorldMap : MenuBase
 					nextHangar.SetHangarSelected (nextHangar);
 				}
 			}else {
-				Hangar nextNormalHangar = StageManager.Instance.GetCurrentStageHangar ();
-				if (nextNormalHangar != null) {
-					FlightPath.Instance.WarpToHangar (nextNormalHangar);
-					nextNormalHangar.SetHangarSelected (nextNormalHangar);
+				Hangar currentHangar = StageManager.Instance.GetCurrentStageHangar ();
+				if (currentHangar != null) {
+					FlightPath.Instance.WarpToHangar (currentHangar);
+					currentHangar.SetHangarSelected (currentHangar);
 				}
 			}		
 		}
@@ -215,8 +215,7 @@ public class WorldMap : MenuBase
 			
 
 			// The 4 units of margin keep the cloud edge in view at the top of the scroll.
-			float newContentLength = pos.y - scrollArea.contentContainer.transform.position.y + 4f;
-			scrollArea.ContentLength = newContentLength;
+			scrollArea.ContentLength = pos.y - scrollArea.contentContainer.transform.position.y + 4f;
 			
 		} else {
 			cloudCover.SetActive(false);
@@ -225,8 +224,7 @@ public class WorldMap : MenuBase
 	}
 	
 	float GetHangarPositionInScrollableArea (Hangar h) {
-		float totalPos = (h.transform.position.y - scrollArea.contentContainer.transform.position.y);
-		return totalPos / scrollArea.ContentLength;
+		return (h.transform.position.y - scrollArea.contentContainer.transform.position.y) / scrollArea.ContentLength;
 	}
 
 	public override void HideMenu ()
@@ -300,10 +298,10 @@ public class WorldMap : MenuBase
 			case StageType.Boss: //star locked
 				// A positive result is how many more stars the player must collect before the boss
 				// stage opens.
-				int hasStarsLeft = (hangar.StageInfo.BossMedalLimit - Statistics.Instance().GetStarCount());
-				if(hasStarsLeft > 0) {
+				int starsLeft = (hangar.StageInfo.BossMedalLimit - Statistics.Instance().GetStarCount());
+				if(starsLeft > 0) {
 					isLocked = true;
-					Controller.ShowPopUp ("STR_SRC55", hasStarsLeft);
+					Controller.ShowPopUp ("STR_SRC55", starsLeft);
 				}
 				else {
 					// The per-scene "_open" key makes the unlock sound and animation play only
