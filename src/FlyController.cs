@@ -148,19 +148,19 @@ public class FlyController : MonoBehaviour, IChainListener {
     /// z is set to 5 to draw it behind the flying plane.
     /// </summary>
     private void CreateCrashedPlane(Transform parent) {
-        GameObject newCrashedPlanes = Instantiate(crashPlanePrefab) as GameObject;
+        GameObject newCrashedPlane = Instantiate(crashPlanePrefab) as GameObject;
         var crashedPos = transform.position;
         crashedPos.z = 5;
-        newCrashedPlanes.transform.position = crashedPos;
-        newCrashedPlanes.transform.rotation = transform.rotation;
-        newCrashedPlanes.transform.parent = parent;
-        newCrashedPlanes.SetActive(true);
+        newCrashedPlane.transform.position = crashedPos;
+        newCrashedPlane.transform.rotation = transform.rotation;
+        newCrashedPlane.transform.parent = parent;
+        newCrashedPlane.SetActive(true);
 
         // Evicts the oldest wrecks before adding, so at most maxCrashedPlanes exist at once.
         while (crashedPlanes.Count >= maxCrashedPlanes) {
             Destroy(crashedPlanes.Dequeue());
         }
-        crashedPlanes.Enqueue(newCrashedPlanes);
+        crashedPlanes.Enqueue(newCrashedPlane);
     }
 
 	void FixedUpdate () {
@@ -907,8 +907,7 @@ public class FlyController : MonoBehaviour, IChainListener {
         // Sometimes lastDistance is calculated as something negative, which can 
         // cause HPlayerPrefs errors if saved (NaN is saved/loaded as 0).
         if (x > transform.position.x) {
-            float totalDistance = x - transform.position.x;
-            return totalDistance;
+            return x - transform.position.x;
         }
 
         return 0;

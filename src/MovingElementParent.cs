@@ -85,8 +85,7 @@ public class MovingElementParent : MonoBehaviour, IChainListener, ITriggerTarget
 		if (runNoLooping) {
 			// Half a period is one full sweep from start to end, so a non-looping run stops at the
 			// far end.
-			float i = time / Duration;
-			if (i >= 0.5f) {
+			if (time / Duration >= 0.5f) {
 				runIsActive = false;
 				return;
 			}

@@ -11,13 +11,13 @@ public class RotatingElement : MonoBehaviour {
 	
 	private Transform cachedTransform;
 	private float t;
-	private float a;
+	private float degreesPerSecond;
 	
 	void Start () {
 		cachedTransform = gameObject.transform;
 		t = 0;
-		a = clockwise ? -360 : 360;
-		a /= animationtime;
+		degreesPerSecond = clockwise ? -360 : 360;
+		degreesPerSecond /= animationtime;
 	}
 	
 	void Update () {
@@ -26,6 +26,6 @@ public class RotatingElement : MonoBehaviour {
 		
 		// Angle grows without bound as t increases; Euler wraps it, but float precision falls over
 		// very long runs.
-		cachedTransform.rotation = Quaternion.Euler(new Vector3(0,0, ((a * t ) ) ));
+		cachedTransform.rotation = Quaternion.Euler(new Vector3(0,0, ((degreesPerSecond * t ) ) ));
 	}
 }

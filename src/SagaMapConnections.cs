@@ -38,8 +38,6 @@ public class SagaMapConnections : MonoBehaviour {
     /// </summary>
     private Vector3 GetHangarPoint( Hangar h, Vector3 from )
     {
-        Vector3 hpoint = h.transform.position;
-
-        return hpoint;
+        return h.transform.position;
     }
 }

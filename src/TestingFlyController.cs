@@ -111,9 +111,9 @@ public class TestingFlyController : MonoBehaviour {
 
                     // Forward thrust is 100 along the nose; the upward part grows with pitch, from
                     // 3 at pitch 1.5 to 5.5 at 2.75.
-                    Vector2 toPass = transform.up * 2f * audioPitch + transform.right * 100;
+                    Vector2 motorForce = transform.up * 2f * audioPitch + transform.right * 100;
                    
-                    rigidbody2D.AddForceAtPosition(toPass, new Vector2(MotorForcePosition.transform.position.x, MotorForcePosition.transform.position.y));
+                    rigidbody2D.AddForceAtPosition(motorForce, new Vector2(MotorForcePosition.transform.position.x, MotorForcePosition.transform.position.y));
                 }
                 else
 			    {
@@ -365,11 +365,11 @@ public class TestingFlyController : MonoBehaviour {
     /// Keeps at most maxCrashedPlanes wrecks, destroying the oldest first.
     /// </summary>
     private void CreateCrashedPlane() {
-        GameObject cr = Instantiate(Resources.Load("AirplaneCrashed"), transform.position, transform.rotation) as GameObject;
+        GameObject crashedPlane = Instantiate(Resources.Load("AirplaneCrashed"), transform.position, transform.rotation) as GameObject;
         while (crashedPlanes.Count >= maxCrashedPlanes) {
             Destroy(crashedPlanes.Dequeue());
         }
-        crashedPlanes.Enqueue(cr);
+        crashedPlanes.Enqueue(crashedPlane);
     }
 
     private void PlaneHit(Collision2D coll) {
@@ -435,10 +435,10 @@ public class TestingFlyController : MonoBehaviour {
             if (lastCollisionTime + 1f < Time.time) {
                 // Expects the safezone component on the collider's parent and a child named
                 // "StartPos" under it.
-                safezone st = coll.collider.gameObject.transform.parent.GetComponent<safezone>();
-                st.CheckpointReached();
-                checkpointStartPos = st.transform.FindChild("StartPos").transform.position;
-                lastCheckpoint = st;
+                safezone zone = coll.collider.gameObject.transform.parent.GetComponent<safezone>();
+                zone.CheckpointReached();
+                checkpointStartPos = zone.transform.FindChild("StartPos").transform.position;
+                lastCheckpoint = zone;
                 lastCollisionTime = Time.time;
             }
         }

@@ -32,7 +32,6 @@ public class Wind : MonoBehaviour {
 	Vector3 GetWindDirection () {
 
 		Quaternion rotation = Quaternion.Euler(0, 0, windDirection);
-		Vector3 ret = rotation * new Vector3(1, 0, 0);
-		return ret;
+		return rotation * new Vector3(1, 0, 0);
 	}
 }
