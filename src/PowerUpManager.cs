@@ -116,8 +116,7 @@ public class PowerUpManager : MonoBehaviour, IChainListener {
 		for ( int i = 0; i < PowerUpEnabled.Length; i++ ) {
 			
 			if ( PowerUpEnabled[i] && PowerUpStorage.ContainsKey( (PowerUpType)i ) ) {
-				PowerUp powerup = PowerUpStorage[(PowerUpType)i];
-				powerup.Listen( message );
+				PowerUpStorage[(PowerUpType)i].Listen( message );
 			}
 		}
 	}

@@ -50,9 +50,9 @@ public class RubberPlanePowerUp : PowerUp
         alpha.a = 0;
         // The icon named after the current life count is the one made transparent, so call before
         // decrementing; e.g. 3 lives fades icon "3".
-        GameObject obj = rubberPlaneUI.gameObject.transform.FindChild(lifes.ToString()).gameObject;
-        obj.SetActive(true);
-        obj.GetComponent<SpriteRenderer>().color = alpha;
+        GameObject icon = rubberPlaneUI.gameObject.transform.FindChild(lifes.ToString()).gameObject;
+        icon.SetActive(true);
+        icon.GetComponent<SpriteRenderer>().color = alpha;
         if (rubberPlaneUI.activeSelf)
             rubberPlaneUI.audio.Play();
     }
@@ -63,18 +63,18 @@ public class RubberPlanePowerUp : PowerUp
         // Icons 1..3 only, matching MAX_LEVEL 3; higher lifes values have no icon.
         for (int i = 1; i < 4; i++)
         {
-            GameObject obj = rubberPlaneUI.gameObject.transform.FindChild(i.ToString()).gameObject;
+            GameObject icon = rubberPlaneUI.gameObject.transform.FindChild(i.ToString()).gameObject;
 
             if (i <= lifes)
             {
                 // Deactivating keeps icons up to lifes active but fully transparent.
                 alpha.a = activate ? 1 : 0;
-                obj.SetActive(true);
-                obj.GetComponent<SpriteRenderer>().color = alpha;
+                icon.SetActive(true);
+                icon.GetComponent<SpriteRenderer>().color = alpha;
             }
             else
             {
-                obj.SetActive(false);
+                icon.SetActive(false);
             }
         }
     }

@@ -93,9 +93,9 @@ public class SlowMotionPowerUp : PowerUp {
 		if ( GameObject.Find( ZONE_NAME ) != null ) {
 			GameObject.Find( ZONE_NAME ).GetComponent<SlowMotionOverlay>().Activate();
 		} else {
-			GameObject obj = Object.Instantiate( Resources.Load( "SlowMotion" ) ) as GameObject;
-			obj.name = ZONE_NAME;
-			obj.GetComponent<SlowMotionOverlay>().Activate();
+			GameObject overlay = Object.Instantiate( Resources.Load( "SlowMotion" ) ) as GameObject;
+			overlay.name = ZONE_NAME;
+			overlay.GetComponent<SlowMotionOverlay>().Activate();
 		}
 		
 		if(Level > 2 ) {

@@ -22,7 +22,7 @@ public class UIPowerUpLevel : MonoBehaviour, IChainListener {
             GetComponent<SpriteRenderer>().sprite = lvlSprites[level];
         }
         lvlText.renderer.enabled = false;
-        if (level == 3)
+        if (level == PowerUpManager.MAX_LEVEL)
         {
             button.SetFrame(2);
             button.gameObject.transform.parent.collider.enabled = false;
