@@ -10,7 +10,7 @@ public class UVScroller : MonoBehaviour
 	
     public bool xOrY;
     public float animSpeed = 1.0f;
-    private Vector2 UVScrollSpeed = new Vector2(0.0f, 0.0f);
+    private Vector2 UVScrollOffset = new Vector2(0.0f, 0.0f);
     private Vector2 uvScrollV = new Vector2();
     private float yScrollV = 0.0f;
     public GameObject objToFollow;
@@ -42,14 +42,14 @@ public class UVScroller : MonoBehaviour
         {
             // This adds up an offset that grows without bound; with animSpeed 1 it moves one whole
             // texture width per second.
-            UVScrollSpeed.x += tk2dUITime.deltaTime * animSpeed;
+            UVScrollOffset.x += tk2dUITime.deltaTime * animSpeed;
         }
         else
         {
-            UVScrollSpeed.y += tk2dUITime.deltaTime * animSpeed;
+            UVScrollOffset.y += tk2dUITime.deltaTime * animSpeed;
         }
 
 
-        renderer.material.mainTextureOffset = uvScrollV + UVScrollSpeed;
+        renderer.material.mainTextureOffset = uvScrollV + UVScrollOffset;
     }
 }

@@ -16,7 +16,7 @@ public class UVScrollerLED : MonoBehaviour
     private float startValue = 0.0f;
     private Color tintColor;
 
-    private float c = 0.0f;
+    private float moveTimer = 0.0f;
     private bool allowMove = false;
 
     // Set up control parameters
@@ -27,7 +27,7 @@ public class UVScrollerLED : MonoBehaviour
             tintColor = renderer.material.GetColor("_TintColor");
         }
 
-        c = 0.0f;
+        moveTimer = 0.0f;
         allowMove = false;
         UVScroll = renderer.material.mainTextureOffset;
         UVScroll.x = startValue;
@@ -35,12 +35,12 @@ public class UVScrollerLED : MonoBehaviour
 
     void Update()
     {
-        c += Time.deltaTime;
+        moveTimer += Time.deltaTime;
 
         // The texture steps once every displayTimeBeforeMove seconds instead of sliding smoothly.
-        if (c >= displayTimeBeforeMove)
+        if (moveTimer >= displayTimeBeforeMove)
         {
-            c = 0.0f;
+            moveTimer = 0.0f;
             allowMove = true;
         }
 
@@ -75,8 +75,7 @@ public class UVScrollerLED : MonoBehaviour
         {
             if (renderer.material.HasProperty("_TintColor"))
             {
-                float randomNum = Random.Range(0.5f, 1.0f);
-                tintColor.a = randomNum;
+                tintColor.a = Random.Range(0.5f, 1.0f);
                 renderer.material.SetColor("_TintColor", tintColor);
             }
         }

@@ -25,8 +25,7 @@ public class UVScrollerLEDLightEffect : MonoBehaviour
         {
             if (renderer.material.HasProperty("_TintColor"))
             {
-                float randomNum = Random.Range(0.5f, 1.0f);
-                tintColor.a = randomNum;
+                tintColor.a = Random.Range(0.5f, 1.0f);
                 renderer.material.SetColor("_TintColor", tintColor);
             }
         }

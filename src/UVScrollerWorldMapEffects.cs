@@ -9,7 +9,7 @@ public class UVScrollerWorldMapEffects : MonoBehaviour
     public bool shoreLine;
     public float shoreLineSize;
 
-    private Vector2 UVScrollSpeed = new Vector2( 0, 0 );
+    private Vector2 UVScrollOffset = new Vector2( 0, 0 );
     private float xUVValue;
     private float yUVValue;
     private float timeReset = 1.0f;
@@ -44,8 +44,8 @@ public class UVScrollerWorldMapEffects : MonoBehaviour
             }
             else yUVValue = 0;
 
-            UVScrollSpeed.x = xUVValue;
-            UVScrollSpeed.y = yUVValue;
+            UVScrollOffset.x = xUVValue;
+            UVScrollOffset.y = yUVValue;
         }
         else
         {
@@ -69,9 +69,9 @@ public class UVScrollerWorldMapEffects : MonoBehaviour
                 }
             }
 
-            UVScrollSpeed.y = shoreWaveC;
+            UVScrollOffset.y = shoreWaveC;
         }
         // Accessing renderer.material creates a per-object material instance.
-        renderer.material.mainTextureOffset = UVScrollSpeed;
+        renderer.material.mainTextureOffset = UVScrollOffset;
     }
 }

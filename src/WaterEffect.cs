@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class WaterEffect : MonoBehaviour
 {
-    private Vector2 UVScrollSpeed = new Vector2(0.0f, 0.0f);
+    private Vector2 UVScrollOffset = new Vector2(0.0f, 0.0f);
     
     public Texture2D waveTexture1;
     public Texture2D waveTexture2;
@@ -153,8 +153,8 @@ public class WaterEffect : MonoBehaviour
             }
 
 
-            UVScrollSpeed.x = xUVValue;
-            UVScrollSpeed.y = yUVValue;
+            UVScrollOffset.x = xUVValue;
+            UVScrollOffset.y = yUVValue;
         }
         else
         {
@@ -177,10 +177,10 @@ public class WaterEffect : MonoBehaviour
                 }
             }
 
-            UVScrollSpeed.y = shoreWaveC;
+            UVScrollOffset.y = shoreWaveC;
         }
 
-        renderer.material.mainTextureOffset = UVScrollSpeed;
+        renderer.material.mainTextureOffset = UVScrollOffset;
 
 
         if (fadeIn)
