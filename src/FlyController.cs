@@ -87,10 +87,6 @@ public class FlyController : MonoBehaviour, IChainListener {
 
     SpriteRenderer color_45, color_90, color_135, color_180, color_225, color_270, color_315;
     Color Alpha0 = new Color(1, 1, 1, 0);
-    /// <summary>
-    /// Working color reused by LightingUpdate; only its alpha is changed, so the RGB stays white
-    /// for every overlay sprite.
-    /// </summary>
     Vector3 positionPH;
 
     float upsideDownTimer = UPSIDEDOWN_TIMER;
@@ -98,6 +94,10 @@ public class FlyController : MonoBehaviour, IChainListener {
     float lastCheckpointTimer = 0;
 
     Vector2 safezoneRayPosition;
+    /// <summary>
+    /// Working color reused by LightingUpdate; only its alpha is changed, so the RGB stays white
+    /// for every overlay sprite.
+    /// </summary>
     Color planeAlpha = new Color(1, 1, 1, 0);
 
 	void Start () 

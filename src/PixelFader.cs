@@ -5,11 +5,11 @@ using UnityEngine;
  * from the artist to be able to make the pixel bolts sprialy and
  * shrink in at various different scales and speeds.
  */
+/// <summary>
+/// Pixel that drifts up and fades its tint alpha, and sometimes spirals inward.
+/// </summary>
 public class PixelFader : MonoBehaviour {
 	
-	/// <summary>
-	/// Pixel that drifts up and fades its tint alpha, and sometimes spirals inward.
-	/// </summary>
 	public bool fadeTrue;
 	float fadeAmount;
 	Color fadeColor = new Color(1.0F,1.0F,1.0F,1.0F);
