@@ -377,7 +377,7 @@ public class UIController : MonoBehaviour, IChainListener
 		menus[currentState].GetComponent<ScreenPopUp>().SetText(text);
 		if((Settings.Instance() != null) && Settings.Instance().SfxEnabled)
 		{
-			audioManager.Play(Resources.Load<AudioClip>("Audio/PopUp") as AudioClip);
+			audioManager.Play(Resources.Load<AudioClip>("Audio/PopUp"));
 		}		
 		if(previousState == MenuState.Ingame)
 		{
@@ -391,7 +391,7 @@ public class UIController : MonoBehaviour, IChainListener
 		menus[currentState].GetComponent<ScreenPopUp>().SetText(textId, vars);
 		if((Settings.Instance() != null) && Settings.Instance().SfxEnabled)
 		{
-			audioManager.Play(Resources.Load<AudioClip>("Audio/PopUp") as AudioClip);
+			audioManager.Play(Resources.Load<AudioClip>("Audio/PopUp"));
 		}		
 		if(previousState == MenuState.Ingame)
 		{
@@ -681,7 +681,6 @@ public class UIController : MonoBehaviour, IChainListener
 	{
 		if (message is MenuVisible)
 		{
-			var msg = message as MenuVisible;
 		}
 		else if (message is PlaneCrashed)
 		{
