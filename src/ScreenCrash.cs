@@ -76,7 +76,7 @@ public class ScreenCrash : MenuBase
 	void CheckForBrandedTexture(){
 		BrandedObjectComponent brandedComponent = brandedLink.GetComponent<BrandedObjectComponent> ();
 		// Applied once; a sprite already switched to the branded texture is left alone.
-		if ((bool)brandedComponent && Advertisement.Instance.BrandingReadyAtLevelStart && !brandedComponent.UsesBrandedTexture )
+		if (brandedComponent && Advertisement.Instance.BrandingReadyAtLevelStart && !brandedComponent.UsesBrandedTexture )
 		{
 			brandedComponent.ApplyBrandedSprite();
 		}
@@ -89,10 +89,10 @@ public class ScreenCrash : MenuBase
 	}
 
 	void UpdateLevelProgress () {
-		Vector3 pos1 = levelProgressStart.transform.position;
-		Vector3 pos2 = levelProgressEnd.transform.position;
+		Vector3 start = levelProgressStart.transform.position;
+		Vector3 end = levelProgressEnd.transform.position;
 		// LevelProgress is a 0 to 1 fraction placing the marker between the start and end points.
-		levelProgressPlane.transform.position = Vector3.Lerp (pos1, pos2, Statistics.Instance().LevelProgress);
+		levelProgressPlane.transform.position = Vector3.Lerp (start, end, Statistics.Instance().LevelProgress);
 	}
 
 	public override bool OnItemClicked(tk2dUIItem menuItem)
@@ -125,8 +125,8 @@ public class ScreenCrash : MenuBase
 		case "brandedLink":
 		{
 			Utils.DebugLog ("BRANDED link clicked");
-			BrandedObjectComponent bc = brandedLink.GetComponent<BrandedObjectComponent>();
-			if (bc != null && bc.UsesBrandedTexture)
+			BrandedObjectComponent brandedComponent = brandedLink.GetComponent<BrandedObjectComponent>();
+			if (brandedComponent != null && brandedComponent.UsesBrandedTexture)
 			{
 				Advertisement.Instance.HandleIngameNativeClick();
 			} else {

@@ -45,7 +45,7 @@ public class ScreenIngame : MenuBase
 				{
 					// Set the current distance record
 					if (statusBox.CurrentFrame != 2)
-						statusBox.SetFrame((int)2);
+						statusBox.SetFrame(2);
 						
 					currentFlightCrashesText.text = currentFlightDistanceText.text;
 				}
@@ -84,14 +84,14 @@ public class ScreenIngame : MenuBase
 		{
 			int tries = Statistics.Instance().GetStageTries(StageManager.Instance.CurrentStage);
 			currentFlightCrashesText.text = Utils.DistanceFormat(Statistics.Instance().GetStageRecord(StageManager.Instance.CurrentStage).challengeAlltimeDistance);
-			statusBox.SetFrame((int)1);
+			statusBox.SetFrame(1);
 		}
 		else
 		{
 			currentFlightCrashesText.text = string.Format("{0}", Statistics.Instance().Crashes);
 			
 			// Set it to normal.
-			statusBox.SetFrame((int)0);
+			statusBox.SetFrame(0);
 		}
 		
 		base.ShowMenu();

@@ -34,8 +34,7 @@ public class ScreenPause : MenuBase
 		ourState = UIController.MenuState.Pause;	
 		
 		// The skip-stage button always starts hidden.
-		bool showSkip = false;
-		skipStage.SetActive(showSkip);
+		skipStage.SetActive(false);
 		
 		base.Awake();
 	}
@@ -95,7 +94,7 @@ public class ScreenPause : MenuBase
 			crashesText.text = Utils.DistanceFormat(Statistics.Instance().GetStageRecord(StageManager.Instance.CurrentStage).challengeAlltimeDistance);
 			
 			// If equal it means that we were the first to fly the challenge, and thats AWESOME!
-			statusBox.SetFrame(crashesText.text == distanceText.text ? (int)2 : (int)1);
+			statusBox.SetFrame(crashesText.text == distanceText.text ? 2 : 1);
 			
 			levelProgressParent.SetActive(false);
 		}
@@ -103,7 +102,7 @@ public class ScreenPause : MenuBase
 		{
 			crashesText.text = Statistics.Instance().Crashes.ToString();
 			
-			statusBox.SetFrame((int)0);
+			statusBox.SetFrame(0);
 			
 			levelProgressParent.SetActive(true);
 		}
