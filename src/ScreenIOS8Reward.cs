@@ -9,7 +9,7 @@ using RENROREX;
 /// </summary>
 public class ScreenIOS8Reward : MenuBase
 {
-	BubbleSignal _planeSignal;
+	BubbleSignal _signal;
     
 	public List<VideoAdd> VideoAdds;
 	public List<VideoAdd> VideoAddsAndroid;
@@ -47,12 +47,12 @@ public class ScreenIOS8Reward : MenuBase
 			    {
 				    Utils.DebugLog("closeTimer less than expected");
 				    Application.OpenURL(currentVideo.clickURL);
-					_planeSignal.Dispatch<RewardVideoEnded>(new RewardVideoEnded());
+					_signal.Dispatch<RewardVideoEnded>(new RewardVideoEnded());
 			    }
 			    else
 			    {
 				    Utils.DebugLog("closeTimer more than expected, give result");
-				    _planeSignal.Dispatch<RewardVideoEnded>(new RewardVideoEnded());
+				    _signal.Dispatch<RewardVideoEnded>(new RewardVideoEnded());
 			    }
             }
 		}
@@ -61,7 +61,7 @@ public class ScreenIOS8Reward : MenuBase
 	public override void Awake ()
 	{
 		ourState = UIController.MenuState.IOS8Reward;
-		_planeSignal = new BubbleSignal(transform);
+		_signal = new BubbleSignal(transform);
 
 		base.Awake ();
 	}

@@ -20,7 +20,7 @@ public class ScreenPause : MenuBase
 	public GameObject levelProgressEnd;
 	public GameObject levelProgressPlane;
 	
-	private RENROREX.Signals.BubbleSignal _planeSignal;
+	private RENROREX.Signals.BubbleSignal _signal;
 	
 	public MeshRenderer adPositioning; // For getting position within the screen
     public GameObject adFrame;
@@ -41,7 +41,7 @@ public class ScreenPause : MenuBase
 
 	void Start()
 	{
-		_planeSignal = new RENROREX.Signals.BubbleSignal(this.transform);
+		_signal = new RENROREX.Signals.BubbleSignal(this.transform);
 		
 		// Set ad positions.
 		
@@ -170,7 +170,7 @@ public class ScreenPause : MenuBase
 				return true;
 				
 			case "buttonCheatSkipStage":
-				_planeSignal.Dispatch(new StageFinished(StageManager.Instance.CurrentStage));
+				_signal.Dispatch(new StageFinished(StageManager.Instance.CurrentStage));
 				break;
 				
 			case "buttonPause":
