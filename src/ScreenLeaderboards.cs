@@ -441,7 +441,7 @@ public class ScreenLeaderboards : MenuBase, IChainListener
 	public void Listen<T>(T e)
 	{
 		// A friends refresh always reloads the Friends board, even when Global is shown.
-		if ((object)e is SocialFriendsRefreshed)
+		if (e is SocialFriendsRefreshed)
 		{
 			SetActiveLeaderboard(Leaderboards.BoardType.Friends);	
 		}

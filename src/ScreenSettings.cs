@@ -13,7 +13,7 @@ public class ScreenSettings : MenuBase, IChainListener
 	private const string urlOss = "http://www.cytavik.com/oss";
 
 	/// <summary>
-	/// Unused by the shown code.
+	/// Unused.
 	/// </summary>
 	private const float fbButtonLocalY = -2.5f;
 
@@ -61,7 +61,7 @@ public class ScreenSettings : MenuBase, IChainListener
 		
 		debugMaxStars.SetActive(false);
 	    debugOpenLevels.SetActive(false);
-        ((Transform)debugButton.transform.parent).gameObject.SetActive(false);
+        debugButton.transform.parent.gameObject.SetActive(false);
     }
 
 	public override void ShowMenu()
@@ -84,8 +84,8 @@ public class ScreenSettings : MenuBase, IChainListener
         // service shows the connect button.
         var isConnected = SocialFriends.Instance.IsAvailable && SocialFriends.Instance.IsConnected;
 		
-        ((Transform)socialButtonConnect.transform.parent).gameObject.SetActive(!isConnected);
-		((Transform)socialButtonDisconnect.transform.parent).gameObject.SetActive(isConnected);
+        socialButtonConnect.transform.parent.gameObject.SetActive(!isConnected);
+		socialButtonDisconnect.transform.parent.gameObject.SetActive(isConnected);
 
 		googleConnect.SetActive(!PlayService.Instance.Authenticated);
 		googleDisconnect.SetActive(PlayService.Instance.Authenticated);
