@@ -27,12 +27,12 @@ public class NumberText : MonoBehaviour {
 		
 		for(int i=0; i<maxDigits; ++i)
 		{
-			GameObject obj = Instantiate(root, pos, Quaternion.identity) as GameObject;
-			obj.GetComponent<tk2dSpriteAnimator>().SetFrame(0);
-			obj.transform.parent = transform;
+			GameObject digit = Instantiate(root, pos, Quaternion.identity) as GameObject;
+			digit.GetComponent<tk2dSpriteAnimator>().SetFrame(0);
+			digit.transform.parent = transform;
 			// Add space for COIN/BOLT icons + the dot place
 			pos.x += (isPrize && i==1 ? 1.45f : 1) * (alignment == Alignment.right ? -0.725f : 0.725f);
-			numbers.Add(obj);
+			numbers.Add(digit);
 		}
 		
 		// The template is only used for cloning and removed after.
@@ -45,29 +45,29 @@ public class NumberText : MonoBehaviour {
 	{
 		if(isPrize && dot != null) dot.enabled = true;
 		_value = value;
-		List<byte> testNumbers = new List<byte>();
-		byte quotient;
+		List<byte> digits = new List<byte>();
+		byte digit;
 		
 		// Zero and negative values both display a single 0.
 		if (value <= 0)
 		{
-			testNumbers.Insert(0, 0);
+			digits.Insert(0, 0);
 		}
 		else
 		{
 			while(value > 0)
 			{
-				quotient = (byte)(value % 10);
-				testNumbers.Insert(0, quotient);
+				digit = (byte)(value % 10);
+				digits.Insert(0, digit);
 				value /= 10;
 			}
 			// Prize values less than 100 show a zero in first bit
-			if(isPrize && _value < 100) testNumbers.Insert(0, 0);
+			if(isPrize && _value < 100) digits.Insert(0, 0);
 
 			if (alignment == Alignment.right)
 			{
 				// Right alignment lays digits out leftwards, so the lowest digit goes first.
-				testNumbers.Reverse();
+				digits.Reverse();
 			}
 		}
 		// Hide all digits and dots initially
@@ -76,10 +76,10 @@ public class NumberText : MonoBehaviour {
 			o.renderer.enabled = false;
 		}
 		// Digits beyond maxDigits are dropped; with right alignment the highest ones are lost.
-		for(int i = 0; i < (testNumbers.Count > maxDigits ? maxDigits : testNumbers.Count); ++i)
+		for(int i = 0; i < (digits.Count > maxDigits ? maxDigits : digits.Count); ++i)
 		{
 			// Show and set correct digit frames
-			numbers[i].GetComponent<tk2dSpriteAnimator>().SetFrame(testNumbers[i]);
+			numbers[i].GetComponent<tk2dSpriteAnimator>().SetFrame(digits[i]);
 			numbers[i].renderer.enabled = true;
 		}
 	}

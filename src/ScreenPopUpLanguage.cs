@@ -28,8 +28,8 @@ public class ScreenPopUpLanguage : MenuBase
 	
 		// Find all available locales.
 		
-		float betweenXOffset = 2.0f;
-		float firstYOffset = 9.2f;
+		float rowSpacing = 2.0f;
+		float columnSpacing = 9.2f;
 	
 		// Buttons are built only on the first show; later shows only update which one is
 		// highlighted.
@@ -41,25 +41,25 @@ public class ScreenPopUpLanguage : MenuBase
 			
 			foreach (string locale in Localizer.Instance.localeFlags.Keys)
 			{
-				GameObject b = Instantiate(langButton) as GameObject;
+				GameObject button = Instantiate(langButton) as GameObject;
 				
-				b.name = locale;
+				button.name = locale;
 				
-				b.transform.parent = langButton.transform.parent;
+				button.transform.parent = langButton.transform.parent;
 				
 				// Two columns of six: index 7 goes to the second column, second row (x 5.6, y
 				// 2.5). Entries past twelve overlap.
-				b.transform.localPosition = new Vector3(-3.6f + firstYOffset * (i < 6 ? 0 : 1), 4.5f - (i % 6) * betweenXOffset, 0);
-				b.transform.GetComponentInChildren<SpriteRenderer>().sprite = Localizer.Instance.localeFlags[locale];
+				button.transform.localPosition = new Vector3(-3.6f + columnSpacing * (i < 6 ? 0 : 1), 4.5f - (i % 6) * rowSpacing, 0);
+				button.transform.GetComponentInChildren<SpriteRenderer>().sprite = Localizer.Instance.localeFlags[locale];
 				
 				// The null check guards only this first build; later refreshes assume each button
 				// has an animator.
-				if (Localizer.Instance.CurrentLocale == locale && b.transform.GetComponentInChildren<tk2dSpriteAnimator>() != null)
+				if (Localizer.Instance.CurrentLocale == locale && button.transform.GetComponentInChildren<tk2dSpriteAnimator>() != null)
 				{
-					b.transform.GetComponentInChildren<tk2dSpriteAnimator>().SetFrame(2);
+					button.transform.GetComponentInChildren<tk2dSpriteAnimator>().SetFrame(2);
 				}
 				
-				buttons[i] = b;
+				buttons[i] = button;
 				i++;
 			}
 		}
