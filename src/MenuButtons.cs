@@ -40,14 +40,12 @@ public class MenuButtons : MonoBehaviour {
 	}
 	
 	string getButtonName(tk2dUIItem menuItem) {
-		string otherName = menuItem.name;
 		// Removes every "button" occurrence, not just the prefix; "buttonLoad" becomes "load".
-		return otherName.Replace("button", string.Empty).ToLower();
+		return menuItem.name.Replace("button", string.Empty).ToLower();
 	}
 	
 	bool isValidButton(tk2dUIItem menuItem) {
-		string otherName = menuItem.name;
-		if (!otherName.StartsWith("button")) return false;
+		if (!menuItem.name.StartsWith("button")) return false;
 		return buttons.ContainsKey(getButtonName(menuItem));
 	}
 

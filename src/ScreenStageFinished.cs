@@ -33,7 +33,7 @@ public class ScreenStageFinished : MenuBase
 	// showing just one frame.
 	private static int LastFrame = 15;
 	//How many seconds to wait between each frame, 1 / (how many frames per second)
-	private static float FrameRate = 0.08333334f; //12 FPS
+	private static float FrameInterval = 0.08333334f; //12 FPS
 	//BOOLS! NOTE: Not pretty, should be in enum, but for simplicity
 	private int animateFrame;
 	private bool pass1 = false; //passed the 1st star criteria (shows first if activated)
@@ -77,7 +77,7 @@ public class ScreenStageFinished : MenuBase
 		{		animateTimer -= Time.deltaTime;
 			if (animateTimer <= 0) 
 			{
-				animateTimer = FrameRate; //RESET Timer
+				animateTimer = FrameInterval; //RESET Timer
 				//What animation the passed criteria to animate
 				if (pass1) 
 				{
