@@ -741,14 +741,14 @@ public class Statistics : MonoBehaviour, IChainListener
 			{
 				//save highscore as record distance
 
+				StageRecord r = GetStageRecord(StageManager.Instance.CurrentStage);
 				//keep record on max of distanceTotal, from this stage's best today
-				recordDistance = GetStageRecord(StageManager.Instance.CurrentStage).challengeTodayDistance;
+				recordDistance = r.challengeTodayDistance;
 				if(TotalDistance > RecordDistance)
 				{
 					recordDistance = TotalDistance;
 				}
 
-				StageRecord r = GetStageRecord(StageManager.Instance.CurrentStage);
 				if(recordDistance > r.challengeTodayDistance)
 				{
 					r.challengeTodayDistance = recordDistance;
