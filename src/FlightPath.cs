@@ -172,7 +172,7 @@ public class FlightPath : MonoBehaviour, IChainListener
         //the animation "PlaneMarker" contains 8 frames each with a delta of 45°. We need the frame to play.
         int frame = Mathf.RoundToInt( deg / 45.0f );
         // 337.5° and up rounds to 8 and wraps to frame 0.
-        Plane.SetFrame( ( frame > 7 ) ? 0 : ( frame < 0 ) ? 0 : frame );
+        Plane.SetFrame( ( frame > 7 || frame < 0 ) ? 0 : frame );
         PlaneMapObject.gameObject.transform.position = this.StartHangar.transform.position;
         PlaneMapObject.gameObject.SetActive(true);
     }
